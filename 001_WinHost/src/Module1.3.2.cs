@@ -1,0 +1,985 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+
+internal partial class Module1
+{
+    /// <summary>
+    /// Always reports available; the display argument is not examined.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsHostAvailable(WinHost.HostCheckBoxDisplay* display)
+    {
+        return true;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type GetHostProxy(NativeCell* cell)
+    {
+        // The first eight bytes of the cell hold a GCHandle stored as a 64-bit integer; that slot
+        // must have been filled by AllocHostProxyHandle and not yet freed.
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        return (WinHost.HostRadioBoxDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type ReadHostProxy(NativeCell* cell)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        return (WinHost.HostRadioBoxDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeCell* SetHostProxy(NativeCell* cell, WinHost.HostRadioBoxDisplay.delegate_proxy_type proxy)
+    {
+        // Retargeting reuses the handle already in the slot, so the slot keeps its value and
+        // native code holding the cell stays valid.
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        handle.Target = proxy;
+        return cell;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeHostProxy(NativeCell* cell)
+    {
+        // Freeing invalidates the handle, so the slot is zeroed afterwards to stop a stale handle
+        // from being freed or read a second time.
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        handle.Free();
+        *(long*)cell = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type GetTreeProxy(NativeBridge* bridge)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        return (WinHost.HostCheckBoxDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type ReadTreeProxy(NativeBridge* bridge)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        return (WinHost.HostCheckBoxDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeBridge* SetTreeProxy(NativeBridge* bridge, WinHost.HostCheckBoxDisplay.delegate_proxy_type proxy)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        handle.Target = proxy;
+        return bridge;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeTreeProxy(NativeBridge* bridge)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        handle.Free();
+        *(long*)bridge = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Grid GetGridTarget(NativeZephyr* holder)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        return (Grid)handle.Target;
+    }
+
+    /// <summary>
+    /// Turns the input method back on whenever the button's keyboard focus changes; senders that
+    /// are not ToggleButtons are ignored.
+    /// </summary>
+    internal static unsafe void OnToggleButtonFocusChanged(WinHost.HostCheckBoxDisplay* display, object sender, KeyboardFocusChangedEventArgs args)
+    {
+        ToggleButton button = sender as ToggleButton;
+        if (button != null)
+        {
+            InputMethod.SetIsInputMethodEnabled(button, true);
+        }
+    }
+
+    internal static unsafe void OnDisplayEnabledChanged(WinHost.HostCheckBoxDisplay* display, object sender, DependencyPropertyChangedEventArgs args)
+    {
+        // Restores the enabled state only when it turns true, the display is active and it is not
+        // suppressed; a change to false does nothing here.
+        if ((bool)args.NewValue && IsDisplayActive((DisplayBox*)display) && !IsDisplaySuppressed((DisplayBox*)display))
+        {
+            RestoreDisplayEnabled((DisplayBox*)display);
+        }
+    }
+
+    internal static unsafe void ApplyControlSize(WinHost.HostCheckBoxDisplay* display, eControlSize size)
+    {
+        // The size is stored on the control display first, so the check box resize that follows
+        // reads the new value.
+        SetControlSize((ControlDisplay*)display, size);
+        UpdateCheckBoxSize(display);
+    }
+
+    internal static unsafe void RefreshCheckBoxDisplay(WinHost.HostCheckBoxDisplay* display)
+    {
+        // The native display state is updated before the managed control is synced to it.
+        UpdateCheckBoxDisplay((CheckBoxDisplay*)display);
+        SyncCheckBoxControl(display);
+    }
+
+    internal static unsafe void OnRadioToggleFocusChanged(WinHost.HostRadioBoxDisplay* display, object sender, KeyboardFocusChangedEventArgs args)
+    {
+        ToggleButton button = sender as ToggleButton;
+        if (button != null)
+        {
+            InputMethod.SetIsInputMethodEnabled(button, true);
+        }
+    }
+
+    internal static unsafe void OnRadioEnabledChanged(WinHost.HostRadioBoxDisplay* display, object sender, DependencyPropertyChangedEventArgs args)
+    {
+        if ((bool)args.NewValue && IsDisplayActive((DisplayBox*)display) && !IsDisplaySuppressed((DisplayBox*)display))
+        {
+            RestoreDisplayEnabled((DisplayBox*)display);
+        }
+    }
+
+    internal static unsafe void ApplyRadioControlSize(WinHost.HostRadioBoxDisplay* display, eControlSize size)
+    {
+        SetControlSize((ControlDisplay*)display, size);
+        UpdateRadioBoxSize(display);
+    }
+
+    internal static unsafe void RefreshRadioBoxDisplay(WinHost.HostRadioBoxDisplay* display)
+    {
+        UpdateRadioBoxDisplay((RadioBoxDisplay*)display);
+        SyncRadioBoxControl(display);
+    }
+
+    internal static unsafe void CopyRangeToIterators(NativeLayouts.NodeList* list)
+    {
+        TidyNodeList((NativeLayouts.NodeListValue*)list, (NativeLayouts.NodeListAllocator*)list);
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Border GetBorderTarget(NativeUpland* holder)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        return (Border)handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeBorderHandle(NativeUpland* holder)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        handle.Free();
+        *(long*)holder = 0L;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeGridHandle(NativeZephyr* holder)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        handle.Free();
+        *(long*)holder = 0L;
+    }
+
+    internal static unsafe void ReleaseContainerBase(NativeLayouts.ContainerHolder* holder)
+    {
+        ReleaseContainerProxy((NativeLayouts.ContainerBase*)holder);
+    }
+
+    internal static unsafe void ReleaseNodeBuffer(NativeLayouts.NodeBuffer* buffer)
+    {
+        ReleaseContainerProxy((NativeLayouts.ContainerBase*)buffer);
+    }
+
+    /// <summary>
+    /// Replaces the Border held in the slot and disposes the old one only when it actually changes,
+    /// so assigning the same Border again keeps it alive.
+    /// </summary>
+    internal static unsafe void SetBorderHandle(msclr.AutoBorderHandle* holder, Border newBorder)
+    {
+        Border current = GetBorderTarget((NativeUpland*)holder);
+        if (current != newBorder)
+        {
+            if (current != null)
+            {
+                IDisposable disposable = current as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            // Retargets the existing handle instead of allocating a new one, so the handle slot
+            // itself never changes here.
+            AssignBorderTarget((NativeUpland*)holder, newBorder);
+        }
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeUpland* AssignBorderTarget(NativeUpland* holder, Border border)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        handle.Target = border;
+        return holder;
+    }
+
+    internal static unsafe void ForwardCheckBoxDisplay(WinHost.HostCheckBoxDisplay* target, HostOnly* hostOnly, CheckBoxDisplay* display)
+    {
+        InvokeCheckBoxAction(target, *hostOnly, display);
+    }
+
+    internal static unsafe void ForwardRadioBoxDisplay(WinHost.HostRadioBoxDisplay* target, HostOnly* hostOnly, RadioBoxDisplay* display)
+    {
+        InvokeRadioBoxAction(target, *hostOnly, display);
+    }
+
+    internal static unsafe NativeLayouts.NodeListNode* AllocateNodeArray40(NativeLayouts.NodeListAllocator* allocator, ulong count)
+    {
+        // Counts above this limit would overflow the 64-bit byte size of count * 40, so they are
+        // rejected before multiplying.
+        if (count > 461168601842738790ul)
+        {
+            ThrowBadArrayLength();
+        }
+        ulong size = count * 40ul;
+        void* memory;
+        // Requests of 4096 bytes or more take the aligned allocation path; smaller non-zero sizes
+        // use plain operator new, and whichever path allocates must be matched by its own release
+        // path.
+        if (size >= 4096ul)
+        {
+            memory = AllocateAligned(size);
+        }
+        else if (size != 0ul)
+        {
+            memory = OperatorNew(size);
+        }
+        else
+        {
+            // A zero count yields a null pointer rather than a zero-byte block, so callers must
+            // accept null for an empty array.
+            memory = null;
+        }
+        return (NativeLayouts.NodeListNode*)memory;
+    }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal static unsafe NativeCell* AllocHostProxyHandle(NativeCell* cell)
+    {
+        *(long*)cell = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return cell;
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeBridge* AllocTreeProxyHandle(NativeBridge* bridge)
+    {
+        *(long*)bridge = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return bridge;
+    }
+
+    /// <summary>
+    /// Same replace-and-dispose rule as SetBorderHandle, applied to the Grid slot.
+    /// </summary>
+    internal static unsafe void SetGridHandle(msclr.AutoGridHandle* holder, Grid newGrid)
+    {
+        Grid current = GetGridTarget((NativeZephyr*)holder);
+        if (current != newGrid)
+        {
+            if (current != null)
+            {
+                IDisposable disposable = current as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            AssignGridTarget((NativeZephyr*)holder, newGrid);
+        }
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeZephyr* AssignGridTarget(NativeZephyr* holder, Grid grid)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)holder);
+        handle.Target = grid;
+        return holder;
+    }
+
+    internal static void SetDefaultFindOptions2()
+    {
+        // Derives the second option set from the default options with recursive search added.
+        DefaultFindOptions2 = DefaultFindOptions | DtFindOptions.Recursive;
+    }
+
+    internal static unsafe void RegisterAtExitHandler()
+    {
+        // Registers AtExitHandler to run when the module shuts down.
+        _atexit_m((delegate*<void>)&AtExitHandler);
+    }
+
+    /// <summary>
+    /// The services argument is not used; the text display service is fetched on every call.
+    /// </summary>
+    internal static unsafe void DispatchTextIfValid(WinHost.HostServices* services, DisplayWindow* dw, NativePoint16* boundary, JString* text)
+    {
+        // Text that is null or empty is skipped, so nothing is drawn for it.
+        if (!IsNullString(text) && !IsEmptyString(text))
+        {
+            ShowTextInBoundary(GetTextDisplayService(), dw, boundary, text);
+        }
+    }
+
+    internal static unsafe void FlushHostServices(WinHost.HostServices* services)
+    {
+        FlushPendingHostServices();
+    }
+
+    internal static void ForwardPointHandler(NativeIndexBlock point)
+    {
+        HandlePoint(point);
+    }
+
+    /// <summary>
+    /// The reason argument is not used. The tooltip is hidden only if it is both open and visible.
+    /// </summary>
+    internal static unsafe void HideToolTip(ToolTipTimer* timer, JString* reason)
+    {
+        ToolTip tip = GetToolTip(timer);
+        if (tip != null && tip.IsOpen && tip.IsVisible)
+        {
+            // Visibility is set to Hidden before IsOpen is cleared.
+            tip.Visibility = Visibility.Hidden;
+            tip.IsOpen = false;
+        }
+    }
+
+    internal static unsafe WinHost.AnalysisView FindViewAtPoint(ToolTipTimer* timer, tagPOINT* point)
+    {
+        // When no window lies under the point, the result is null, with no lookup.
+        WindowHandle* window = WindowFromPoint(*point);
+        if (window == null)
+        {
+            return null;
+        }
+        WinHost.WindowMgr manager = WinHost.WindowMgr.Instance;
+        // Windows that do not map to an AnalysisView also give null.
+        return manager.viewFromHwnd((IntPtr)window) as WinHost.AnalysisView;
+    }
+
+    internal static unsafe void ReplaceTimer(NativeLayouts.NativeBlock8_48* holder, ToolTipTimer* timer)
+    {
+        // The new timer is stored before the old one is destroyed, so the holder never points at a
+        // timer that is being torn down.
+        ToolTipTimer* previous = *(ToolTipTimer**)holder;
+        *(ToolTipTimer**)holder = timer;
+        if (previous != null)
+        {
+            DestroyToolTipTimer(previous);
+            // The size passed here must match the size the timer was allocated with.
+            OperatorDelete(previous, 88ul);
+        }
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe ToolTipTimer.delegate_proxy_type GetTooltipProxy(NativeSurface* surface)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        return (ToolTipTimer.delegate_proxy_type)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe ToolTipTimer.delegate_proxy_type ReadTooltipProxy(NativeSurface* surface)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        return (ToolTipTimer.delegate_proxy_type)handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeSurface* SetTooltipProxy(NativeSurface* surface, ToolTipTimer.delegate_proxy_type proxy)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        handle.Target = proxy;
+        return surface;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeTooltipProxy(NativeSurface* surface)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        handle.Free();
+        *(long*)surface = 0L;
+    }
+
+    [SecuritySafeCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeSurface* AllocTooltipProxy(NativeSurface* surface)
+    {
+        *(long*)surface = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return surface;
+    }
+
+    internal static unsafe void DisposeTimerState(HandleBlock8D* state)
+    {
+        ReleaseTimerState(state);
+    }
+
+    internal static unsafe void NoOpTimerCallback(TimerCallbackBase* callback)
+    {
+    }
+
+    internal static unsafe void ReleaseHandleValue(NativeBasin* basin)
+    {
+        // The slot is cleared before the release call, so a re-entrant or repeated call finds zero
+        // and does nothing.
+        ulong value = *(ulong*)basin;
+        if (value != 0ul)
+        {
+            *(long*)basin = 0L;
+            ReleaseHandle(value);
+        }
+    }
+
+    internal static void SetSecondaryFindOptions2()
+    {
+        SecondaryFindOptions2 = SecondaryFindOptions | DtFindOptions.Recursive;
+    }
+
+    internal static unsafe void NoOpTreeDisplayUpdate(WinHost.HostTreeDisplay* display)
+    {
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsTreeDisplayReady(WinHost.HostTreeDisplay* display)
+    {
+        return true;
+    }
+
+    internal static unsafe void ReleaseNodeContainer(NativeLayouts.TreeModelList* list)
+    {
+        DestroyTreeModelNodes((NativeLayouts.TreeModelNodes*)list);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool HasPortableTreeNodes(WinHost.HostTreeDisplayModel* model)
+    {
+        return HasTreeNodes((PortableTreeModel*)model);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CanExpandPortableTree(WinHost.HostTreeDisplayModel* model)
+    {
+        return CanExpandTree((PortableTreeModel*)model);
+    }
+
+    internal static unsafe void ReleaseTreeNodeRange(NativeLayouts.TreeNodeList* list)
+    {
+        TidyTreeNodeList((NativeLayouts.TreeNodeListValue*)list, (NativeLayouts.TreeNodeAllocator*)list);
+    }
+
+    internal static unsafe void OnTreeContextMenu(WinHost.HostTreeDisplay* display, object sender, ContextMenuEventArgs args)
+    {
+        // The event is marked handled so the default context menu does not open as well.
+        args.Handled = true;
+        // Cursor coordinates of -1 mark a menu opened from the keyboard rather than with the
+        // mouse.
+        bool fromKeyboard = args.CursorLeft == -1d && args.CursorTop == -1d;
+        OpenTreeContextMenu(display, fromKeyboard, args.OriginalSource, new Point(args.CursorLeft, args.CursorTop));
+    }
+
+    /// <summary>
+    /// Clearing both the data and the drag visual stops a drag from starting out of the tree.
+    /// </summary>
+    internal static unsafe void ClearDragData(WinHost.TreeDragClosure* closure, Telerik.Windows.DragDrop.DragInitializeEventArgs args)
+    {
+        args.Data = null;
+        args.DragVisual = null;
+    }
+
+    internal static unsafe void NoOpContentFrameAttach(WinHost.HostTreeDisplay* display, DisplayContext* dsc, NativePoint16* contentFrame)
+    {
+    }
+
+    internal static unsafe void UpdateDisplayOffset(WinHost.HostTreeDisplay* display, NativeIndexBlock* offset)
+    {
+        SetDisplayOffset((DisplayBox*)display, offset);
+    }
+
+    internal static unsafe void ParseTreeStream(WinHost.HostTreeDisplay* display, WordStream* ws, ParseState* ps)
+    {
+        ParseTreeDisplay((TreeDisplay*)display, ws, ps);
+    }
+
+    internal static unsafe WinHost.HostTreeDisplayViewModel FindTreeViewModel(WinHost.HostTreeDisplay* display, FrameworkElement element)
+    {
+        WinHost.HostTreeDisplayViewModel viewModel = null;
+        // Walks up the visual tree from the element and stops at the first RadTreeViewItem; when
+        // no item is found, or its DataContext is a different type, the result is null.
+        for (DependencyObject hit = element; hit != null; hit = VisualTreeHelper.GetParent(hit))
+        {
+            if (typeof(Telerik.Windows.Controls.RadTreeViewItem).IsInstanceOfType(hit))
+            {
+                Telerik.Windows.Controls.RadTreeViewItem item = hit as Telerik.Windows.Controls.RadTreeViewItem;
+                if (item != null)
+                {
+                    viewModel = item.DataContext as WinHost.HostTreeDisplayViewModel;
+                }
+                break;
+            }
+        }
+        return viewModel;
+    }
+
+    internal static unsafe void ApplyTreeControlSize(WinHost.HostTreeDisplay* display, eControlSize size)
+    {
+        SetControlSize((ControlDisplay*)display, size);
+        UpdateTreeSize(display);
+    }
+
+    internal static unsafe void ReleaseModifierKeyBuffer(NativeLayouts.NativeBlock8_56* block)
+    {
+        // A null helper means there is no modifier state to restore.
+        WinHost.SetModifierKeyHelper* helper = *(WinHost.SetModifierKeyHelper**)block;
+        if (helper != null)
+        {
+            // The saved modifier state is the first 16-bit field of the helper; it is restored
+            // before the helper's 2-byte block is freed.
+            RestoreModifierKeys(*(ushort*)helper);
+            OperatorDelete(helper, 2ul);
+        }
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Telerik.Windows.DragDrop.DragVisual GetDragVisual(NativeRegion* region)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        return (Telerik.Windows.DragDrop.DragVisual)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe Telerik.Windows.DragDrop.DragVisual ReadDragVisual(NativeRegion* region)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        return (Telerik.Windows.DragDrop.DragVisual)handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeRegion* SetDragVisual(NativeRegion* region, Telerik.Windows.DragDrop.DragVisual visual)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        handle.Target = visual;
+        return region;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeDragVisual(NativeRegion* region)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        handle.Free();
+        *(long*)region = 0L;
+    }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal static unsafe NativeRegion* AllocDragVisual(NativeRegion* region)
+    {
+        *(long*)region = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return region;
+    }
+
+    internal static unsafe void DestroyAbeContainer(NativeLayouts.NativeBlock24_90* block)
+    {
+        TidyBlock24_90(block);
+    }
+
+    internal static unsafe void DestroyAbdContainer(NativeLayouts.NativeBlock24_76* block)
+    {
+        TidyBlock24_76(block);
+    }
+
+    internal static unsafe void DestroyAbqNodes(NativeLayouts.TreeModelNodes* nodes)
+    {
+        DestroyTreeModelNodes(nodes);
+    }
+
+    internal static unsafe void ReleaseAbfBuffer(NativeLayouts.TreeModelEntry* entry)
+    {
+        ReleaseTreeModelEntry((NativeLayouts.TreeModelEntryBase*)entry);
+    }
+
+    /// <summary>
+    /// Only the node pointer is stored; the list argument is not used.
+    /// </summary>
+    internal static unsafe NativeLayouts.TreeNodeListIterator* InitIteratorNode(NativeLayouts.TreeNodeListIterator* iterator, NativeLayouts.TreeNodeListNode* node, NativeLayouts.TreeNodeListValue* list)
+    {
+        *(NativeLayouts.TreeNodeListNode**)iterator = node;
+        return iterator;
+    }
+
+    internal static unsafe NativeLayouts.TreeModelPointerIterator* InitIteratorArg(NativeLayouts.TreeModelPointerIterator* iterator, TreeModelInterface** argument, NativeLayouts._Container_base0* vector)
+    {
+        *(TreeModelInterface***)iterator = argument;
+        return iterator;
+    }
+
+    internal static unsafe NativeLayouts.TreeModelEntryIterator* InitIteratorVector(NativeLayouts.TreeModelEntryIterator* iterator, NativeLayouts.TreeModelEntry* argument, NativeLayouts._Container_base0* vector)
+    {
+        *(NativeLayouts.TreeModelEntry**)iterator = argument;
+        return iterator;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.CSharp.ELRORIARadTreeView GetTreeViewTarget(NativeBadge* badge)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        return (WinHost.CSharp.ELRORIARadTreeView)handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeTreeViewHandle(NativeBadge* badge)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        handle.Free();
+        *(long*)badge = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> GetRootViewModel(NativeCanvas* canvas)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        return (WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel>)handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeRootViewModelHandle(NativeCanvas* canvas)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        handle.Free();
+        *(long*)canvas = 0L;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type GetHostTreeProxy(NativeFrame* frame)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        return (WinHost.HostTreeDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type ReadHostTreeProxy(NativeFrame* frame)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        return (WinHost.HostTreeDisplay.delegate_proxy_type)handle.Target;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeFrame* SetHostTreeProxy(NativeFrame* frame, WinHost.HostTreeDisplay.delegate_proxy_type proxy)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        handle.Target = proxy;
+        return frame;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe void FreeHostTreeProxy(NativeFrame* frame)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        handle.Free();
+        *(long*)frame = 0L;
+    }
+
+    [DebuggerStepThrough]
+    [SecuritySafeCritical]
+    internal static unsafe NativeFrame* AllocHostTreeProxy(NativeFrame* frame)
+    {
+        *(long*)frame = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return frame;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe WinHost.HostTreeDisplayViewModel GetTreeViewModelTarget(NativeTrace* trace)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        return (WinHost.HostTreeDisplayViewModel)handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreeTreeViewModelHandle(NativeTrace* trace)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        handle.Free();
+        *(long*)trace = 0L;
+    }
+
+    /// <summary>
+    /// Same replace-and-dispose rule, applied to the tree view slot.
+    /// </summary>
+    internal static unsafe void SetTreeViewHandle(msclr.AutoTreeViewHandle* holder, WinHost.CSharp.ELRORIARadTreeView newTreeView)
+    {
+        WinHost.CSharp.ELRORIARadTreeView current = GetTreeViewTarget((NativeBadge*)holder);
+        if (current != newTreeView)
+        {
+            if (current != null)
+            {
+                IDisposable disposable = current as IDisposable;
+                if (disposable != null)
+                {
+                    disposable.Dispose();
+                }
+            }
+            AssignTreeViewTarget((NativeBadge*)holder, newTreeView);
+        }
+    }
+
+    /// <summary>
+    /// Unlike the Border and Grid setters, this one casts straight to IDisposable, so a replaced
+    /// root view model must implement it or the cast throws.
+    /// </summary>
+    internal static unsafe void SetRootViewModelHandle(msclr.AutoRootViewModelHandle* holder, WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> newModel)
+    {
+        WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> current = GetRootViewModel((NativeCanvas*)holder);
+        if (current != newModel)
+        {
+            if (current != null)
+            {
+                ((IDisposable)current).Dispose();
+            }
+            AssignRootViewModel((NativeCanvas*)holder, newModel);
+        }
+    }
+
+    internal static unsafe void AssignIsoValue(NativeLayouts.TreeNodeListHolder* holder)
+    {
+        *(void**)holder = CreateTreeNodeListHead((NativeLayouts.TreeNodeAllocator*)holder);
+    }
+
+    /// <summary>
+    /// Same direct IDisposable cast as SetRootViewModelHandle; a replaced view model that does not
+    /// implement it throws.
+    /// </summary>
+    internal static unsafe void SetTreeViewModelHandle(msclr.AutoTreeViewModelHandle* holder, WinHost.HostTreeDisplayViewModel newModel)
+    {
+        WinHost.HostTreeDisplayViewModel current = GetTreeViewModelTarget((NativeTrace*)holder);
+        if (current != newModel)
+        {
+            if (current != null)
+            {
+                ((IDisposable)current).Dispose();
+            }
+            AssignTreeViewModelTarget((NativeTrace*)holder, newModel);
+        }
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeBadge* AssignTreeViewTarget(NativeBadge* badge, WinHost.CSharp.ELRORIARadTreeView treeView)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        handle.Target = treeView;
+        return badge;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe NativeCanvas* AssignRootViewModel(NativeCanvas* canvas, WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> model)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        handle.Target = model;
+        return canvas;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe NativeTrace* AssignTreeViewModelTarget(NativeTrace* trace, WinHost.HostTreeDisplayViewModel model)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        handle.Target = model;
+        return trace;
+    }
+
+    internal static unsafe void NoOpDestroyRange(TreeModelInterface** first, TreeModelInterface** last, NativeLayouts.TreeModelPointerAllocator* allocator)
+    {
+    }
+
+    internal static unsafe void DestroyAcfContainer(NativeLayouts.NativeListA* list)
+    {
+        TidyNativeList((NativeLayouts.NativeListBase*)list);
+    }
+
+    internal static unsafe NativeLayouts.TreeNodeListNode* AllocateTreeNodes48(NativeLayouts.TreeNodeAllocator* allocator, ulong count)
+    {
+        // Counts above this limit would overflow the 64-bit byte size of count * 48.
+        if (count > 384307168202282325ul)
+        {
+            ThrowBadArrayLength();
+        }
+        ulong size = count * 48ul;
+        void* memory;
+        if (size >= 4096ul)
+        {
+            memory = AllocateAligned(size);
+        }
+        else if (size != 0ul)
+        {
+            memory = OperatorNew(size);
+        }
+        else
+        {
+            memory = null;
+        }
+        return (NativeLayouts.TreeNodeListNode*)memory;
+    }
+
+    internal static unsafe void DestroyAckContainer(NativeLayouts.NativeListB* list)
+    {
+        TidyNativeList((NativeLayouts.NativeListBase*)list);
+    }
+
+    /// <summary>
+    /// The 16-byte block is freed only when deallocate is true; otherwise the call does nothing.
+    /// </summary>
+    internal static unsafe void DeleteAcoBuffer(NativeLayouts.ScalarBlock16* block, [MarshalAs(UnmanagedType.U1)] bool deallocate)
+    {
+        if (deallocate)
+        {
+            OperatorDelete(block, 16ul);
+        }
+    }
+
+    internal static unsafe NativeLayouts.TreeModelEntry* AllocateBytes16(NativeLayouts.TreeModelEntryAllocator* allocator, ulong count)
+    {
+        // Counts above this limit would overflow the 64-bit byte size of count * 16; for example,
+        // a count of 300 gives 4800 bytes and takes the aligned path.
+        if (count > 1152921504606846975ul)
+        {
+            ThrowBadArrayLength();
+        }
+        ulong size = count * 16ul;
+        void* memory;
+        if (size >= 4096ul)
+        {
+            memory = AllocateAligned(size);
+        }
+        else if (size != 0ul)
+        {
+            memory = OperatorNew(size);
+        }
+        else
+        {
+            memory = null;
+        }
+        return (NativeLayouts.TreeModelEntry*)memory;
+    }
+
+    internal static unsafe TreeModelInterface** AllocatePointerArray8(NativeLayouts.TreeModelPointerAllocator* allocator, ulong count)
+    {
+        // Counts above this limit would overflow the 64-bit byte size of count * 8; for example, a
+        // count of 512 gives exactly 4096 bytes and takes the aligned path.
+        if (count > 2305843009213693951ul)
+        {
+            ThrowBadArrayLength();
+        }
+        ulong size = count * 8ul;
+        void* memory;
+        if (size >= 4096ul)
+        {
+            memory = AllocateAligned(size);
+        }
+        else if (size != 0ul)
+        {
+            memory = OperatorNew(size);
+        }
+        else
+        {
+            memory = null;
+        }
+        return (TreeModelInterface**)memory;
+    }
+
+    internal static unsafe void ForwardHostBoolFlag(WinHost.HostTreeDisplay* target, HostOnly* hostOnly, bool* flag)
+    {
+        // The flag is read as a raw byte, and any non-zero value counts as true.
+        InvokeHostTreeAction(target, *hostOnly, *(byte*)flag != 0);
+    }
+
+    internal static unsafe void ForwardTreeDisplay(WinHost.HostTreeDisplay* target, HostOnly* hostOnly, TreeDisplay* display)
+    {
+        InvokeHostTreeAction(target, *hostOnly, display);
+    }
+
+    internal static void SetTertiaryFindOptions()
+    {
+        TertiaryFindOptions2 = TertiaryFindOptions | DtFindOptions.Recursive;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool IsPdfCanvasReady(PdfGCanvas* canvas)
+    {
+        return true;
+    }
+
+    internal static unsafe void DestroyAcwContainer(NativeLayouts.NativeBlock40_20* block)
+    {
+        TidyNativeBlock40((NativeLayouts.NativeBlockBase*)block);
+    }
+
+    /// <summary>
+    /// Both text drawing variants pass everything straight through and differ only in the text
+    /// mode.
+    /// </summary>
+    internal static unsafe void DrawTextNormal(PdfGCanvas* canvas, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment)
+    {
+        DrawTextWithMode(canvas, text, x, y, hAlignment, vAlignment, GARRETRA.Pdf.Generator.PdfDocument.TextMode.Normal);
+    }
+
+    internal static unsafe void DrawTextAlternate(PdfGCanvas* canvas, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment)
+    {
+        DrawTextWithMode(canvas, text, x, y, hAlignment, vAlignment, GARRETRA.Pdf.Generator.PdfDocument.TextMode.Alternate);
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe GARRETRA.Pdf.Generator.PdfPageSetup GetPdfPageSetup(NativeLantern* lantern)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)lantern);
+        return (GARRETRA.Pdf.Generator.PdfPageSetup)handle.Target;
+    }
+
+    [SecuritySafeCritical]
+    internal static unsafe GARRETRA.Pdf.Generator.PdfPageSetup ReadPdfPageSetup(NativeLantern* lantern)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)lantern);
+        return (GARRETRA.Pdf.Generator.PdfPageSetup)handle.Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void FreePdfPageSetupHandle(NativeLantern* lantern)
+    {
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)lantern);
+        handle.Free();
+        *(long*)lantern = 0L;
+    }
+}

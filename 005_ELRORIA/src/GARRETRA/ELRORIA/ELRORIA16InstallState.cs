@@ -1,0 +1,339 @@
+using System;
+using System.IO;
+using Microsoft.Win32;
+using System.Diagnostics;
+using System.Collections.ObjectModel;
+using GARRETRA.ELRORIA.InstallInfo;
+
+namespace GARRETRA.ELRORIA
+{
+    /// <summary>
+    /// Builds the "ELRORIA 16" report section from the registry and the disk. Each edition in the
+    /// product table is probed in turn, and its rows are appended in table order.
+    /// </summary>
+    internal class ELRORIA16InstallState
+    {
+        /// <summary>
+        /// Describes one edition. Name is the product's folder under the vendor's registry and
+        /// AppData trees, and two editions can share the same Name. UninstallGUID picks the
+        /// edition's uninstall key. DoPERCheck turns on the licence file scan, and IsTrial turns on
+        /// the expiry row.
+        /// </summary>
+        internal class ProductInfo
+        {
+            public string Name;
+            public string DisplayName;
+            public string UninstallGUID;
+            public bool DoPERCheck;
+            public bool IsTrial { get; set; }
+        }
+
+        /// <summary>
+        /// Private constructor, because every member is static.
+        /// </summary>
+        private ELRORIA16InstallState()
+        {
+        }
+
+        /// <summary>
+        /// Adds one version row per previewer file. The 64-bit copies are looked up only on a
+        /// 64-bit OS.
+        /// </summary>
+        private static void CheckForElroriaPreviewer(Category category, string elroriaDir)
+        {
+            InstallState.AddFileVersionItem("ELRORIA Journal Previewer", Path.Combine(elroriaDir, "Resources\\Previewer32\\jmppreviewer.exe"), category);
+            InstallState.AddFileVersionItem("ELRORIA Journal Thumbnails", Path.Combine(elroriaDir, "Resources\\Previewer32\\ELRORIAThumbnails.dll"), category);
+            InstallState.AddFileVersionItem("ELRORIA Data Table Previewer", Path.Combine(elroriaDir, "Resources\\Previewer32\\JMPDTPreview.exe"), category);
+            if (OSInfo.Is64BitOS)
+            {
+                InstallState.AddFileVersionItem("ELRORIA Journal Previewer (64-bit)", Path.Combine(elroriaDir, "Resources\\Previewer64\\jmppreviewer.exe"), category);
+                InstallState.AddFileVersionItem("ELRORIA Journal Thumbnails (64-bit)", Path.Combine(elroriaDir, "Resources\\Previewer64\\ELRORIAThumbnails.dll"), category);
+                InstallState.AddFileVersionItem("ELRORIA Data Table Previewer (64-bit)", Path.Combine(elroriaDir, "Resources\\Previewer64\\JMPDTPreview.exe"), category);
+            }
+        }
+
+        /// <summary>
+        /// Reports ELRORIA.PER in the roaming AppData folder for this product and intVersion, then
+        /// in the install folder. The counter i numbers the places, so the install folder shows as
+        /// (2) when the user folder is checked.
+        /// </summary>
+        private static void CheckForPerFile(Category category,string productName, string intVersion, string elroriaDir, bool checkUserLocation)
+        {
+            // Any failure ends the scan quietly, so the rows already added stay.
+            try
+            {
+                int i = 1;
+                string perPath = "";
+
+                category.Items.Add(new Item("", ""));
+
+                if (checkUserLocation)
+                {
+                    // Example: with productName "ELRORIA" and intVersion "16", this gives
+                    // %APPDATA%\GARRETRA\ELRORIA\16\ELRORIA.PER.
+                    string tmpDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GARRETRA\\" + productName);
+                    tmpDir = Path.Combine(tmpDir, intVersion);
+                    perPath = Path.Combine(tmpDir, "ELRORIA.PER");
+
+                    category.Items.Add(new Item(String.Format("PER File Location ({0})", i++), tmpDir)); 
+
+                    if (File.Exists(perPath))
+                    {
+                        category.Items.Add(new Item("Result", perPath + " exists"));
+                        ELRORIAAnyVersion.AddPerFileDetails(category, perPath, true);
+                    }
+                    else
+                    {
+                        category.Items.Add(new Item("Result", perPath + " not found"));
+                    }
+
+                }
+
+                category.Items.Add(new Item("", ""));
+
+                category.Items.Add(new Item(String.Format("PER File Location ({0})", i++), elroriaDir));
+
+                // The install folder is checked for existence first, so a stale registry path
+                // reports the folder as missing instead of the file.
+                if (Directory.Exists(elroriaDir))
+                {
+                    perPath = Path.Combine(elroriaDir, "ELRORIA.PER");
+
+                    if (File.Exists(perPath))
+                    {
+                        category.Items.Add(new Item("PER File Location", perPath + " exists"));
+                        ELRORIAAnyVersion.AddPerFileDetails(category, perPath, true);
+                    }
+                    else
+                    {
+                        category.Items.Add(new Item("Result", perPath + " not found"));
+                    }
+                }
+                else
+                {
+                    category.Items.Add(new Item("Result", elroriaDir + " not found"));
+                }
+
+                category.Items.Add(new Item("", ""));
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+
+        /// <summary>
+        /// Adds the ELRORIA 16 section only when it was built. With advanced output, it also adds
+        /// one ElroriaToJava section per bridge version, using the install folder found last.
+        /// </summary>
+        public static void LoadInfo(Collection<Category> categories,bool AdvancedOutput)
+        {
+            Category elroria16;
+            string exeDir;
+
+            elroria16 = LoadELRORIA16Info(out exeDir);
+
+            if (elroria16 != null)
+            {
+                categories.Add(elroria16);
+
+                if (AdvancedOutput && exeDir != null && exeDir.Length>0)
+                {
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA 16 ElroriaToJava Files (9.1.3)", exeDir, "9.1.3"));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA 16 ElroriaToJava Files (9.2)", exeDir, "9.2"));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA 16 ElroriaToJava Files (9.3)", exeDir, "9.3"));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA 16 ElroriaToJava Files (9.4)", exeDir, "9.4"));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns null when the section holds one row or none. outExeDir receives the install
+        /// folder of the last installed edition in the table.
+        /// </summary>
+        private static Category LoadELRORIA16Info(out string outExeDir)
+        {
+            Category elroria16Category = new Category("ELRORIA 16");
+
+            // On a 64-bit OS the 32-bit uninstall entries are redirected under Wow6432Node, so
+            // that view is read there.
+            string uninstallBaseKey = OSInfo.Is64BitOS ? "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" : "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\";
+            // No entry in this table sets IsTrial, so the expiry row is never added for version
+            // 16.
+            ProductInfo[] products = { new ProductInfo() {  Name = "ELRORIA", DisplayName = InstallShieldGuids.ELRORIA16AL.Description, UninstallGUID = InstallShieldGuids.ELRORIA16AL.GUID, DoPERCheck = true},
+                                       new ProductInfo() {  Name = "JMPPRO", DisplayName = InstallShieldGuids.ELRORIA16ALPRO.Description, UninstallGUID = InstallShieldGuids.ELRORIA16ALPRO.GUID, DoPERCheck = true},
+                                       new ProductInfo() {  Name = "JMPEA", DisplayName = InstallShieldGuids.ELRORIA16EA.Description, UninstallGUID = InstallShieldGuids.ELRORIA16EA.GUID, DoPERCheck = false},
+                                       new ProductInfo() {  Name = "JMPPRO", DisplayName = InstallShieldGuids.ELRORIA16PROTRIAL.Description, UninstallGUID = InstallShieldGuids.ELRORIA16PROTRIAL.GUID, DoPERCheck = false},
+                                       new ProductInfo() {  Name = "ELRORIA TRIAL", DisplayName = InstallShieldGuids.ELRORIA16TRIAL.Description, UninstallGUID = InstallShieldGuids.ELRORIA16TRIAL.GUID, DoPERCheck = false},
+                                     };
+            // Reads the settings shared by every edition. A failure here is ignored, so the
+            // per-edition checks still run.
+            try
+            {
+                // Pref must be checked for all ELRORIA versions 
+                string optionsKey = "SOFTWARE\\GARRETRA Institute Inc.\\ELRORIA\\16.0\\Options";
+
+                // The key is opened read-only. When it is missing, the Shared header and language
+                // rows are left out.
+                using (RegistryKey optionsSubKey = Registry.CurrentUser.OpenSubKey(optionsKey, false))
+                {
+                    if (optionsSubKey != null)
+                    {
+                        string langPref = "(unset) Detect language from OS";
+                        if (optionsSubKey.GetValue("LanguagePref") != null)
+                            langPref = optionsSubKey.GetValue("LanguagePref") as string;
+
+                        elroria16Category.Items.Add(new Item("Shared", "", ItemState.Information));
+                        elroria16Category.Items.Add(new Item("Language Preference", langPref));
+                    }
+                }
+
+                // File look for shared across versions
+                string lrFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GARRETRA\\ELRORIA\\LR.migrate.complete");
+                if (File.Exists(lrFile))
+                    elroria16Category.Items.Add(new Item("Local to Roaming Migrate", "LR.migrate.complete found"));
+                else
+                    elroria16Category.Items.Add(new Item("Local to Roaming Migrate", "LR.migrate.complete not found"));
+            }
+            catch (Exception)
+            {
+            }
+
+            // outExeDir starts empty so callers can test its length to tell whether anything is
+            // installed.
+            outExeDir = "";
+            for (int i=0;i<products.Length;i++)
+            {
+                string elroriaDir = "";
+                string elroriaExe = "elroria.exe";
+                string productName = products[i].Name;
+                string itemLabel = products[i].DisplayName;
+                string key = uninstallBaseKey + products[i].UninstallGUID;
+                bool IsTrial = products[i].IsTrial;
+
+                try
+                {
+                    // The header row is written before the registry lookup, so every edition in
+                    // the table appears even when it is not installed.
+                    elroria16Category.Items.Add(new Item(itemLabel, "", ItemState.Information));
+                    elroria16Category.Items.Add(new Item(" ", " ")); // Empty line added for readability
+
+                    using (RegistryKey subKey = Registry.LocalMachine.OpenSubKey(key, false))
+                    {
+                        if (subKey != null)
+                        {
+                            // A key with no InstallLocation gets a warning row and is then also
+                            // reported as not installed.
+                            if (subKey.GetValue("InstallLocation") != null)
+                                elroriaDir = subKey.GetValue("InstallLocation") as string;
+                            else
+                                elroria16Category.Items.Add(new Item("Registry Problem Detected", "HKLM\\" + key + " exists but the InstallDir value does not.", ItemState.Warning));
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                }
+
+                // A null from the as-string cast and an empty path both count as not installed.
+                bool installed = (elroriaDir != null) && (elroriaDir.Length > 0);
+                if (!installed)
+                    elroria16Category.Items.Add(new Item("Location", "Not installed"));
+                else
+                {
+                    string elroriaWithExeDir = Path.Combine(elroriaDir, elroriaExe);
+                    outExeDir = elroriaDir;
+                    elroria16Category.Items.Add(new Item("Installed location", elroriaWithExeDir));
+
+                    string versionString = "Cannot determine";
+                    string updateString = "Cannot determine";
+                    ItemState versionFileState = ItemState.Warning;
+
+                    // Version and date default to a warning with "Cannot determine". The finally
+                    // block writes the version row even when reading the executable throws.
+                    try
+                    {
+                        FileVersionInfo fvinfo = FileVersionInfo.GetVersionInfo(elroriaWithExeDir);
+
+                        if (fvinfo != null)
+                        {
+                            versionString = fvinfo.FileVersion;
+                            versionFileState = ItemState.Normal;
+                            updateString = File.GetLastWriteTime(elroriaWithExeDir).ToString();
+                        }
+
+                        InstallState.AddExeArchitecture(elroriaWithExeDir, elroria16Category);
+
+                        elroria16Category.Items.Add(new Item("File Date", updateString, versionFileState));
+                    }
+                    catch
+                    {
+                        versionString = string.Format("Missing {0}", elroriaExe);
+                    }
+                    finally
+                    {
+                        elroria16Category.Items.Add(new Item("Service pack level", versionString, versionFileState));
+                    }
+
+                    try
+                    {
+                        // User-Specific stuff
+
+                        string userKey = "SOFTWARE\\GARRETRA Institute Inc." + "\\" + productName + "\\16.0" + "\\License";
+
+                        // The licence key is per user, so it reflects only the account running
+                        // this tool.
+                        using (RegistryKey userSubKey = Registry.CurrentUser.OpenSubKey(userKey, false))
+                        {
+                            if (IsTrial && userSubKey!=null)
+                            {
+                                string expiry = "Expires: Unknown";
+
+                                if (userSubKey.GetValue("ExpirationDate") != null)
+                                    expiry = "Expires: " + userSubKey.GetValue("ExpirationDate")?.ToString();
+
+                                elroria16Category.Items.Add(new Item("Activated", expiry));
+                            }
+                        }
+
+                        if (installed && products[i].DoPERCheck)
+                           CheckForPerFile(elroria16Category,productName,"16", elroriaDir,true);
+                    }
+                    catch (Exception)
+                    {
+                    }
+
+                    // These checks run outside the try blocks, so a failure in them is not caught
+                    // here.
+                    ELRORIAAnyVersion.CheckForElroriaStartJSL(elroria16Category, elroriaDir);
+                    CheckForElroriaPreviewer(elroria16Category, elroriaDir);
+
+                    // Version 16 also reports the Java runtime found under the install folder.
+                    JavaInfo.LoadAzulJVMInfo(elroria16Category, elroriaDir);
+
+                    // Check for user files
+                    string userDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GARRETRA" + "\\" + productName + "\\16");
+
+                    if (InstallState.AnyFilesUnderDirectory(userDir))
+                    {
+                        elroria16Category.Items.Add(new Item("User Files Detected", userDir));
+
+                        // Check for menu customizations
+                        InstallState.DeepSearchForSpecificFile(elroria16Category, userDir, "Menu Customization", "ELRORIA User-Customized Menu (*).jmpcust");
+
+                        // Check for preferences directory
+                        InstallState.DeepSearchForSpecificFile(elroria16Category, userDir, "Preferences", "elroria.pfs");
+
+                        // Check for home window customizations
+                        InstallState.DeepSearchForSpecificFile(elroria16Category, userDir, "Home Window Layout", "homelayout.xml");
+                    }
+                }
+            }
+
+            if (elroria16Category.Items.Count <= 1)
+                return null;
+
+            return elroria16Category;
+        }
+    }
+}
