@@ -602,6 +602,7 @@ namespace ELRORIA
         }
     }
 
+#if false // Second copy of ELRORIASubInstallState, out of the build: ELRORIASubInstallState.cs is built.
     /// <summary>
     /// Reports the subscription products, each in its own category, from their uninstall keys, HKCU
     /// keys and roaming AppData.
@@ -801,4 +802,5 @@ namespace ELRORIA
             return thisProductOk;
         }
     }
+#endif
 }

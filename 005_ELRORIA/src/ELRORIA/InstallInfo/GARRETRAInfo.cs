@@ -85,6 +85,11 @@ namespace ELRORIA.InstallInfo
             item.ValueExtra = "From HKLM\\" + SharedFilesRegKey;
             category.Items.Add(item);
 
+            // The 32-bit location is shown and compared only when both the OS and this executable
+            // are 64-bit.
+            if (!(OSInfo.Is64BitOS && InstallState.Is64BitExe))
+                return;
+
             //16590:Adding Registry key to location properly identify where the issue stems from
             if (string.IsNullOrEmpty(GARRETRASharedFilesLocation32))
                 item = new Item("GARRETRA shared files location (32-bit)", "(none)", HasPii.No);
@@ -190,7 +195,7 @@ namespace ELRORIA.InstallInfo
                                 // display.
                                 m_CurrentRegisteredGARRETRACommand = val.ToString().ToLower();
                                 // the localserver32 value has the full path to the garretra executable plus some args
-                                int garretraIndex = m_CurrentRegisteredGARRETRACommand.IndexOf("garretra.exe") + 7;
+                                int garretraIndex = m_CurrentRegisteredGARRETRACommand.IndexOf("garretra.exe") + "garretra.exe".Length;
                                 string garretraExeLoc = m_CurrentRegisteredGARRETRACommand.Substring(0, garretraIndex);
                                 // crack open the exe to the file version
                                 FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(garretraExeLoc);

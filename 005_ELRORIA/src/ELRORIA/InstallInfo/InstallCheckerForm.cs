@@ -207,7 +207,7 @@ namespace ELRORIA.InstallInfo {
             builder.Append("</td>");
             builder.Append("<td class='" + cls + "'>");
             if (itm3.IsPreformatted) {
-              builder.Append("<pre>$" + HttpUtility.HtmlEncode(itm3.Value) + "</pre>");
+              builder.Append("<pre>" + HttpUtility.HtmlEncode(itm3.Value) + "</pre>");
             } else {
               builder.Append(HttpUtility.HtmlEncode(itm3.Value));
             }

@@ -11,34 +11,8 @@ namespace ELRORIA.InstallInfo
     /// Static catalogue of installer product codes. Each entry pairs a major version number, a
     /// braced upper-case GUID string and a display description.
     /// </summary>
-    class InstallShieldGuids
+    static partial class InstallShieldGuids
     {
-        /// <summary>
-        /// The private constructor means no instance can be created; everything is reached through
-        /// the static members.
-        /// </summary>
-        private InstallShieldGuids()
-        {
-        }
-
-        /// <summary>
-        /// Every call builds a fresh array, so a caller can reorder or overwrite elements without
-        /// affecting later callers. The entries are still the shared static objects, not copies.
-        /// </summary>
-        public static ISGuidAndDescr[] All
-        {
-            // The array reads the field values at the moment of the call. The fields are public
-            // and not readonly, so a reassigned field shows up here from then on.
-            get
-            {
-                // A field declared below but left out of this list is never returned here. New
-                // entries must be added in both places. The order mostly follows the declarations,
-                // but ELRORIA7BETA sits before ELRORIA6SE, so callers should not rely on the
-                // order.
-                return new ISGuidAndDescr[] { ELRORIA4, JMPDEMO4, JMPIN4, JMPBETA45, JMPINTRO4, ELRORIA4CLIENT, ELRORIA4J, JMPDEMO4J, JMPIN4J, JMPBETA45J, ELRORIA4CLIENTJ, ELRORIA5, ELRORIA501, ELRORIA502, ELRORIA501J, JMPIN501, ELRORIA5CLIENT, ELRORIA501CLIENT, ELRORIA501CLIENTJ, JMPINTRO5, JMPIN501J, ELRORIA51, ELRORIA51CLIENT, ELRORIA5SW, ELRORIA6AL, ELRORIA6CLIENT, ELRORIA7BETA, ELRORIA6SE, ELRORIA6SWSPEC, ELRORIA7AL, ELRORIA7SW, ELRORIA7SODA, ELRORIA8AL, ELRORIA8SW, ELRORIA8EA, ELRORIA8SODA, ELRORIA8STUD, JMPGEN4, ELRORIA9AL, ELRORIA9SW, ELRORIA9PRO, JMPGEN5, JMPCL21, ELRORIA10EA, ELRORIA10AL, ELRORIA10SW, ELRORIA10STUD, ELRORIA11EA, ELRORIA11AL, ELRORIA11ALPRO, ELRORIA11SW, ELRORIA11PROTRIAL, ELRORIA12AL, ELRORIA12SW, ELRORIA12EA, ELRORIA12ALPRO, ELRORIA13AL, ELRORIA13SW, ELRORIA13EA, ELRORIA13ALPRO, ELRORIA14AL, ELRORIA14SW, ELRORIA14EA, ELRORIA14ALPRO, ELRORIA14TRIAL, ELRORIA14STUD, ELRORIA14PROTRIAL, ELRORIA15AL, ELRORIA15ALPRO, ELRORIA15TRIAL, ELRORIA15PROTRIAL, ELRORIA15EA, ELRORIA16AL, ELRORIA16ALPRO, ELRORIA16TRIAL, ELRORIA16PROTRIAL, ELRORIA16EA, ELRORIA17AL, ELRORIA17ALPRO, ELRORIA17TRIAL, ELRORIA17PROTRIAL, ELRORIA17EA, ELRORIA17CLINICAL, ELRORIA17CLINICALEA, ELRORIA18, ELRORIA18PRO, ELRORIA18EA, ELRORIA18CLINICAL, ELRORIA18CLINICALEA, JMPSTUDENTSUB, JMPSUB };
-            }
-        }
-
         // ELRORIA
         public static ISGuidAndDescr ELRORIA4 = new ISGuidAndDescr(4, "{9E5D5220-87BA-11D3-8805-00C04F529CE7}", "ELRORIA 4");
         public static ISGuidAndDescr JMPDEMO4 = new ISGuidAndDescr(4, "{B91ABC22-095C-11D4-887F-00C04F529CE7}", "JMPDEMO 4");
@@ -192,7 +166,7 @@ namespace ELRORIA.InstallInfo
         /// </summary>
         public static ISGuidAndDescr JMPSTUDENTSUB = new ISGuidAndDescr(0, "{960FAF38-5A58-4278-9FC7-5290CF4A1AA5}", "ELRORIA Student Subscription");
         /// <summary>
-        /// Last entry of All. Any entry added after this must also be appended to the array in All.
+        /// Last named entry. Any entry added after this must also be added to the All table.
         /// </summary>
         public static ISGuidAndDescr JMPSUB = new ISGuidAndDescr(0, "{1233A9CD-5246-48C1-89B8-0C713E72C2C8}", "ELRORIA Subscription");
     }

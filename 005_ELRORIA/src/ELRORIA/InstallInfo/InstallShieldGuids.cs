@@ -17,7 +17,7 @@ namespace ELRORIA.InstallInfo
     /// repeated key, therefore surfaces as a TypeInitializationException on that access and on
     /// every later one, not at the entry that caused it.
     /// </summary>
-    static class InstallShieldGuids
+    static partial class InstallShieldGuids
     {
         /// <summary>
         /// Keys use the default comparer, so lookups are ordinal and case-sensitive, and the

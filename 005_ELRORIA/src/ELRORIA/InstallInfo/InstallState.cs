@@ -62,6 +62,7 @@ namespace ELRORIA.InstallInfo
             // Each product version adds its own category, so the report lists versions in this
             // call order, newest first. A comparison against a reference report lines up
             // categories in that order.
+            ELRORIA19InstallState.LoadInfo(Categories, this.AdvancedOutput);
             ELRORIA18InstallState.LoadInfo(Categories, this.AdvancedOutput);
             ELRORIA17InstallState.LoadInfo(Categories, this.AdvancedOutput);
             ELRORIA16InstallState.LoadInfo(Categories, this.AdvancedOutput);
@@ -456,7 +457,7 @@ namespace ELRORIA.InstallInfo
 
             string programFilesx86 = OSInfo.ProgramFilesx86();
             string pfx86GuidPath = Path.Combine(programFilesx86, @"InstallShield Installation Information");
-            foreach (ISGuidAndDescr isg in InstallShieldGuids.All)
+            foreach (ISGuidAndDescr isg in InstallShieldGuids.All.Values)
             {
                 string pathToGuid = Path.Combine(pfx86GuidPath, isg.GUID);
                 if (Directory.Exists(pathToGuid))
@@ -494,7 +495,7 @@ namespace ELRORIA.InstallInfo
                         return guids;
                     }
 
-                    foreach (ISGuidAndDescr isg in InstallShieldGuids.All)
+                    foreach (ISGuidAndDescr isg in InstallShieldGuids.All.Values)
                     {
                         foreach (string registryGUID in subkeyNames)
                         {

@@ -302,7 +302,7 @@ namespace ELRORIA.InstallInfo
                                 // Regex.Match returns an unsuccessful Match rather than null when
                                 // nothing matches. The group is then empty, and the text falls
                                 // back to no description.
-                                System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("(Specification-Title:)\\s?(?<desc>((\\w*\\s*)*))", regOptions);
+                                System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("(Specification-Title:)\\s?(?<desc>((\\w*[ \\t]*)*))", regOptions);
                                 System.Text.RegularExpressions.Match match = regex.Match(manifest);
                                 if (match != null)
                                 {

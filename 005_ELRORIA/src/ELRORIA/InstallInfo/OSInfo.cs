@@ -27,6 +27,8 @@ namespace ELRORIA.InstallInfo
         protected string mServicePack;
         protected string mMDACVersion;
         protected string mIEVersion;
+        protected string mArchitecture;
+        protected ushort mProcessorArchitecture;
         /// <summary>
         /// Initialized per instance by a WMI query. Since oi is the only instance, the query runs
         /// once.
@@ -52,6 +54,7 @@ namespace ELRORIA.InstallInfo
                 new Microsoft.VisualBasic.Devices.ComputerInfo();
 
             Category cat = new Category("Operating System");
+            cat.Items.Add(new Item("Machine name", MachineName, HasPii.Yes));
             cat.Items.Add(new Item("Date/Time", DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString(), HasPii.No));
             cat.Items.Add(new Item("OS", ci.OSFullName, HasPii.No));
             string ver = ci.OSVersion;
@@ -61,6 +64,7 @@ namespace ELRORIA.InstallInfo
                 ver = ver + " (" + ReleaseId + ")";
             cat.Items.Add(new Item("Version", ver, HasPii.No));
             cat.Items.Add(new Item("Service pack", oi.ServicePack, HasPii.No));
+            cat.Items.Add(new Item("Architecture", oi.Architecture, HasPii.No));
             cat.Items.Add(new Item("Processor", oi.ProcessorArchitecture, HasPii.No));
             cat.Items.Add(new Item("Processor Count", Environment.ProcessorCount.ToString(), HasPii.No));
             // Utilities.FormatMB turns the byte counts from ComputerInfo into display text.
@@ -89,10 +93,31 @@ namespace ELRORIA.InstallInfo
             categories.Add(cat);
         }
 
+        internal static bool Is64BitOS
+        {
+            // Reads the native architecture that GetNativeSystemInfo reported, so a 32-bit process
+            // on a 64-bit OS still returns true.
+            get
+            {
+                // eg. AMD guest on Intel host has the flag
+                if (OSInfo.oi.mProcessorArchitecture == NativeMethods.PROCESSOR_ARCHITECTURE_AMD64)
+                    return true;
+
+                // Some Intel processors also have this processor flag
+                if (OSInfo.oi.mProcessorArchitecture == NativeMethods.PROCESSOR_ARCHITECTURE_IA64)
+                    return true;
+
+                return false;
+            }
+        }
 
         internal static string ProgramFilesx86()
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
+            // On a 32-bit OS there is no separate x86 folder, so the ordinary Program Files path
+            // is returned instead.
+            return OSInfo.Is64BitOS
+                ? Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86)
+                : Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
         }
 
         internal static string MachineName
@@ -226,6 +251,11 @@ namespace ELRORIA.InstallInfo
             get { return mServicePack; }
         }
 
+        internal string Architecture
+        {
+            get { return mArchitecture; }
+        }
+
         /// <summary>
         /// Reads only the first Win32_Processor instance. Architecture code 9 gives the model name
         /// with (x64), and 12 gives it with (ARM64). Any other code, a missing or non-numeric code,
@@ -306,6 +336,35 @@ namespace ELRORIA.InstallInfo
                 catch
                 {
                     mIEVersion = "unknown";
+                }
+
+                try
+                {
+                    NativeMethods.SYSTEM_INFO si = new NativeMethods.SYSTEM_INFO();
+                    NativeMethods.GetNativeSystemInfo(ref si);
+                    mProcessorArchitecture = si.uProcessorInfo.wProcessorArchitecture;
+                    string arch = "";
+                    // Architecture values not listed here leave arch as an empty string.
+                    switch (mProcessorArchitecture)
+                    {
+                        case NativeMethods.PROCESSOR_ARCHITECTURE_AMD64:
+                            arch = "x64 (AMD or Intel)";
+                            break;
+                        case NativeMethods.PROCESSOR_ARCHITECTURE_IA64:
+                            arch = "IA64";
+                            break;
+                        case NativeMethods.PROCESSOR_ARCHITECTURE_INTEL:
+                            arch = "x86 (32-bit)";
+                            break;
+                        case NativeMethods.PROCESSOR_ARCHITECTURE_UNKNOWN:
+                            arch = "Unknown processor";
+                            break;
+                    }
+                    mArchitecture = arch;
+                }
+                catch
+                {
+                    mArchitecture = "unknown";
                 }
 
                 try

@@ -112,8 +112,8 @@ namespace ELRORIA.InstallInfo
                         string key = rec.DisplayVersion;
                         string value = "";
                         ItemState state = ItemState.Normal;
-                        // A null DisplayVersion would make ContainsKey throw.
-                        if (ELRORIAUsageMap_x86.ContainsKey(key))
+                        // An entry without DisplayVersion gets no usage text.
+                        if (key != null && ELRORIAUsageMap_x86.ContainsKey(key))
                         {
                             state = ItemState.Normal;
                             value = $"Delivered with ELRORIA {string.Join(", ", ELRORIAUsageMap_x86[key])}";
@@ -126,7 +126,7 @@ namespace ELRORIA.InstallInfo
                         string key = rec.DisplayVersion;
                         string value = "";
                         ItemState state = ItemState.Normal;
-                        if (ELRORIAUsageMap_x64.ContainsKey(key))
+                        if (key != null && ELRORIAUsageMap_x64.ContainsKey(key))
                         {
                             state = ItemState.Normal;
                             value = $"Delivered with ELRORIA {string.Join(", ", ELRORIAUsageMap_x64[key])}";
@@ -155,7 +155,7 @@ namespace ELRORIA.InstallInfo
                         string key = rec.DisplayVersion;
                         string value = "";
                         ItemState state = ItemState.Normal;
-                        if (ELRORIAUsageMap_x86.ContainsKey(key))
+                        if (key != null && ELRORIAUsageMap_x86.ContainsKey(key))
                         {
                             state = ItemState.Normal;
                             value = $"Delivered with ELRORIA {string.Join(", ", ELRORIAUsageMap_x86[key])}";
