@@ -472,7 +472,7 @@ namespace PrileNo
 
             try
             {
-                if (mYTerms == null || mYTerms.Length != xDim)
+                if (mYTerms == null || mYTerms.GetLength(0) != xDim || mYTerms.GetLength(1) != yDim)
                     mYTerms = new double[xDim, yDim];
 
                 // The column count of xTerms decides how many inputs are written. Those columns
@@ -704,6 +704,51 @@ namespace PrileNo
                 return 0.0;
 
             return ((Parameters)mCurrentModel.inputs[idx]).initial;
+        }
+
+        /// <summary>
+        /// Retrieves the workbook range name that holds the input's cell
+        /// </summary>
+        /// <param name="idx">zero based index</param>
+        /// <returns>range name of the input, null if an error occurs</returns>
+        public string GetInputRangeName(int idx)
+        {
+            return GetRangeName(mCurrentModel == null ? null : mCurrentModel.inputs, idx,
+                Resources.InModelNull_msg, Resources.InRangeName_msg, Resources.InRangeNull_msg);
+        }
+
+        /// <summary>
+        /// Retrieves the workbook range name that holds the response's cell
+        /// </summary>
+        /// <param name="idx">zero based index</param>
+        /// <returns>range name of the response, null if an error occurs</returns>
+        public string GetResponseRangeName(int idx)
+        {
+            return GetRangeName(mCurrentModel == null ? null : mCurrentModel.outputs, idx,
+                Resources.OutModelNull_msg, Resources.OutRangeName_msg, Resources.OutRangeNull_msg);
+        }
+
+        /// <summary>
+        /// A bad index gives null as the label getters do; an entry that is not a Parameters
+        /// object, one without a range name, or a name that no longer leads to a range gives
+        /// null with the matching message for GetLastError.
+        /// </summary>
+        private string GetRangeName(System.Collections.ArrayList terms, int idx, string modelNullMsg, string nameMsg, string rangeNullMsg)
+        {
+            if (terms == null || idx < 0 || terms.Count <= idx)
+                return null;
+
+            Parameters param = terms[idx] as Parameters;
+            if (param == null)
+                mErrorMsg = modelNullMsg;
+            else if (string.IsNullOrEmpty(param.cellStorage))
+                mErrorMsg = nameMsg;
+            else if (mWrn == null || mWrn.GetRange(param.cellStorage) == null)
+                mErrorMsg = rangeNullMsg;
+            else
+                return param.cellStorage;
+
+            return null;
         }
 
         /// <summary>

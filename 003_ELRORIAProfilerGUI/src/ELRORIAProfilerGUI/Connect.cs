@@ -255,9 +255,13 @@ namespace ELRORIAProfilerGUI
             wb = null;
 
             // determine size of transfer
-            int numRows = sheet.Cells.Find("*", Type.Missing,
+            Microsoft.Office.Interop.Excel.Range lastCell = sheet.Cells.Find("*", Type.Missing,
                           Type.Missing, Type.Missing, Microsoft.Office.Interop.Excel.XlSearchOrder.xlByRows, Microsoft.Office.Interop.Excel.XlSearchDirection.xlPrevious,
-                          false, Type.Missing, Type.Missing).Row;
+                          false, Type.Missing, Type.Missing);
+            // An empty sheet has no filled cell, so there is nothing to send.
+            if (lastCell == null)
+                return;
+            int numRows = lastCell.Row;
             // Same backward search by columns gives the rightmost used column; together with
             // numRows this bounds the transfer even when the used range has gaps.
             int numCols = sheet.Cells.Find("*", Type.Missing,

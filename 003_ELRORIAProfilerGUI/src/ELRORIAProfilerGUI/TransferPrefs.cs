@@ -4,6 +4,9 @@ using Microsoft.Office.Interop.Excel;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Text.RegularExpressions;
+using System.Collections.Generic;
+using System.Globalization;
+using Forms = System.Windows.Forms;
 
 namespace ELRORIAProfilerGUI
 {
@@ -329,6 +332,113 @@ namespace ELRORIAProfilerGUI
             return success;
         }
 
+        /// <summary>
+        /// Sends the selection to ELRORIA as a data table. The block is cut at the sheet's last used
+        /// row and column (numRows, numCols), so whole selected columns send only the filled part.
+        /// With header rows in the preferences, those rows give the column names, joined by spaces;
+        /// otherwise the columns are named "Column 1", "Column 2" and so on. Hidden rows and columns
+        /// are left out unless the preferences send them. The table goes to ELRORIAProfilerData.dsv
+        /// in the temp folder as tab-separated text, one line of names first; ELRORIA then opens it,
+        /// names it after the preferences, gives currency columns their currency format, and runs
+        /// the script, if any. With runOnTable the script runs on the new table as the current one,
+        /// which the analysis platforms need.
+        /// </summary>
+        public void transferToELRORIA(Range selection, int numRows, int numCols, bool date1904, string script, bool runOnTable)
+        {
+            loadPreferences();
+            if (selection.Areas.Count > 1)
+            {
+                Forms.MessageBox.Show(Properties.Resources.TransferPrefs_MultiAreaSelect, Properties.Resources.TransferPrefs_Error, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                return;
+            }
+            int rows = Math.Min(selection.Rows.Count, numRows - selection.Row + 1);
+            int cols = Math.Min(selection.Columns.Count, numCols - selection.Column + 1);
+            if (rows < 1 || cols < 1)
+            {
+                Forms.MessageBox.Show(Properties.Resources.TransferPrefs_Error, Properties.Resources.Transfer2ELRORIA, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                return;
+            }
+            if ((long)rows * cols > 10000 && Forms.MessageBox.Show(Properties.Resources.TransferPrefs_Over10K_msg, Properties.Resources.TransferPrefs_Over10K, Forms.MessageBoxButtons.YesNo, Forms.MessageBoxIcon.Warning) != Forms.DialogResult.Yes)
+                return;
+
+            int header = mUseRows ? Math.Min(mRowCount, rows) : 0;
+            List<string> lines = new List<string>();
+            string formats = "";
+            try
+            {
+                List<int> keptCols = Enumerable.Range(1, cols).Where(c => mTransferHiddenCols || !(bool)((Range)selection[1, c]).EntireColumn.Hidden).ToList();
+                List<int> keptRows = Enumerable.Range(header + 1, rows - header).Where(r => mTransferHiddenRows || !(bool)((Range)selection[r, 1]).EntireRow.Hidden).ToList();
+                lines.Add(string.Join("\t", keptCols.Select(c =>
+                {
+                    string colName = string.Join(" ", Enumerable.Range(1, header).Select(r => cellText((Range)selection[r, c], date1904)).Where(t => t != ""));
+                    return colName != "" ? colName : string.Format("Column {0}", c);
+                })));
+                foreach (int r in keptRows)
+                    lines.Add(string.Join("\t", keptCols.Select(c => cellText((Range)selection[r, c], date1904))));
+                for (int i = 0; i < keptCols.Count && keptRows.Count > 0; i++)
+                {
+                    string format = ((Range)selection[keptRows[0], keptCols[i]]).NumberFormat as string;
+                    int currency = (format != null && format.Contains("[$")) ? findELRORIACurrencyConstant(format) : -1;
+                    if (currency >= 0)
+                        formats += string.Format(" Column( dt, {0} ) << Format( \"Currency\", {1} );", i + 1, currency);
+                }
+            }
+            catch (Exception)
+            {
+                Forms.MessageBox.Show(Properties.Resources.TransferPrefs_RowAllocationError, Properties.Resources.Transfer2ELRORIA, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                return;
+            }
+
+            string file = Path.Combine(Path.GetTempPath(), "ELRORIAProfilerData.dsv");
+            try
+            {
+                File.Delete(file);
+                File.WriteAllLines(file, lines);
+            }
+            catch (Exception)
+            {
+            }
+            if (!File.Exists(file))
+            {
+                Forms.MessageBox.Show(Properties.Resources.TransferPrefs_IncompleteXFER, Properties.Resources.Transfer2ELRORIA, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+                return;
+            }
+
+            string tableName = string.IsNullOrEmpty(mName) ? Properties.Resources.DTDefaultTableName : mName;
+            try
+            {
+                Utility.elroriaStart(mAddin);
+                mAddin.JMPapp.RunCommand("dt = Open( \"" + escapeScriptText(file.Replace('\\', '/')) + "\" ); dt << Set Name( \"" + escapeScriptText(tableName) + "\" );"
+                    + formats + (script != null && runOnTable ? " Current Data Table( dt );" : "") + (script != null ? " " + script : ""));
+            }
+            catch (Exception)
+            {
+                Forms.MessageBox.Show(Properties.Resources.TransferPrefs_UnableToJSL, Properties.Resources.Transfer2ELRORIA, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
+            }
+        }
+
+        /// <summary>
+        /// A cell as text for the table file: dates in the workbook's date system as
+        /// yyyy-MM-dd HH:mm:ss, numbers in full precision, and tabs or line breaks in text as spaces.
+        /// </summary>
+        private static string cellText(Range cell, bool date1904)
+        {
+            object value = cell.get_Value(Type.Missing);
+            if (value is DateTime)
+                return ConvertExcelDateToDate(value, date1904).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            if (value is double)
+                return ((double)value).ToString("R", CultureInfo.InvariantCulture);
+            return Regex.Replace(Convert.ToString(value, CultureInfo.InvariantCulture), "[\t\r\n]", " ");
+        }
+
+        /// <summary>
+        /// Quoted script text uses the \!\ and \!" escapes, backslashes first, as RunModel does.
+        /// </summary>
+        private static string escapeScriptText(string s)
+        {
+            return s.Replace("\\", "\\!\\").Replace("\"", "\\!\"");
+        }
+
         // 1/1/1904 = zero for workbooks in 1904 format.  NOTE: Excel incorrectly assumes 1900 was a leap year
         private static readonly DateTime march1st1900 = new DateTime(1900, 3, 1);
         private static readonly System.TimeSpan date1904adjustment = new TimeSpan(1462,0,0,0,0);
@@ -356,7 +466,11 @@ namespace ELRORIAProfilerGUI
         public int findELRORIACurrencyConstant(string formatStr)
         {
             int rv = -1;
-            if(formatStr.Contains("409"))
+            if (formatStr.Contains("1409"))
+            {
+                rv = 7;
+            }
+            else if(formatStr.Contains("409"))
             {
                 rv = 0;
             }
@@ -375,10 +489,6 @@ namespace ELRORIAProfilerGUI
             else if (formatStr.Contains("1004"))
             {
                 rv = 8;
-            }
-            else if (formatStr.Contains("1409"))
-            {
-                rv = 7;
             }
             else if (formatStr.Contains("240A"))
             {

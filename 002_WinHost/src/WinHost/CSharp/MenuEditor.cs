@@ -117,7 +117,7 @@ namespace WinHost.CSharp
 
 		private void EditJSLFile_LostFocus(object sender, RoutedEventArgs e)
 		{
-			ActionFileLostFocus?.Invoke(m_editImageFromFile, new EventArgs());
+			ActionFileLostFocus?.Invoke(m_editJSLFile, new EventArgs());
 		}
 
 		private void RbNoIcon_Checked(object sender, RoutedEventArgs e)

@@ -213,6 +213,8 @@ namespace WinHost.CSharp
         private void CreatePickerWindows()
         {
             PickerWindows.Clear();
+            PickerGrids.Clear();
+            mapScreenToThumbnailGrid.Clear();
             foreach (Screen screen in Screen.AllScreens)
             {
                 // Converts device pixels to WPF units. At DPI_X 120 the factor is 0.8, so a

@@ -8,7 +8,6 @@
  * RaiseSearchEvent. OnApplyTemplate hooks the named icon border and drop-down button, which turn
  * clicks into Search, clearing or ShowMenu.
  */
-using elroriaCS;
 using System;
 using System.Windows;
 using System.Windows.Automation.Peers;
@@ -318,7 +317,7 @@ namespace WinHost.CSharp
             HasText = Text.Length != 0;
             if (IsLiveFiltering)
             {
-                string bound = this.GetBindingSourceValue<string>(TextProperty);
+                string bound = this.GetBindingSourceValue<string>(TextProperty, null);
                 // Search is raised at once when the delay is zero, or when Text already equals the
                 // value GetBindingSourceValue returns for TextProperty. Otherwise a positive delay
                 // restarts the debounce, and a negative delay does neither.

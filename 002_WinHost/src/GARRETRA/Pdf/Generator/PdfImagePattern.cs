@@ -76,7 +76,7 @@ namespace GARRETRA.Pdf.Generator
         #endregion
 
         #region Clean up
-        public override void Dispose(bool disposing)
+        protected override void Dispose(bool disposing)
         {
             base.Dispose(disposing);
             if (!disposedValue)
