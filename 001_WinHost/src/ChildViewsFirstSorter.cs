@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
-using CSInTypes;
-using elroria.jsr.csworker;
 using WinHost;
 
 /// <summary>

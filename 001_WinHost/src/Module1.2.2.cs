@@ -1,3 +1,5 @@
+using nint = System.IntPtr;
+
 internal partial class Module1
 {
 	[System.Security.SecurityCritical]
@@ -36,22 +38,22 @@ internal partial class Module1
 	{
 		// Replacing an object with the same reference does nothing, which keeps the current target
 		// in place.
-		if ((object)gsj((NativeAnchor2*)a) != (object)_new_ptr)
+		if ((object)GetHostControlCanvas((NativeAnchor2*)a) != (object)_new_ptr)
 		{
 			// The old target is fetched but not disposed, unlike ReplaceScrollInfoPanel and
 			// ReplaceCanvas.
-			gsj((NativeAnchor2*)a);
+			GetHostControlCanvas((NativeAnchor2*)a);
 			SetHostControlCanvas((NativeAnchor2*)a, _new_ptr);
 		}
 	}
 
 	internal static unsafe void ReplaceScrollInfoPanel(msclr.oh* a, WinHost.CSharp.ScrollInfoPanel _new_ptr)
 	{
-		if ((object)gsm((NativeLatch*)a) != (object)_new_ptr)
+		if ((object)GetScrollInfoPanel((NativeLatch*)a) != (object)_new_ptr)
 		{
 			// The old panel is disposed only when it implements IDisposable, and always before the
 			// handle points at the new panel.
-			if (gsm((NativeLatch*)a) != null && (object)gsm((NativeLatch*)a) is System.IDisposable disposable)
+			if (GetScrollInfoPanel((NativeLatch*)a) != null && (object)GetScrollInfoPanel((NativeLatch*)a) is System.IDisposable disposable)
 			{
 				disposable.Dispose();
 			}
@@ -63,18 +65,18 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceClickThruScrollViewer(msclr.oi* a, WinHost.ClickThruScrollViewer _new_ptr)
 	{
-		if ((object)gso((NativeTimer*)a) != (object)_new_ptr)
+		if ((object)GetScrollViewer((NativeTimer*)a) != (object)_new_ptr)
 		{
-			gso((NativeTimer*)a);
+			GetScrollViewer((NativeTimer*)a);
 			SetClickThruScrollViewer((NativeTimer*)a, _new_ptr);
 		}
 	}
 
 	internal static unsafe void ReplaceCanvas(msclr.oj* a, System.Windows.Controls.Canvas _new_ptr)
 	{
-		if ((object)geb((NativeValley*)a) != (object)_new_ptr)
+		if ((object)GetCanvas((NativeValley*)a) != (object)_new_ptr)
 		{
-			if (geb((NativeValley*)a) != null && (object)geb((NativeValley*)a) is System.IDisposable disposable)
+			if (GetCanvas((NativeValley*)a) != null && (object)GetCanvas((NativeValley*)a) is System.IDisposable disposable)
 			{
 				disposable.Dispose();
 			}

@@ -21,6 +21,7 @@ using System.Windows.Controls;
 using WinHost;
 using WinHost.Util;
 using WinHost.CSharp;
+using TraceFilter = WinHost.Util.TraceFilter;
 
 internal partial class Module1
 {
@@ -199,7 +200,7 @@ internal partial class Module1
         JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
         // Returns 0 when there is no view or edit box, which tells `ProcessCharacterInput` to fall
         // through to native handling.
-        return null == edit ? 0 : edit.processKey(0);
+        return null == edit ? 0 : edit.processKey(charcode);
     }
 
     internal static unsafe int ClickEditBox(WPFDisplayWindowText* __this, ClickPoint* pt)
@@ -622,12 +623,6 @@ internal partial class Module1
 
     internal static unsafe void WindowMenuSnapshotStub(WindowMenuSnapshot* __this)
     {
-    }
-
-    internal static unsafe void ExecuteMenuItem(l.WPFWindowMenuSnapshot* __this, GMenuItem* item)
-    {
-        // Runs the item through the window manager with an empty string as its second argument.
-        WinHost.WindowMgr.Instance.executeGMenuItem(item, "");
     }
 
     internal static unsafe void SetFactoryDefaultAccelerators(HostServices* __this, GMenuCommandList* A_0, GMenuCommandList* A_1)

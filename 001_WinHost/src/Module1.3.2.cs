@@ -354,33 +354,6 @@ internal partial class Module1
         HandlePoint(point);
     }
 
-    /// <summary>
-    /// The reason argument is not used. The tooltip is hidden only if it is both open and visible.
-    /// </summary>
-    internal static unsafe void HideToolTip(ToolTipTimer* timer, JString* reason)
-    {
-        ToolTip tip = GetToolTip(timer);
-        if (tip != null && tip.IsOpen && tip.IsVisible)
-        {
-            // Visibility is set to Hidden before IsOpen is cleared.
-            tip.Visibility = Visibility.Hidden;
-            tip.IsOpen = false;
-        }
-    }
-
-    internal static unsafe WinHost.AnalysisView FindViewAtPoint(ToolTipTimer* timer, tagPOINT* point)
-    {
-        // When no window lies under the point, the result is null, with no lookup.
-        WindowHandle* window = WindowFromPoint(*point);
-        if (window == null)
-        {
-            return null;
-        }
-        WinHost.WindowMgr manager = WinHost.WindowMgr.Instance;
-        // Windows that do not map to an AnalysisView also give null.
-        return manager.viewFromHwnd((IntPtr)window) as WinHost.AnalysisView;
-    }
-
     internal static unsafe void ReplaceTimer(NativeLayouts.NativeBlock8_48* holder, ToolTipTimer* timer)
     {
         // The new timer is stored before the old one is destroyed, so the holder never points at a
@@ -933,12 +906,6 @@ internal partial class Module1
     internal static void SetTertiaryFindOptions()
     {
         TertiaryFindOptions2 = TertiaryFindOptions | DtFindOptions.Recursive;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsPdfCanvasReady(PdfGCanvas* canvas)
-    {
-        return true;
     }
 
     internal static unsafe void DestroyAcwContainer(NativeLayouts.NativeBlock40_20* block)

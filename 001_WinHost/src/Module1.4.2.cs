@@ -290,15 +290,13 @@ internal unsafe partial class Module1
       return (GPath*) p;
     }
 
-    internal static double hostProgressWindowGetWindowDelay() => 2.0;
-
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsCoreLanguageBlock(WinHost.ElroriaLanguageBlock* a) => *(int*) a == 1 || *(int*) a == 2 || *(int*) a == 5;
 
     /// <summary>
     /// The dot-free flag is always added on top of the base options.
     /// </summary>
-    internal static void ApplyDefaultFindOptions() => Module1.ell = Module1.eln | DtFindOptions.dtFindNoDot;
+    internal static void ApplyNoDotFindOptions() => Module1.ell = Module1.eln | DtFindOptions.dtFindNoDot;
 
     internal static unsafe TopAbortException* SetTopAbortCode(
       TopAbortException* a,
@@ -325,13 +323,6 @@ internal unsafe partial class Module1
     internal static unsafe int UnscaleYFromDpi(WinHost.HostServices* a, int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * (double) y, MidpointRounding.AwayFromZero) : y;
 
     /// <summary>
-    /// The cast truncates, so a fractional DPI such as 119.5 reports 119.
-    /// </summary>
-    internal static unsafe int GetDpiX(WinHost.HostServices* a) => (int) WinHost.WindowMgr.DPI_X;
-
-    internal static unsafe int GetDpiY(WinHost.HostServices* a) => (int) WinHost.WindowMgr.DPI_Y;
-
-    /// <summary>
     /// Both axes must be exactly 96, because a scaled axis on either side makes the display
     /// nonstandard.
     /// </summary>
@@ -356,56 +347,6 @@ internal unsafe partial class Module1
     internal static int UnscaleXForDpi(int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Unscale * (double) x, MidpointRounding.AwayFromZero) : x;
 
     internal static int UnscaleYForDpi(int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * (double) y, MidpointRounding.AwayFromZero) : y;
-
-    internal static Brush ELRORIAColorToWPFBrush(ELRORIAColor jc) => (Brush) new SolidColorBrush(Module1.ELRORIAColorToWPFColor(jc));
-
-    internal static unsafe IWaitCursor* CreateWaitCursor(WinHost.HostServices* a)
-    {
-      // The 16 bytes are raw memory and jbh constructs the object in place. The flag makes sure
-      // the memory is freed only if construction throws.
-      WinHost.WPFWaitCursor* ptr1 = (WinHost.WPFWaitCursor*) Module1.@new(16UL);
-      bool constructed = false;
-      try
-      {
-        WinHost.WPFWaitCursor* ptr2 = ptr1 != null ? Module1.jbh(ptr1) : (WinHost.WPFWaitCursor*) 0L;
-        constructed = true;
-        return (IWaitCursor*) ptr2;
-      }
-      finally
-      {
-        if (!constructed)
-          Module1.delete((void*) ptr1, 16UL);
-      }
-    }
-
-    internal static unsafe void ReleaseWaitCursor(IWaitCursor* a)
-    {
-    }
-
-    internal static unsafe void ReleaseSuppressWaitCursor(ISuppressWaitCursor* a)
-    {
-    }
-
-    internal static unsafe ISuppressWaitCursor* CreateSuppressWaitCursor(WinHost.HostServices* a)
-    {
-      // Same rule as CreateWaitCursor: the memory is freed only when jbp does not complete.
-      WPFSuppressWaitCursor* ptr1 = (WPFSuppressWaitCursor*) Module1.@new(16UL);
-      bool constructed = false;
-      try
-      {
-        WPFSuppressWaitCursor* ptr2 = ptr1 != null ? Module1.jbp(ptr1) : (WPFSuppressWaitCursor*) 0L;
-        constructed = true;
-        return (ISuppressWaitCursor*) ptr2;
-      }
-      finally
-      {
-        if (!constructed)
-          Module1.delete((void*) ptr1, 16UL);
-      }
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool isHourglassShowing() => Module1.ele;
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ProcessPendingMessages(WinHost.HostServices* a)
@@ -442,12 +383,6 @@ internal unsafe partial class Module1
     /// </summary>
     internal static unsafe void PopStopProcessMessageFlag(WinHost.PushStopProcessMessage* a) => WinHost.WpfApp.Instance.StopProcessMessage = *(byte*) a > (byte) 0;
 
-    internal static unsafe WindowHandle* GetActiveViewHandle(WinHost.HostServices* a)
-    {
-      WinHost.View activeView = WinHost.View.getActiveView();
-      return (object) activeView != null ? activeView.getHWND() : (WindowHandle*) null;
-    }
-
     internal static unsafe HBITMAP__* GetStickyHBitmapForCookie(WinHost.HostServices* a, long cookie)
     {
       // The cookie is treated as a window handle. Zero, or a handle with no matching analysis
@@ -460,124 +395,8 @@ internal unsafe partial class Module1
       return (HBITMAP__*) null;
     }
 
-    internal static unsafe int GetPrimaryScreenWidth(WinHost.HostServices* a) => (int) SystemParameters.PrimaryScreenWidth;
-
-    internal static unsafe int GetPrimaryScreenHeight(WinHost.HostServices* a) => (int) SystemParameters.PrimaryScreenHeight;
-
     internal static unsafe void ComputeDisplayBestSize(WinHost.HostServices* a, DisplayPartition* tp, NativeIndexBlock* bestSize)
     {
-    }
-
-    /// <summary>
-    /// Checks the instance first so that nothing is called on a null manager.
-    /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool HasMainWindow(WinHost.HostServices* a) => WinHost.WindowMgr.Instance != null && (object) WinHost.WindowMgr.Instance.getMainWindow() != null;
-
-    /// <summary>
-    /// The search is depth-first in child order and returns the first match. A subtree is entered
-    /// only when the child itself does not match, and a subtree with no match leaves the result
-    /// null so the loop keeps going.
-    /// </summary>
-    internal static T FindChildControl<T>(DependencyObject outerDepObj) where T : DependencyObject
-    {
-      T control = default (T);
-      for (int index = 0; index < VisualTreeHelper.GetChildrenCount(outerDepObj); ++index)
-      {
-        DependencyObject child = VisualTreeHelper.GetChild(outerDepObj, index);
-        if (typeof (T).IsInstanceOfType((object) child))
-          control = (T) (object) child;
-        else if (VisualTreeHelper.GetChildrenCount(child) > 0)
-          control = Module1.FindChildControl<T>(child);
-        if ((object) control != null)
-          break;
-      }
-      return control;
-    }
-
-    /// <summary>
-    /// The search starts at the parent, so the element itself is never returned. A null input, or
-    /// reaching the root without a match, gives null.
-    /// </summary>
-    internal static T FindParentControl<T>(DependencyObject innerDepObj) where T : DependencyObject
-    {
-      T parentControl = default (T);
-      if (innerDepObj != null)
-      {
-        do
-        {
-          innerDepObj = VisualTreeHelper.GetParent(innerDepObj);
-        }
-        while (!typeof (T).IsInstanceOfType((object) innerDepObj) && innerDepObj != null);
-        parentControl = (T) (object) innerDepObj;
-      }
-      return parentControl;
-    }
-
-    internal static void ApplyELRORIAFontResourcesToElement(
-      ELRORIAFont font,
-      System.Windows.Controls.TextBlock textblock)
-    {
-      // Resource references keep tracking theme changes instead of copying the current values. Any
-      // other font value leaves the TextBlock unchanged.
-      switch (font)
-      {
-        case ELRORIAFont.JFONT_TEXT:
-          textblock.SetResourceReference(TextBlock.FontSizeProperty, (object) "JTextFont_FontSize");
-          textblock.SetResourceReference(TextBlock.FontFamilyProperty, (object) "JTextFont_FontFamily");
-          textblock.SetResourceReference(TextBlock.FontStyleProperty, (object) "JTextFont_FontStyle");
-          textblock.SetResourceReference(TextBlock.FontWeightProperty, (object) "JTextFont_FontWeight");
-          break;
-        case ELRORIAFont.JFONT_HEADING:
-          textblock.SetResourceReference(TextBlock.FontSizeProperty, (object) "JHeadingFont_FontSize");
-          textblock.SetResourceReference(TextBlock.FontFamilyProperty, (object) "JHeadingFont_FontFamily");
-          textblock.SetResourceReference(TextBlock.FontStyleProperty, (object) "JHeadingFont_FontStyle");
-          textblock.SetResourceReference(TextBlock.FontWeightProperty, (object) "JHeadingFont_FontWeight");
-          break;
-        case ELRORIAFont.JFONT_TITLE:
-          textblock.SetResourceReference(TextBlock.FontSizeProperty, (object) "JTitleFont_FontSize");
-          textblock.SetResourceReference(TextBlock.FontFamilyProperty, (object) "JTitleFont_FontFamily");
-          textblock.SetResourceReference(TextBlock.FontStyleProperty, (object) "JTitleFont_FontStyle");
-          textblock.SetResourceReference(TextBlock.FontWeightProperty, (object) "JTitleFont_FontWeight");
-          break;
-        case ELRORIAFont.JFONT_CONTROL:
-          textblock.SetResourceReference(TextBlock.FontSizeProperty, (object) "JControlFont_FontSize");
-          textblock.SetResourceReference(TextBlock.FontFamilyProperty, (object) "JControlFont_FontFamily");
-          textblock.SetResourceReference(TextBlock.FontStyleProperty, (object) "JControlFont_FontStyle");
-          textblock.SetResourceReference(TextBlock.FontWeightProperty, (object) "JControlFont_FontWeight");
-          break;
-        case ELRORIAFont.JFONT_CONTROL_SMALL:
-          textblock.SetResourceReference(TextBlock.FontSizeProperty, (object) "JControlSmallFont_FontSize");
-          textblock.SetResourceReference(TextBlock.FontFamilyProperty, (object) "JControlSmallFont_FontFamily");
-          textblock.SetResourceReference(TextBlock.FontStyleProperty, (object) "JControlSmallFont_FontStyle");
-          textblock.SetResourceReference(TextBlock.FontWeightProperty, (object) "JControlSmallFont_FontWeight");
-          break;
-      }
-    }
-
-    internal static double RoundLayoutSize(double value, double dpiScale)
-    {
-      double num1;
-      // With a scale of 1 the value is simply rounded. Otherwise it snaps to whole device pixels:
-      // 10.3 at scale 1.25 gives 12.875, which rounds to 13, and 13 / 1.25 = 10.4.
-      if (!WinHost.CSharp.DoubleUtil.AreClose(dpiScale, 1.0))
-      {
-        double num2 = Math.Round(value * dpiScale) / dpiScale;
-        double d = num2;
-        // Overflow or a NaN from the division falls back to the unrounded value.
-        if (double.IsNaN(d) || double.IsInfinity(d) || WinHost.CSharp.DoubleUtil.AreClose(num2, double.MaxValue))
-          num2 = value;
-        num1 = num2;
-      }
-      else
-        num1 = Math.Round(value);
-      return num1;
-    }
-
-    internal static unsafe void RegisterExitHandler()
-    {
-      // jcr is registered to run when the module exits.
-      Module1._atexit_m((delegate *<void>) &Module1.jcr);
     }
 
     /// <summary>
@@ -809,10 +628,6 @@ internal unsafe partial class Module1
     }
 
     internal static unsafe void NotifyDataTableChainChanged(WinHost.HostServices* a, int opcode, DataTable* dt) => WinHost.StatusMgr.Instance.notifyDataTableChainChanged(opcode, dt);
-
-    internal static unsafe void NotifyLogStatusNote(WinHost.HostServices* a, Workspace* ws, Note* note) => WinHost.StatusMgr.Instance.notifyLogStatusNote(ws, note);
-
-    internal static unsafe void ClearLogStatusNote(WinHost.HostServices* a, Workspace* ws) => WinHost.StatusMgr.Instance.clearLogStatusNote(ws);
 
     internal static unsafe void AnimateLogStatusIndicator(WinHost.HostServices* a)
     {

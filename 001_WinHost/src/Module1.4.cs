@@ -19,7 +19,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-using elroria;
 
 
 internal static unsafe partial class Module1

@@ -248,35 +248,6 @@ internal partial class Module1
       eyd = eyd - 1;
     }
 
-    internal unsafe static void InvalidateAllViews(WinHost.HostServices* self)
-    {
-      if (WinHost.WindowMgr.Instance != null)
-      {
-        WinHost.WindowMgr.Instance.invalidateAllViews();
-      }
-    }
-
-    internal unsafe static void ShowAllViews(WinHost.HostServices* self, [MarshalAs(UnmanagedType.U1)] bool bShow)
-    {
-      if (WinHost.WindowMgr.Instance != null)
-      {
-        WinHost.WindowMgr.Instance.showAllViews(bShow);
-      }
-    }
-
-    internal unsafe static void ShowAllViewsExceptLog(WinHost.HostServices* self, [MarshalAs(UnmanagedType.U1)] bool bShow)
-    {
-      if (WinHost.WindowMgr.Instance != null)
-      {
-        WinHost.WindowMgr.Instance.showAllViewsExceptLog(bShow);
-      }
-    }
-
-    internal unsafe static DisplayWindow* GetLogDisplayWindow(WinHost.HostServices* self)
-    {
-      return WinHost.WindowMgr.Instance.getLogDisplayWindow();
-    }
-
     internal unsafe static DisplayWindow* GetActiveAnalysisDisplayWindow(WinHost.HostServices* self)
     {
       WinHost.AnalysisView analysisView = WinHost.WindowMgr.Instance.getActiveWindow() as WinHost.AnalysisView;
@@ -372,47 +343,6 @@ internal partial class Module1
       }
 
       return 0;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool CompareActivatedTimes(JWindow* left, JWindow* right)
-    {
-      // Used as an ordering, this puts the window with the larger lia value first.
-      return lia(left) > lia(right);
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool HasMultipleDirtyDocuments(List<WinHost.View> viewListCopy)
-    {
-      int num = 0;
-      foreach (WinHost.View current in viewListCopy)
-      {
-        // Views with no document or display window are skipped. Each counted document must be
-        // dirty with segments added or deleted.
-        if (current != null && current.getDocument() != null)
-        {
-          WPFDisplayWindowImpl* displayWindow = current.getDocument().getDisplayWindow();
-          if (displayWindow != null)
-          {
-            JDocument* jDocument = kil((JWindow*) displayWindow);
-            if (jDocument != null)
-            {
-              if (kik(jDocument, DirtyMode.DM_SEGMENTS_ADDED_OR_DELETED))
-              {
-                num++;
-              }
-
-              // Stops at the second dirty document, so the rest of the list is not walked.
-              if (num > 1)
-              {
-                return true;
-              }
-            }
-          }
-        }
-      }
-
-      return false;
     }
 
     internal unsafe static void ReleaseBorderBox(BorderBoxPtr* self)
@@ -742,21 +672,14 @@ internal partial class Module1
       return WinHost.WpfApp.Instance.isAutoQuit();
     }
 
-    internal unsafe static int ShowPreferencesDialog(WinHost.HostServices* self, Scriptable* s)
-    {
-      WinHost.WpfApp.Instance.preferencesDlg(bWithWorkspace: false);
-      // Always reports 1, and the dialog opens without the workspace part.
-      return 1;
-    }
-
     internal unsafe static void EnqueueExitRequest(WinHost.HostServices* self, [MarshalAs(UnmanagedType.U1)] bool bNoSave)
     {
       // The exit automation flag is set before the request is queued. The exit itself runs later
       // from the idle queue, not during this call.
-      WinHost.WpfApp.Instance.setAutomationFlag(OleFlags.OLE_DO_EXIT);
+      WinHost.WpfApp.Instance.setAutomationFlag(OleFlags.OA_QUIT);
       // When bNoSave is true the exit skips save prompts, and when false the user is prompted.
-      WinHost.SavePromptingMode savePromptingMode = !bNoSave ? WinHost.SavePromptingMode.Prompt : WinHost.SavePromptingMode.NoSave;
-      WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ExitELRORIARequest(savePromptingMode, bOmitELRORIARunningPrompt: false));
+      WinHost.SavePromptingMode savePromptingMode = !bNoSave ? WinHost.SavePromptingMode.SaveWithPrompt : WinHost.SavePromptingMode.NoSave;
+      WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ExitELRORIARequest(savePromptingMode, false));
     }
 
     internal unsafe static void EnqueueNoSaveExit(WinHost.HostServices* self)
@@ -764,7 +687,7 @@ internal partial class Module1
       // Does nothing when no window manager exists, although the request goes to WpfApp.
       if (WinHost.WindowMgr.Instance != null)
       {
-        WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ExitELRORIARequest(WinHost.SavePromptingMode.NoSave, bOmitELRORIARunningPrompt: false));
+        WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ExitELRORIARequest(WinHost.SavePromptingMode.NoSave, false));
       }
     }
 
@@ -783,17 +706,11 @@ internal partial class Module1
     internal unsafe static void SetNoExceptionMessages(WinHost.HostServices* self, [MarshalAs(UnmanagedType.U1)] bool flag)
     {
       // The flag is read back through winNoExceptionMessages.
-      exp = flag;
+      hvd = flag;
     }
 
     internal static void NoOpInitializer()
     {
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool winNoExceptionMessages()
-    {
-      return exp;
     }
 
     internal unsafe static void DestroyKaBuffer(NativeBlock24_67* self)

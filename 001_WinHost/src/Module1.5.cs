@@ -70,7 +70,7 @@ internal partial class Module1
         // therefore receives (-1, -1) together with a true flag, and must rely on the original
         // source element to place the menu.
         System.Windows.Point point = new System.Windows.Point(args.CursorLeft, args.CursorTop);
-        odc(display, service != 0, args.OriginalSource, point);
+        OpenTreeContextMenu(display, service != 0, args.OriginalSource, point);
     }
 
     /// <summary>
@@ -724,18 +724,6 @@ internal partial class Module1
     {
         // Forwards to ooh with the pointer viewed as NativeStd.afs*.
         ooh((NativeStd.afs*)(that));
-    }
-
-    internal static unsafe void DrawTextNormal(PdfGCanvas* t, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment)
-    {
-        // Draws with text mode 0. DrawTextAlternate makes the same call with mode 1, and the two
-        // differ in nothing else.
-        omy(t, text, x, y, hAlignment, vAlignment, (GARRETRA.Pdf.Generator.PdfDocument.TextMode)(0));
-    }
-
-    internal static unsafe void DrawTextAlternate(PdfGCanvas* t, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment)
-    {
-        omy(t, text, x, y, hAlignment, vAlignment, (GARRETRA.Pdf.Generator.PdfDocument.TextMode)(1));
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using CrtImplementationDetails;
+using g;
 using NativeLayouts;
 using WinHost;
 
@@ -132,7 +132,7 @@ internal partial class Module1
             return null;
         }
 
-        global::WinHost.AnalysisView val = gao(displayWindow);
+        global::WinHost.AnalysisView val = WPFDisplayWindowImpl_getAnalysisView(displayWindow);
         if (val == null)
         {
             return null;
@@ -258,10 +258,6 @@ internal partial class Module1
             GdipDeleteGraphics(*(long*)_Ptr);
             GdipFree((void*)_Ptr);
         }
-    }
-
-    internal static unsafe void NoOpPrintCallback(PrintDlgCallback* callback)
-    {
     }
 
     [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]

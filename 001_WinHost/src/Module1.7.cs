@@ -85,11 +85,6 @@ internal static int/*bool*/ PollCancelButtonState(HostServices* host)
     return result;
 }
 
-internal static void CustomizeMenusAndToolBars(HostServices* host, bool/*MarshalAs(UnmanagedType.U1)*/ bDoImport, FileSpec* fsImport)
-{
-    WindowMgr.Instance.customizeMenusAndToolBars(bDoImport, fsImport);
-}
-
 /// <summary>
 /// Always returns 0. When qdc(msg) is 0, the subscriber is handed to qgo and the message never
 /// reaches the window manager; otherwise the message is forwarded as a preference change.
@@ -406,21 +401,6 @@ internal static bool/*MarshalAs(UnmanagedType.U1)*/ IsLastLiveInstance(HostServi
     return WpfApp.Instance.liveInstanceCount() == 1;
 }
 
-internal static void SetAutomationFlag(HostServices* host, OleFlags flag)
-{
-    WpfApp.Instance.setAutomationFlag(flag);
-}
-
-internal static bool/*MarshalAs(UnmanagedType.U1)*/ IsAutomated(HostServices* host)
-{
-    return WpfApp.Instance.isAutomated();
-}
-
-internal static bool/*MarshalAs(UnmanagedType.U1)*/ IsAutoQuit(HostServices* host)
-{
-    return WpfApp.Instance.isAutoQuit();
-}
-
 /// <summary>
 /// Always opens the dialog with false and returns 1; the Scriptable argument is not used.
 /// </summary>
@@ -431,13 +411,13 @@ internal static int ShowPreferencesDialog(HostServices* host, Scriptable* s)
 }
 
 /// <summary>
-/// Sets QuitRequested first, then queues an exit for idle time instead of exiting now. bNoSave
+/// Sets OA_QUIT first, then queues an exit for idle time instead of exiting now. bNoSave
 /// picks NoSave, otherwise Prompt.
 /// </summary>
 internal static void RequestExitWithSavePrompt(HostServices* host, bool/*MarshalAs(UnmanagedType.U1)*/ bNoSave)
 {
-    WpfApp.Instance.setAutomationFlag(OleFlags.QuitRequested);
-    SavePromptingMode promptingMode = bNoSave ? SavePromptingMode.NoSave : SavePromptingMode.Prompt;
+    WpfApp.Instance.setAutomationFlag(OleFlags.OA_QUIT);
+    SavePromptingMode promptingMode = bNoSave ? SavePromptingMode.NoSave : SavePromptingMode.SaveWithPrompt;
     WpfApp app = WpfApp.Instance;
     ExitELRORIARequest request = new ExitELRORIARequest(promptingMode, false);
     app.enqueueIdleRequest(request);
@@ -455,11 +435,6 @@ internal static void RequestExitWithoutSave(HostServices* host)
         ExitELRORIARequest request = new ExitELRORIARequest(SavePromptingMode.NoSave, false);
         app.enqueueIdleRequest(request);
     }
-}
-
-internal static void SuspendIdleProcessing(HostServices* host, bool/*MarshalAs(UnmanagedType.U1)*/ inSuspend)
-{
-    WpfApp.Instance.suspendIdleProcessing(inSuspend);
 }
 
 /// <summary>
@@ -1062,7 +1037,7 @@ internal static Document GetDocumentFromDisplayWindow(WPFDisplayWindowImpl* pDW)
 {
     if (pDW == null)
         return null;
-    AnalysisView analysisView = lcd(pDW);
+    AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(pDW);
     if (analysisView == null)
         return null;
     return analysisView.getDocument();

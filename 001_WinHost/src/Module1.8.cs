@@ -8,10 +8,6 @@ using NativeLayouts;
 
 internal unsafe partial class Module1
 {
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern void delete(void* p0, ulong p1);
-
     [DllImport("C:/work/sw/elroria/cplusplus/ELRORIA.dll", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
@@ -24,10 +20,6 @@ internal unsafe partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void jGetBinaryWindows_init(WindowClassIterator* _this);
-
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-    [SuppressUnmanagedCodeSecurity]
-    internal static extern void delete(void* p0);
 
     /// <summary>
     /// fzl receives the report pointer as its implementation type, together with the dialog flag.
@@ -464,35 +456,9 @@ internal unsafe partial class Module1
         WinHost.WindowMgr.Instance.executeGMenuItem(item, "");
     }
 
-    internal static void SetFactoryDefaultAccelerators(WinHost.HostServices* services,
-        GMenuCommandList* commandList, GMenuCommandList* acceleratorList)
-    {
-        WinHost.WpfApp.Instance.setFactoryDefaultAccelerators(commandList, acceleratorList);
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool RevertToFactoryDefaultMenus(WinHost.HostServices* services)
-    {
-        // Passes false to the window manager and returns its result unchanged.
-        return WinHost.WindowMgr.Instance.revertToFactoryDefaultMenus(false);
-    }
-
-    internal static void ReloadMenusAndToolbars(WinHost.HostServices* services)
-    {
-        WinHost.WindowMgr.Instance.onReloadMenusAndToolbars();
-    }
-
     internal static void PortableMenuDestroyed(WinHost.HostServices* services)
     {
         WinHost.WindowMgr.Instance.onPortableMenuDestroyed();
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool ExpandPortableToolbarDefs(WinHost.HostServices* services, GMenuCommandList* pToolbarList)
-    {
-        // Always reports success; failures inside the expansion are not reflected in the result.
-        WinHost.ToolBars.expandPortableToolbarDefs(pToolbarList);
-        return true;
     }
 
     internal static void ReleaseComboBoxMenuStream(ComboBoxMenuStream* stream)
@@ -619,87 +585,6 @@ internal unsafe partial class Module1
     internal static void InitFindOptionsB()
     {
         bya = byc | DtFindOptions.WrapAround;
-    }
-
-    /// <summary>
-    /// Each menu kind takes ids from its own base offset plus a per-kind counter. For example, the
-    /// first Menu gets 30822 and the next 30823. An unknown kind returns -1 and leaves every
-    /// counter unchanged.
-    /// </summary>
-    internal static int NextCustomMenuId(HostMenuKind kind)
-    {
-        int id = -1;
-        switch (kind)
-        {
-            case HostMenuKind.Menu:
-                id = bxs + 30822;
-                bxs++;
-                break;
-            case HostMenuKind.Toolbar:
-                id = bxr + 30321;
-                bxr++;
-                break;
-            case HostMenuKind.ContextMenu:
-                id = bxq + 31323;
-                bxq++;
-                break;
-            case HostMenuKind.Popup:
-                id = bxp + 31824;
-                bxp++;
-                break;
-        }
-        return id;
-    }
-
-    /// <summary>
-    /// Undoes one NextCustomMenuId for the kind. This only frees up the most recent id;
-    /// decrementing after a non-last menu is removed lets the next id repeat one still in use.
-    /// </summary>
-    internal static void wpfDecrementNumberCustomMenusOfType(HostMenuKind mKind)
-    {
-        switch (mKind)
-        {
-            case HostMenuKind.Menu:
-                bxs--;
-                break;
-            case HostMenuKind.Toolbar:
-                bxr--;
-                break;
-            case HostMenuKind.ContextMenu:
-                bxq--;
-                break;
-            case HostMenuKind.Popup:
-                bxp--;
-                break;
-        }
-    }
-
-    internal static void BeginDisableElroria(WinHost.HostServices* services)
-    {
-        WinHost.WindowMgr.Instance.beginDisableELRORIA();
-    }
-
-    internal static void EndDisableElroria(WinHost.HostServices* services)
-    {
-        WinHost.WindowMgr.Instance.endDisableELRORIA();
-    }
-
-    internal static void SetEditState(WinHost.HostServices* services, WContext* pWC, EditCode code,
-        [MarshalAs(UnmanagedType.U1)] bool enable)
-    {
-        // A null context, or a context with no analysis view, quietly does nothing.
-        if (pWC == null)
-            return;
-        WinHost.AnalysisView view = gtr((WPFWContext*)pWC);
-        if ((object)view == null)
-            return;
-        WinHost.EditStates states = view.getEditStates();
-        // Only codes 1 through 92 are applied. Subtracting 1 and comparing as unsigned also
-        // rejects 0 and negative codes in one test, since they wrap to large values.
-        if (states != null && (uint)((int)code - 1) <= 91u)
-        {
-            states.@set((int)code, enable);
-        }
     }
 
     internal static void DeleteWindowClassIterator(NativeBlock8_58* block)

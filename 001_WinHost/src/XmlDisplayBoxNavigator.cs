@@ -55,19 +55,20 @@ internal sealed unsafe partial class XmlDisplayBoxNavigator : System.Xml.XPath.X
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 	public override sealed bool MoveToAttribute(String name, String ns)
 	{
-		// The node type switches to Attribute even when the name is not found, and the index is
-		// then -1.
+		// A name that is not found leaves the position unchanged.
 		int offset = getAttributeIndex(name);
+		if (offset == -1)
+			return false;
 		mCurrentAttribute = offset;
 		mNodeType = System.Xml.XPath.XPathNodeType.Attribute;
-		return (offset != -1);
+		return true;
 	}
 
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 	public override sealed bool MoveToFirstAttribute()
 	{
-		// A negative depth means the navigator is on the root, which has no attributes.
-		if (mDepth < 0)
+		// Only an element has attributes; a negative depth means the navigator is on the root.
+		if (mDepth < 0 || mNodeType != System.Xml.XPath.XPathNodeType.Element)
 			return false;
 		else if (AttributeCount == 0)
 			return false;

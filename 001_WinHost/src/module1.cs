@@ -837,7 +837,8 @@ internal partial class Module1
         // Picks a folder in the temp directory with a random suffix from 0 to 999. The first
         // attempt has no underscore ("ElroriaSave{n}"), while retries add one ("ElroriaSave_{n}").
         string tempPath = Path.GetTempPath();
-        int num = new Random().Next(1000);
+        Random random = new Random();
+        int num = random.Next(1000);
         string text = $"ElroriaSave{num}";
         string text2 = Path.Combine(tempPath, text);
         int num2 = 0;
@@ -850,7 +851,7 @@ internal partial class Module1
                 Directory.Delete(text2);
                 break;
             }
-            num = new Random().Next(1000);
+            num = random.Next(1000);
             text = $"ElroriaSave_{num:d}";
             text2 = Path.Combine(tempPath, text);
             // The search gives up after 2000 tries. Directory.CreateDirectory does nothing for a
@@ -989,7 +990,7 @@ internal partial class Module1
         {
             // Closes every window in NoSave mode. The meaning of the second argument is not
             // visible here.
-            WinHost.WindowMgr.Instance.closeAllWindows(WinHost.SavePromptingMode.NoSave, false);
+            WinHost.WindowMgr.Instance.closeAllWindows(new List<WinHost.View>(WinHost.WindowMgr.Instance.ViewListCreationOrder), WinHost.SavePromptingMode.NoSave, false);
         }
     }
 
@@ -1246,7 +1247,7 @@ internal partial class Module1
         // Only a true value is passed on; false is ignored, as is a view that lcd cannot find.
         if (bClosePending)
         {
-            global::WinHost.AnalysisView analysisView = lcd(a);
+            global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
             if (analysisView != null)
             {
                 WinHost.WindowMgr.Instance.onViewClosePending(analysisView);
@@ -1263,7 +1264,7 @@ internal partial class Module1
     {
         // Uses the view's own isVisible method, while IsViewVisibleProperty below reads WPF's
         // IsVisible property. Both return false when there is no view.
-        global::WinHost.AnalysisView analysisView = lcd(a);
+        global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
         if (analysisView == null)
         {
             return false;
@@ -1274,7 +1275,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsViewVisibleProperty(WPFDisplayWindowImpl* a)
     {
-        global::WinHost.AnalysisView analysisView = lcd(a);
+        global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
         if (analysisView == null)
         {
             return false;
@@ -1288,7 +1289,7 @@ internal partial class Module1
         // and 3 becomes 5, and both fail the check.
         if ((uint)(nCode + 2) <= 4u)
         {
-            global::WinHost.AnalysisView analysisView = lcd(a);
+            global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
             if (analysisView != null)
             {
                 // -2 toggles maximize and -1 toggles minimize. Codes 0 to 2 set a state directly

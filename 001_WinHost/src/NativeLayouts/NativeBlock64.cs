@@ -16,8 +16,7 @@ namespace NativeLayouts
     	[SpecialName]
 		public static unsafe void Destroy(NativeBlock64* target)
 		{
-			// The block is reinterpreted as a NativeBuffer for the native destroy call.
-			Module1.fme((NativeBuffer*)target);
+			Module1.fme(target);
 		}
 	}
 }

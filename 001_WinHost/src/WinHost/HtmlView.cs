@@ -34,6 +34,16 @@ namespace WinHost
 			}
 			return false;
 		}
+		/// <summary>
+		/// Builds the browser into the zoom-mode grid and follows its page title and navigation.
+		/// </summary>
+		public HtmlView() : base(false)
+		{
+			buildContents();
+			m_webBrowserWrapper.TitleChanged += OnTitleChanged;
+			m_webBrowser.Navigated += OnNavigated;
+		}
+
 		protected void OnTitleChanged(object sender, WinHost.CSharp.TitleChangedEventArgs e)
 		{
 			if (e != null)

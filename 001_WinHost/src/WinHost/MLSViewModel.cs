@@ -44,7 +44,7 @@ namespace WinHost
     /// Edits per-language text for the native GMenuItem passed in. Selection drives what the text
     /// box shows and whether it is editable.
     /// </summary>
-    internal unsafe class MLSViewModel : ViewModelBase
+    internal unsafe partial class MLSViewModel : ViewModelBase
     {
         public static String PROP_SELECTEDVALUELANG =
             "SelectedItemLanguage";

@@ -79,8 +79,8 @@ namespace WinHost
                 (m_CommandLists->getMenuBarCommands() != null) &&
                 (m_CommandLists->getMenuCommands() != null))
             {
-                if (GMenuCommandList.listContainsSubmenusOnly(m_CommandLists->getMenuBarCommands()) ||
-                    GMenuCommandList.listContainsSubmenusOnly(m_CommandLists->getMenuCommands()))
+                if (listContainsSubmenusOnly(m_CommandLists->getMenuBarCommands()) ||
+                    listContainsSubmenusOnly(m_CommandLists->getMenuCommands()))
                 {
                     ableToSave = true;
                 }
@@ -114,8 +114,8 @@ namespace WinHost
                     (m_CommandLists->getMenuBarCommands() != null) &&
                     (m_CommandLists->getMenuCommands() != null))
                 {
-                    if (GMenuCommandList.listContainsSubmenusOnly(m_CommandLists->getMenuBarCommands()) ||
-                        GMenuCommandList.listContainsSubmenusOnly(m_CommandLists->getMenuCommands()))
+                    if (listContainsSubmenusOnly(m_CommandLists->getMenuBarCommands()) ||
+                        listContainsSubmenusOnly(m_CommandLists->getMenuCommands()))
                     {
                         ableToRevert = true;
                     }

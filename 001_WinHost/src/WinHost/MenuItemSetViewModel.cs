@@ -200,16 +200,16 @@ namespace WinHost
         /// Null unless exactly one item is selected, so every single-item editor (action,
         /// shortcuts, local names) depends on ItemCount == 1 first.
         /// </summary>
-        protected GMenuItem MyItem
+        protected unsafe GMenuItem* MyItem
         {
             get
             {
-                GMenuItem retVal = null;
+                GMenuItem* retVal = null;
                 unsafe
                 {
                     if (ItemCount == 1)
                     {
-                        GMenuItem item = FirstViewModel.PortableItem;
+                        GMenuItem* item = FirstViewModel.PortableItem;
                         retVal = item;
                     }
                 }
@@ -384,7 +384,7 @@ namespace WinHost
                     MenuItemViewModel.setItemShortcut(MyItem, null);
                     // onCustomized is only called for customizable items, but IsDirty is set in
                     // every case so the change is still saved.
-                    if (MyItem.IsCustomizable == true)
+                    if (MyItem->IsCustomizable == true)
                     {
                         FirstViewModel.onCustomized();
                     }
@@ -437,7 +437,7 @@ namespace WinHost
                     
                     ELRORIAKeyGestureBase gesture = NewShortcut;
                     MenuItemViewModel.setItemShortcut(MyItem, gesture);
-                    if (MyItem.IsCustomizable == true)
+                    if (MyItem->IsCustomizable == true)
                     {
                         FirstViewModel.onCustomized();
                     }
@@ -726,6 +726,7 @@ namespace WinHost
         
         public string JSLFile
         {
+            get { throw new NotImplementedException("menu editor: reading the script file of the selected item"); }
             set {
                 setAction((string)value, GMenuItemActionType.MIAT_JSLFile);
                 OnPropertyChanged("JSLFile");
@@ -750,6 +751,7 @@ namespace WinHost
         
         public string IconFile
         {
+            get { throw new NotImplementedException("menu editor: reading the icon file of the selected item"); }
             set {
                 setBitmap((string)value, BitmapStrType.BST_File);
                 OnPropertyChanged("IconFile");
@@ -898,7 +900,7 @@ namespace WinHost
                 {
                     // Reads the effective value, which may come from a customization rather than
                     // the item itself.
-                    if ((ItemCount == 1) && IsCommand && MyItem.EffectiveUsesLocalNames)
+                    if ((ItemCount == 1) && IsCommand && MyItem->EffectiveUsesLocalNames)
                     {
                         retVal = 1;
                     }
@@ -916,14 +918,14 @@ namespace WinHost
                     {
                         unsafe
                         {
-                            MyItem.UsesLocalNames = (bool)value;
+                            MyItem->UsesLocalNames = (bool)value;
                         }
                     }
                     else
                     {
                         unsafe
                         {
-                            MyItem.GetCustomization().SetUsesLocalNames((bool)value);
+                            MyItem->GetCustomization().SetUsesLocalNames((bool)value);
                         }
                         m_Source.SelectedItems[0].onCustomized();
                     }
@@ -937,6 +939,7 @@ namespace WinHost
         
         public bool IsIconBuiltin
         {
+            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
 
             set 
             {
@@ -954,6 +957,7 @@ namespace WinHost
 
         public bool IsIconFile
         {
+            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
             set 
             {
                 if (IsIconFile != (bool)value)
@@ -972,6 +976,7 @@ namespace WinHost
         
         public bool IsIconNone
         {
+            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
             set 
             {
                 if (IsIconNone != (bool)value)
@@ -1034,13 +1039,13 @@ namespace WinHost
         /// <summary>
         /// A green border marks a caption that has translations; null brush means no border.
         /// </summary>
-        public Brush CapLocBtnBorderBrush
+        public unsafe Brush CapLocBtnBorderBrush
         {
             get {
                 Brush retVal = null;
                 // The null check is on the translations object, so an empty but existing
                 // translation set still shows as localized.
-                if ((ItemCount == 1) && MyItem.GetCaptionTranslations() != null)
+                if ((ItemCount == 1) && MyItem->GetCaptionTranslations() != null)
                 {
                     retVal = Brushes.MediumSeaGreen;
                 }
@@ -1058,11 +1063,11 @@ namespace WinHost
             }
         }
         
-        public Brush TipLocBtnBorderBrush
+        public unsafe Brush TipLocBtnBorderBrush
         {
             get {
                 Brush retVal = null;
-                if ((ItemCount == 1) && MyItem.GetToolTipTranslations() != null)
+                if ((ItemCount == 1) && MyItem->GetToolTipTranslations() != null)
                 {
                     retVal = Brushes.MediumSeaGreen;
                 }
@@ -1198,7 +1203,7 @@ namespace WinHost
                         retVal = true;
                         foreach (MenuItemViewModel itemVM in m_Source.SelectedItems)
                         {
-                            if ((itemVM.PortableItem.IsCustomizable == true) && (itemVM.WasCustomizedOrig == true))
+                            if ((itemVM.PortableItem->IsCustomizable == true) && (itemVM.WasCustomizedOrig == true))
                             {
                                 continue;
                             }
@@ -1280,9 +1285,9 @@ namespace WinHost
                 {
                     // These fixed command IDs keep their shortcut; it cannot be edited from this
                     // dialog.
-                    if (ItemCount == 1 && (MyItem.CommandID != 30149) && (MyItem.CommandID != 30150) &&                        
-                        (MyItem.CommandID != 30151) && (MyItem.CommandID != 30152) &&
-                        (MyItem.CommandID != 30156) && (MyItem.CommandID != 30160))
+                    if (ItemCount == 1 && (MyItem->CommandID != 30149) && (MyItem->CommandID != 30150) &&                        
+                        (MyItem->CommandID != 30151) && (MyItem->CommandID != 30152) &&
+                        (MyItem->CommandID != 30156) && (MyItem->CommandID != 30160))
                     {
                         retVal = true;
                     }
@@ -1317,7 +1322,7 @@ namespace WinHost
                 {
                     // Adjunct-sourced items count as custom commands; a multi-selection is never a
                     // custom command.
-                    retVal = (ItemCount == 1 && MyItem.Source == EMenuItemSource.MISRC_Adjunct ? 1 : 0);
+                    retVal = (ItemCount == 1 && MyItem->Source == EMenuItemSource.MISRC_Adjunct ? 1 : 0);
                 }
                 GC.KeepAlive(this);
                 return (retVal != 0);

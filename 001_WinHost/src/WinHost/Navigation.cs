@@ -5,14 +5,10 @@
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
-using elroria;
-using jmpcs;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using SpreadsheetGear;
 using Telerik.Windows;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Navigation;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 using Point = System.Windows.Point;

@@ -354,14 +354,31 @@ namespace WinHost
     private SavePromptingMode m_SavePromptingMode;
     private bool m_ServerShutdown;
 
-    /// <summary>
-    /// This type has no parameterless constructor, while Activator.CreateInstance in
-    /// DeserializeRequest needs one.
-    /// </summary>
     public ExitELRORIARequest(SavePromptingMode savePromptingMode, bool bServerShutdown)
     {
       m_SavePromptingMode = savePromptingMode;
       m_ServerShutdown = bServerShutdown;
+    }
+    public ExitELRORIARequest()
+    {
+    }
+    /// <summary>
+    /// Closes every view with the requested save prompting; when none is left open (no close
+    /// was cancelled) the application shuts down.
+    /// </summary>
+    public sealed override void Execute()
+    {
+      var views = new List<View>(WindowMgr.Instance.ViewListCreationOrder);
+      WindowMgr.Instance.closeAllWindows(views, m_SavePromptingMode, true);
+      if (WindowMgr.Instance.ViewListCreationOrder.Count == 0)
+      {
+        WpfApp.Instance.setIsClosing(true);
+        WpfApp.Instance.Shutdown();
+      }
+    }
+    public sealed override string ToString()
+    {
+      return "Exit";
     }
     protected sealed override string Kind() { return "ExitELRORIARequest"; }
     protected sealed override void Searialize(BinaryWriter writer)

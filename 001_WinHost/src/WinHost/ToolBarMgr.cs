@@ -374,7 +374,7 @@ namespace WinHost
             GC.KeepAlive(this);
         }
 
-        protected void onRevertThisClass(object sender, RoutedEventArgs args)
+        protected unsafe void onRevertThisClass(object sender, RoutedEventArgs args)
         {
             revertClassConfiguredToolBars(m_View.getWindowClass());
             unsafe

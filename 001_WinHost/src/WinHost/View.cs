@@ -343,7 +343,7 @@ namespace WinHost
         m_ZoomModeSplitter.DragCompleted -= new System.Windows.Controls.Primitives.DragCompletedEventHandler(onZoomModeSplitterDragCompleted);
       }
 
-      m_ChildViews.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(onVisChildViewCollChangedIntl);
+      m_VisibleChildViewSource.View.CollectionChanged -= new System.Collections.Specialized.NotifyCollectionChangedEventHandler(onVisChildViewCollChangedIntl);
       this.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(onIsVisibleChanged);
       this.Loaded -= new RoutedEventHandler(OnLoaded);
       this.IsVisibleChanged -= new DependencyPropertyChangedEventHandler(onIsVisibleChanged);
@@ -899,6 +899,7 @@ namespace WinHost
       // Title hides Window.Title with new, so only references typed as View see the short title;
       // the native caption still comes from Window.Title.
       get { return ShortTitle; }
+      set { base.Title = value; }
     }
 
     /// <include file="View_Doc.xml" path='DocText/SupportsToolBars/*' />
@@ -1237,6 +1238,20 @@ namespace WinHost
       PopupMenuList* popupMenuList = Module1.getPopupMenuList();
       if (null != popupMenuList)
         Module1.rku(popupMenuList);
+      GC.KeepAlive(this);
+    }
+
+    /// <summary>Class-binding handler: the window manager executes the command.</summary>
+    protected static void executeCommand(object sender, ExecutedRoutedEventArgs args)
+    {
+      WindowMgr.Instance.executeCommand(sender, args);
+    }
+
+    /// <summary>Instance-binding handler: the window manager executes the command.</summary>
+    public virtual void onViewExecuteCommand(object sender, ExecutedRoutedEventArgs args)
+    {
+      WindowMgr.Instance.executeCommand(sender, args);
+      args.Handled = true;
       GC.KeepAlive(this);
     }
 
@@ -2228,11 +2243,21 @@ namespace WinHost
       GC.KeepAlive(this);
     }
 
+    /// <summary>
+    /// How a view overrides the preference-based auto-hide of its main menu.
+    /// </summary>
+    public enum AutoHideOverrideModes
+    {
+      NoOverride,
+      NeverAutoHide,
+      TreatAsAlwaysSmall,
+    };
+
     /// <include file="Window_Doc.xml" path='DocText/AutoHideOverride/*' />
     /// <include file="Window_Doc.xml" path='DocText/VirtualInternal/*' />
     virtual protected AutoHideOverrideModes AutoHideOverride
     {
-      get { return AutoHideOverrideModes.Auto; }
+      get { return AutoHideOverrideModes.NoOverride; }
     }
 
     /// <include file="Window_Doc.xml" path='DocText/Property/*' />
@@ -2242,9 +2267,9 @@ namespace WinHost
       get { return m_bInAutoHideMode; }
       set
       {
-        // The mode changes only on an actual change. A view whose AutoHideOverride is NoWrap can
+        // The mode changes only on an actual change. A view whose AutoHideOverride is NeverAutoHide can
         // leave auto-hide mode but never enter it.
-        if (value != InAutoHideMode && (false == value || AutoHideOverrideModes.NoWrap != AutoHideOverride))
+        if (value != InAutoHideMode && (false == value || AutoHideOverrideModes.NeverAutoHide != AutoHideOverride))
         {
           m_bInAutoHideMode = value;
           onAutoHideModeChanged();
@@ -2267,7 +2292,7 @@ namespace WinHost
         bool autoHide = true;
         if (2 == Module1.pref(0x86, 0))
         {
-          if (AutoHideOverrideModes.Collapse == AutoHideOverride)
+          if (AutoHideOverrideModes.TreatAsAlwaysSmall == AutoHideOverride)
             autoHide = true;
           else if (IsEditorView)
             autoHide = (height < s_MinHeightForHorizontalBars_TextEditor);
@@ -2346,9 +2371,9 @@ namespace WinHost
     /// <include file="Window_Doc.xml" path='DocText/ApplyWrapMainMenuPref/*' />
     protected unsafe void applyWrapMainMenuPref()
     {
-      // The menu wraps when AutoHideOverride is NoWrap or preference 135 (0x87) is 1; otherwise
+      // The menu wraps when AutoHideOverride is NeverAutoHide or preference 135 (0x87) is 1; otherwise
       // the non-wrapping panel is used.
-      setWrapMainMenu(AutoHideOverrideModes.NoWrap == AutoHideOverride || 1 == Module1.pref(135, 0));
+      setWrapMainMenu(AutoHideOverrideModes.NeverAutoHide == AutoHideOverride || 1 == Module1.pref(135, 0));
     }
     /// <include file="Window_Doc.xml" path='DocText/ApplyAutoHidePref/*' />
     /// <param name='width'>The view width.</param>
@@ -2381,7 +2406,7 @@ namespace WinHost
           // unless Collapse is forced, and any other enabled value always hides it.
           if (2 == Module1.pref(0x86, 0))
           {
-            if (AutoHideOverrideModes.Collapse == AutoHideOverride)
+            if (AutoHideOverrideModes.TreatAsAlwaysSmall == AutoHideOverride)
               InAutoHideMode = true;
             else
               InAutoHideMode = (IsEditorView ? (height < s_MinHeightForHorizontalBars_TextEditor) : (height < s_MinHeightForHorizontalBars));

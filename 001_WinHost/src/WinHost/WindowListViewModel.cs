@@ -89,10 +89,10 @@ namespace WinHost
 
                     do
                     {
-                        ViewViewModel vvm = m_TopLevelViews[thruIndex];
+                        ViewViewModel vvm = m_TopLevelViews[e.OldStartingIndex];
                         if ( null != vvm )
                         {
-                            m_TopLevelViews.RemoveAt(thruIndex);
+                            m_TopLevelViews.RemoveAt(e.OldStartingIndex);
 
                             // The handler is detached before the view model is disposed, so a
                             // removed entry can no longer trigger a refresh of this list.
@@ -266,7 +266,7 @@ namespace WinHost
                     {
                         // A parent view may already be closed or closing after its children went,
                         // so it is closed only if it is neither.
-                        if ( !vvm.MyView.isClosed && !vvm.MyView.isClosePending() && null == vvm.MyView.ParentView )
+                        if ( !vvm.MyView.IsClosed && !vvm.MyView.isClosePending() && null == vvm.MyView.ParentView )
                             vvm.MyView.Close();
                     }
                 }
@@ -328,7 +328,7 @@ namespace WinHost
 
                     foreach ( ViewViewModel vvm in unselectedItems )
                     {
-                        if ( !vvm.MyView.isClosed && !vvm.MyView.isClosePending() && null == vvm.MyView.ParentView )
+                        if ( !vvm.MyView.IsClosed && !vvm.MyView.isClosePending() && null == vvm.MyView.ParentView )
                             vvm.MyView.Close();
                     }
                 }
@@ -433,7 +433,7 @@ namespace WinHost
         }
 
 
-        protected bool isAnyViewBusy( List<ViewViewModel> viewList )
+        protected unsafe bool isAnyViewBusy( List<ViewViewModel> viewList )
         {
             bool ret = false;
             if ( 0 < viewList.Count )
@@ -444,8 +444,8 @@ namespace WinHost
                     // view counts as idle.
                     if ( vvm.MyView is AnalysisView analysisView )
                     {
-                        DisplayWindow displayWindow = analysisView.getDisplayWindow();
-                        if ( null != displayWindow && displayWindow.isBusy() )
+                        DisplayWindow* displayWindow = analysisView.getDisplayWindow();
+                        if ( null != displayWindow && displayWindow->isBusy() )
                         {
                             ret = true;
                             break;

@@ -63,7 +63,7 @@ namespace WinHost
         /// OuterPadding. windowCount must be at least 1, and startIndex + windowCount must not
         /// exceed windows.Count.
         /// </summary>
-        protected static void arrangeWindowsInRect
+        internal static void arrangeWindowsInRect
             (System.Collections.Generic.List<System.Windows.Window> windows,
             Int32 startIndex, Int32 windowCount, System.Drawing.Rectangle rect,
             ArrangeOptions opts)
@@ -173,7 +173,7 @@ namespace WinHost
                             crtWindow.Left = xRet;
                             crtWindow.Top = yCrt;
                             crtWindow.Width = newWidth;
-                            crtWindow.Height = newHeight;
+                            crtWindow.Height = heightNow;
                             yCrt += (spacer + heightNow);
                             crtIndex++;
                         }
@@ -223,7 +223,7 @@ namespace WinHost
                                 (UInt32)(MW_SWP.MW_NOZORDER | MW_SWP.MW_NOACTIVATE));
                             crtWindow.Left = xCrt;
                             crtWindow.Top = yRet;
-                            crtWindow.Width = newWidth;
+                            crtWindow.Width = widthNow;
                             crtWindow.Height = newHeight;
                             xCrt += (spacer + widthNow);
                             crtIndex++;

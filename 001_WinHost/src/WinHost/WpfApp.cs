@@ -108,6 +108,7 @@ namespace WinHost
             // until Shutdown is called.
             this.ShutdownMode = ShutdownMode.OnExplicitShutdown;
             this.m_ELRORIACommands = new global::System.Collections.Generic.Dictionary<string, global::System.Windows.Input.RoutedCommand>(global::System.StringComparer.InvariantCultureIgnoreCase);
+            new WindowMgr();
             GC.KeepAlive(this);
         }
 
@@ -618,6 +619,8 @@ namespace WinHost
                             {
                             TraceFilter.WriteLine("Shell", "Execute idle request: " + request.ToString());
                             request.Execute();
+                            if (request.ExitELRORIAAfterProcessing)
+                                this.m_QueuedIdleRequests.Enqueue(new ExitELRORIARequest(SavePromptingMode.SaveWithPrompt, false));
                             }
                         }
                     }

@@ -3,7 +3,6 @@ namespace WinHost
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using CSInTypes;
     using Microsoft.Web.WebView2.Core;
 
     internal sealed partial class TipView : View

@@ -528,6 +528,18 @@ namespace WinHost
 		private long mainWindow;
 	}
 
+	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 8)]
+	internal struct PushPerMonitorDpi
+	{
+		private long m_firewall;
+	}
+
+	[NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 32)]
+	internal struct WinPushWindowMaybeClosing
+	{
+		private long hWnd;
+	}
+
 	[NativeCppClass, UnsafeValueType, StructLayout(LayoutKind.Sequential, Size = 1928)]
 	internal struct WinGCanvas
 	{

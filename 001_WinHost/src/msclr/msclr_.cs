@@ -326,3 +326,15 @@ namespace msclr
         private long storage;
     }
 }
+
+namespace msclr
+{
+    /// <summary>
+    /// The two values of msclr's safe-bool idiom, here as the labels callers report.
+    /// </summary>
+    internal static class _detail_class
+    {
+        internal static readonly string _safe_true = "true";
+        internal static readonly string _safe_false = "false";
+    }
+}

@@ -25,6 +25,7 @@ namespace msclr.interop
                 // in that case.
                 if (_ip != IntPtr.Zero)
                     Marshal.FreeHGlobal(_ip);
+                _ip = IntPtr.Zero;
             }
             GC.KeepAlive(this);
         }

@@ -9,11 +9,12 @@ namespace msclr.interop
             new LinkedList<Object>();
 
         private void DisposeCleanUpList() {
-            // Disposes entries in insertion order and skips any that are not IDisposable. The list
-            // itself is not emptied.
+            // Disposes entries in insertion order and skips any that are not IDisposable, then
+            // empties the list so a second dispose frees nothing twice.
             foreach (Object o in _clean_up_list)
                 if (o is IDisposable)
                     ((IDisposable)o).Dispose();
+            _clean_up_list.Clear();
             GC.KeepAlive(this); }
 
         protected virtual void Dispose(Boolean disposing) {

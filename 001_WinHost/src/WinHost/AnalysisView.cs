@@ -1,0 +1,413 @@
+/*
+ * The frame of a native analysis window (the engine's WPFDisplayWindowImpl): a View whose content
+ * is a ClientGrid over an InteropCanvas, the bitmap surface the engine draws into. Mouse, wheel
+ * and touch input in the grid is forwarded to the engine's display window.
+ */
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Interop;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace WinHost
+{
+    [Flags]
+    internal enum GestureKind
+    {
+        None = 0,
+        Tap = 1,
+        LongTap = 2,
+        Pinch = 4,
+        Rotate = 8,
+        Pan = 16,
+        Raw = 32
+    }
+
+    internal enum MouseResult
+    {
+        NotHandled = 0,
+        Handled = 1
+    }
+
+    internal unsafe partial class AnalysisView : View
+    {
+        private const int WM_MOUSEMOVE = 0x0200, WM_LBUTTONDOWN = 0x0201, WM_LBUTTONUP = 0x0202, WM_LBUTTONDBLCLK = 0x0203,
+            WM_RBUTTONDOWN = 0x0204, WM_RBUTTONUP = 0x0205, WM_MBUTTONDOWN = 0x0207, WM_MBUTTONUP = 0x0208,
+            WM_MOUSEWHEEL = 0x020A, WM_MOUSEHWHEEL = 0x020E, WM_MOUSELEAVE = 0x02A3;
+
+        private readonly WPFDisplayWindowImpl* m_Impl;
+        private readonly ClientGrid m_ClientGrid;
+        private readonly EditStates m_EditStates = new EditStates();
+        private bool m_StatusBarOverride = true;
+        private static AnalysisView s_ActiveAnalysisView;
+
+        /// <summary>Made by the engine for one of its display windows.</summary>
+        public AnalysisView(WPFDisplayWindowImpl* impl) : base(false)
+        {
+            m_Impl = impl;
+            m_ClientGrid = new ClientGrid(this);
+            Content = m_ClientGrid;
+            Activated += (s, e) => s_ActiveAnalysisView = this;
+            Closed += (s, e) => { if (s_ActiveAnalysisView == this) s_ActiveAnalysisView = null; };
+        }
+
+        /// <summary>The analysis view activated last, while it is open.</summary>
+        public static AnalysisView getActiveAnalysisView()
+        {
+            return s_ActiveAnalysisView;
+        }
+
+        /// <summary>
+        /// Sizes the window by hand from now on (no SizeToContent), so a maximize or a size set by
+        /// the engine is kept.
+        /// </summary>
+        public static void setManualWPFSizing(Window window)
+        {
+            window.SizeToContent = SizeToContent.Manual;
+        }
+
+        public DisplayWindow* getDisplayWindow()
+        {
+            return m_Impl == null ? null : Module1.WPFDisplayWindowImpl_getDisplayWindow(m_Impl);
+        }
+
+        public InteropCanvas getClientCanvas()
+        {
+            return m_ClientGrid.getCanvas();
+        }
+
+        /// <summary>The text edit box that has the focus in this view, when the engine has one open.</summary>
+        public JEditBox getEditBox()
+        {
+            return m_EditBox;
+        }
+
+        public void setEditBox(JEditBox editBox)
+        {
+            m_EditBox = editBox;
+        }
+
+        public EditStates getEditStates()
+        {
+            return m_EditStates;
+        }
+
+        /// <summary>Ends text editing in the view; false when the engine refuses the text.</summary>
+        public bool textFocusCommit()
+        {
+            return m_Impl == null || Module1.WPFDisplayWindowImpl_textFocusCommit(m_Impl);
+        }
+
+        public bool isVisible()
+        {
+            return IsVisible;
+        }
+
+        public void inval()
+        {
+            invalidate();
+        }
+
+        /// <summary>Redraws now what inval marked.</summary>
+        public void updateWindow()
+        {
+            m_ClientGrid.getCanvas().InvalidateVisual();
+            UpdateLayout();
+        }
+
+        /// <summary>The engine's content changed size: the layout is measured again.</summary>
+        public void resizeDirty()
+        {
+            m_ClientGrid.InvalidateMeasure();
+            InvalidateMeasure();
+        }
+
+        /// <summary>Shows the window without activating it when it is partly off screen.</summary>
+        public void partialOffscreenShow(bool bNow)
+        {
+            ShowActivated = false;
+            if (bNow)
+                Show();
+            else
+                Dispatcher.BeginInvoke((Action)Show);
+        }
+
+        /// <summary>Whether the engine wants the status bar shown in this view.</summary>
+        public void setStatusBarOverride(bool bVisible)
+        {
+            m_StatusBarOverride = bVisible;
+        }
+
+        public bool StatusBarOverride
+        {
+            get { return m_StatusBarOverride; }
+        }
+
+        /// <summary>Blinks the view once to draw the eye to a new log status note.</summary>
+        public void animateLogStatusIndicator()
+        {
+            var blink = new System.Windows.Media.Animation.DoubleAnimation(1.0, 0.6, new Duration(TimeSpan.FromMilliseconds(150))) { AutoReverse = true };
+            m_ClientGrid.BeginAnimation(OpacityProperty, blink);
+        }
+
+        private MouseResult forward(int message, MouseButtons buttons, Point pt, int wheelDelta)
+        {
+            if (m_Impl == null)
+                return MouseResult.NotHandled;
+            bool handled = Module1.WPFDisplayWindowImpl_mouseEvent(m_Impl, message, (int)buttons,
+                (int)Math.Round(pt.X * WindowMgr.DPI_X_Scale), (int)Math.Round(pt.Y * WindowMgr.DPI_Y_Scale), wheelDelta);
+            return handled ? MouseResult.Handled : MouseResult.NotHandled;
+        }
+
+        public MouseResult OnLButtonDown(Point pt) { return forward(WM_LBUTTONDOWN, MouseButtons.LeftButton, pt, 0); }
+        public MouseResult OnLButtonUp(Point pt) { return forward(WM_LBUTTONUP, MouseButtons.NoButton, pt, 0); }
+        public MouseResult OnMButtonDown(Point pt) { return forward(WM_MBUTTONDOWN, MouseButtons.MiddleButton, pt, 0); }
+        public MouseResult OnMButtonUp(Point pt) { return forward(WM_MBUTTONUP, MouseButtons.NoButton, pt, 0); }
+        public MouseResult OnRButtonDown(Point pt) { return forward(WM_RBUTTONDOWN, MouseButtons.RightButton, pt, 0); }
+        public MouseResult OnRButtonUp(Point pt) { return forward(WM_RBUTTONUP, MouseButtons.NoButton, pt, 0); }
+        public MouseResult OnMouseMove(MouseButtons buttons, Point pt) { return forward(WM_MOUSEMOVE, buttons, pt, 0); }
+
+        /// <summary>A vertical (dx 0) or horizontal wheel turn at the point.</summary>
+        public MouseResult OnMouseWheel(Point pt, int dx, int dy)
+        {
+            return dx != 0 ? forward(WM_MOUSEHWHEEL, MouseButtons.NoButton, pt, dx) : forward(WM_MOUSEWHEEL, MouseButtons.NoButton, pt, dy);
+        }
+
+        public void ELRORIAMouseLeave()
+        {
+            forward(WM_MOUSELEAVE, MouseButtons.NoButton, new Point(-1, -1), 0);
+        }
+
+        public void handleDoubleClick(MouseButtonEventArgs e)
+        {
+            if (e.ChangedButton == MouseButton.Left)
+                forward(WM_LBUTTONDBLCLK, MouseButtons.LeftButton, e.GetPosition(m_ClientGrid), 0);
+        }
+
+        /// <summary>A touch gesture ended (or was cancelled): the engine ends its gesture state.</summary>
+        public void gestureEnd(bool bCancelled)
+        {
+            if (m_Impl != null)
+                Module1.WPFDisplayWindowImpl_gestureEnd(m_Impl, bCancelled);
+        }
+
+        public override bool canSelectForArrange
+        {
+            get { return true; }
+        }
+
+        public override bool isSelectedForArrange
+        {
+            get { return m_bSelectedForArrange; }
+        }
+
+        public override void selectForArrange(bool bSelect)
+        {
+            if (m_bSelectedForArrange != bSelect)
+            {
+                m_bSelectedForArrange = bSelect;
+                raise_SelectForArrangeChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private JEditBox m_EditBox;
+        private bool m_bSelectedForArrange;
+    }
+
+    /// <summary>
+    /// The bitmap surface of an analysis view: a DIB section the engine draws into (through
+    /// getStickyHBITMAP), shown by WPF as an interop bitmap, and a canvas for the hosted controls
+    /// the engine places over it.
+    /// </summary>
+    internal sealed unsafe class InteropCanvas : FrameworkElement, IDisposable
+    {
+        private readonly bool m_bTransparent;
+        private readonly Canvas m_HostCanvas = new Canvas();
+        private IntPtr m_hBitmap;
+        private InteropBitmap m_Bitmap;
+
+        public InteropCanvas(bool bTransparent)
+        {
+            m_bTransparent = bTransparent;
+            AddVisualChild(m_HostCanvas);
+            AddLogicalChild(m_HostCanvas);
+            SizeChanged += (s, e) => createBitmap((int)Math.Ceiling(e.NewSize.Width * WindowMgr.DPI_X_Scale), (int)Math.Ceiling(e.NewSize.Height * WindowMgr.DPI_Y_Scale));
+        }
+
+        /// <summary>The controls the engine hosts on the view.</summary>
+        public IEnumerable<FrameworkElement> HostControls()
+        {
+            foreach (UIElement child in m_HostCanvas.Children)
+            {
+                if (child is FrameworkElement element)
+                    yield return element;
+            }
+        }
+
+        public Canvas HostCanvas
+        {
+            get { return m_HostCanvas; }
+        }
+
+        /// <summary>The DIB section the engine draws the view into; it lives as long as this size.</summary>
+        public HBITMAP__* getStickyHBITMAP()
+        {
+            return (HBITMAP__*)m_hBitmap;
+        }
+
+        /// <summary>Shows what the engine drew into the bitmap since the last call.</summary>
+        public void present()
+        {
+            m_Bitmap?.Invalidate();
+            InvalidateVisual();
+        }
+
+        private void createBitmap(int width, int height)
+        {
+            releaseBitmap();
+            if (width <= 0 || height <= 0)
+                return;
+            m_hBitmap = InteropImage.CreateDib(width, height, out IntPtr bits);
+            m_Bitmap = (InteropBitmap)Imaging.CreateBitmapSourceFromHBitmap(m_hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        }
+
+        private void releaseBitmap()
+        {
+            m_Bitmap = null;
+            if (m_hBitmap != IntPtr.Zero)
+            {
+                InteropImage.DeleteObject(m_hBitmap);
+                m_hBitmap = IntPtr.Zero;
+            }
+        }
+
+        protected override int VisualChildrenCount
+        {
+            get { return 1; }
+        }
+
+        protected override Visual GetVisualChild(int index)
+        {
+            return m_HostCanvas;
+        }
+
+        protected override Size MeasureOverride(Size availableSize)
+        {
+            m_HostCanvas.Measure(availableSize);
+            return new Size(0, 0);
+        }
+
+        protected override Size ArrangeOverride(Size finalSize)
+        {
+            m_HostCanvas.Arrange(new Rect(finalSize));
+            return finalSize;
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            if (!m_bTransparent)
+                dc.DrawRectangle(Brushes.White, null, new Rect(RenderSize));
+            if (m_Bitmap != null)
+                dc.DrawImage(m_Bitmap, new Rect(0, 0, m_Bitmap.PixelWidth * WindowMgr.DPI_X_Unscale, m_Bitmap.PixelHeight * WindowMgr.DPI_Y_Unscale));
+        }
+
+        public void Dispose()
+        {
+            releaseBitmap();
+        }
+    }
+
+    /// <summary>
+    /// A layer bitmap over an analysis view: an Image showing a 32-bit DIB section the engine
+    /// draws into, optionally transparent and click-through.
+    /// </summary>
+    internal sealed unsafe class InteropImage : IDisposable
+    {
+        private readonly Image m_Image;
+        private readonly bool m_bTransparent;
+        private IntPtr m_hBitmap;
+
+        public InteropImage(Image image, bool bTransparent, bool bClickThrough)
+        {
+            m_Image = image;
+            m_bTransparent = bTransparent;
+            m_Image.IsHitTestVisible = !bClickThrough;
+            m_Image.Stretch = Stretch.None;
+        }
+
+        public FrameworkElement getFrameworkElement()
+        {
+            return m_Image;
+        }
+
+        public HBITMAP__* getHBITMAP()
+        {
+            return (HBITMAP__*)m_hBitmap;
+        }
+
+        /// <summary>Makes the bitmap of the given pixel size, dropping the previous one.</summary>
+        public void createBitmaps(int width, int height)
+        {
+            releaseBitmap();
+            if (width <= 0 || height <= 0)
+                return;
+            m_hBitmap = CreateDib(width, height, out IntPtr bits);
+            BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(m_hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            m_Image.Source = m_bTransparent ? new FormatConvertedBitmap(source, PixelFormats.Pbgra32, null, 0) : source;
+        }
+
+        private void releaseBitmap()
+        {
+            m_Image.Source = null;
+            if (m_hBitmap != IntPtr.Zero)
+            {
+                DeleteObject(m_hBitmap);
+                m_hBitmap = IntPtr.Zero;
+            }
+        }
+
+        public void Dispose()
+        {
+            releaseBitmap();
+        }
+
+        /// <summary>A top-down 32-bit DIB section of the given size.</summary>
+        internal static IntPtr CreateDib(int width, int height, out IntPtr bits)
+        {
+            var header = new BITMAPINFOHEADER
+            {
+                biSize = Marshal.SizeOf(typeof(BITMAPINFOHEADER)),
+                biWidth = width,
+                biHeight = -height,
+                biPlanes = 1,
+                biBitCount = 32
+            };
+            return CreateDIBSection(IntPtr.Zero, ref header, 0, out bits, IntPtr.Zero, 0);
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct BITMAPINFOHEADER
+        {
+            public int biSize;
+            public int biWidth;
+            public int biHeight;
+            public short biPlanes;
+            public short biBitCount;
+            public int biCompression;
+            public int biSizeImage;
+            public int biXPelsPerMeter;
+            public int biYPelsPerMeter;
+            public int biClrUsed;
+            public int biClrImportant;
+        }
+
+        [DllImport("gdi32.dll")]
+        private static extern IntPtr CreateDIBSection(IntPtr hdc, ref BITMAPINFOHEADER header, uint usage, out IntPtr bits, IntPtr section, uint offset);
+        [DllImport("gdi32.dll")]
+        internal static extern bool DeleteObject(IntPtr handle);
+    }
+}

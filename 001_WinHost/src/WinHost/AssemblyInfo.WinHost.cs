@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("WinHost.Tests")]
+[assembly: InternalsVisibleTo("WinHostStart")]

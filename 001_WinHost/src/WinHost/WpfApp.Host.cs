@@ -1,0 +1,114 @@
+/*
+ * The part of WpfApp its callers use and the first commit left out: the idle-time pass that runs
+ * queued requests and raises Idle, the font and brush resources refreshed on a preference change,
+ * the menu hint toast preference, and the openers and dialogs that hand on to the engine.
+ */
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Media;
+
+namespace WinHost
+{
+    internal sealed partial class WpfApp
+    {
+        /// <summary>
+        /// Posted by queueIdleTimeProcessing: frees one of the three posting slots, runs the queued
+        /// requests, then tells Idle subscribers.
+        /// </summary>
+        private void doIdleTimeProcessing()
+        {
+            if (this.m_QueuedIdleRequestCount > 0)
+                this.m_QueuedIdleRequestCount--;
+            this.processPendingIdleRequests();
+            this.raise_Idle(this, EventArgs.Empty);
+        }
+
+        /// <summary>Whether views show the hint about the hidden menu; on until the user closes it.</summary>
+        public bool ShowMenuHintToast
+        {
+            get { return this.m_showMenuHintToast ?? true; }
+            set { this.m_showMenuHintToast = value; }
+        }
+
+        /// <summary>
+        /// Sets the five font resources (Text, Heading, Title, Control, ControlSmall) from the
+        /// system message font; views bind to them by SetResourceReference.
+        /// </summary>
+        private void refreshAllDynamicFontResources()
+        {
+            double size = SystemFonts.MessageFontSize;
+            setFontResources("JTextFont", size);
+            setFontResources("JHeadingFont", size * 1.25);
+            setFontResources("JTitleFont", size * 1.5);
+            setFontResources("JControlFont", size);
+            setFontResources("JControlSmallFont", size * 0.88);
+            this.updateSmallFontRatio();
+        }
+
+        private void setFontResources(string prefix, double size)
+        {
+            this.Resources[prefix + "_FontSize"] = size;
+            this.Resources[prefix + "_FontFamily"] = SystemFonts.MessageFontFamily;
+            this.Resources[prefix + "_FontStyle"] = SystemFonts.MessageFontStyle;
+            this.Resources[prefix + "_FontWeight"] = SystemFonts.MessageFontWeight;
+        }
+
+        /// <summary>
+        /// Sets the brush resources the views read from the current system colours, where no
+        /// merged theme dictionary defines them.
+        /// </summary>
+        private void refreshAllDynamicBrushResources()
+        {
+            setBrushResource("IconForegroundBrush", SystemColors.ControlTextBrush);
+            setBrushResource("SecondarySelectionForegroundBrush", SystemColors.InactiveSelectionHighlightTextBrush);
+            setBrushResource("SecondarySelectionBackgroundBrush", SystemColors.InactiveSelectionHighlightBrush);
+            setBrushResource("BaseLayerBrush", SystemColors.WindowBrush);
+        }
+
+        private void setBrushResource(string key, Brush systemBrush)
+        {
+            foreach (ResourceDictionary theme in this.Resources.MergedDictionaries)
+            {
+                if (theme.Contains(key))
+                    return;
+            }
+            this.Resources[key] = systemBrush;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool openDocumentFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bInRunJSL, [MarshalAs(UnmanagedType.U1)] bool bSuppressJSLPreFlightCheck, [MarshalAs(UnmanagedType.U1)] bool bReserved, TextImportType textImportType, [MarshalAs(UnmanagedType.U1)] bool bInDebugJSL)
+        {
+            return Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
+        }
+
+        public void openAppBuilderFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bEdit)
+        {
+            Module1.openAppBuilderFile(fullPath, bRecentFile, bEdit);
+        }
+
+        public void openSQLQuery(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bEdit, [MarshalAs(UnmanagedType.U1)] bool bAsTemplate, [MarshalAs(UnmanagedType.U1)] bool bRecentFile)
+        {
+            Module1.openSQLQuery(fullPath, bEdit, bAsTemplate, bRecentFile);
+        }
+
+        public void preferencesDlg([MarshalAs(UnmanagedType.U1)] bool bShowMenuPage)
+        {
+            Module1.preferencesDlg(bShowMenuPage);
+        }
+
+        /// <summary>
+        /// The engine hands over its factory menu-bar and menu command lists; the menu editor
+        /// reverts accelerators to them.
+        /// </summary>
+        public unsafe void setFactoryDefaultAccelerators(GMenuCommandList* menuBarCommands, GMenuCommandList* menuCommands)
+        {
+            this.FactoryMenuBarCommands = menuBarCommands;
+            this.FactoryMenuCommands = menuCommands;
+            this.setDefaultPortableAccelerators();
+        }
+
+        public unsafe GMenuCommandList* FactoryMenuBarCommands { get; private set; }
+        public unsafe GMenuCommandList* FactoryMenuCommands { get; private set; }
+    }
+}
