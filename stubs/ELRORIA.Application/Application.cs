@@ -9,8 +9,6 @@ namespace ELRORIA
     {
         /// <summary>Every call, e.g. "Activate()" or "RunCommand(...)", in the order asked.</summary>
         public readonly List<string> Asked = new List<string>();
-        /// <summary>The script text of each RunCommand, in order.</summary>
-        public readonly List<string> Commands = new List<string>();
         bool visible;
 
         public bool Visible
@@ -19,24 +17,14 @@ namespace ELRORIA
             set { visible = value; Asked.Add("Visible = " + value); }
         }
 
-        public bool InteractiveMode { get; private set; }
-
         public void Activate() => Asked.Add("Activate()");
 
         public void ShowStartupWindow() => Asked.Add("ShowStartupWindow()");
 
         public void ShowLogHonorPreferences() => Asked.Add("ShowLogHonorPreferences()");
 
-        public void EnableInteractiveMode(bool enable)
-        {
-            InteractiveMode = enable;
-            Asked.Add("EnableInteractiveMode(" + enable + ")");
-        }
+        public void EnableInteractiveMode(bool enable) => Asked.Add("EnableInteractiveMode(" + enable + ")");
 
-        public void RunCommand(string script)
-        {
-            Commands.Add(script);
-            Asked.Add("RunCommand(" + script + ")");
-        }
+        public void RunCommand(string script) => Asked.Add("RunCommand(" + script + ")");
     }
 }

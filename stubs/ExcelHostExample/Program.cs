@@ -125,8 +125,7 @@ static class Program
             return;
         }
         MethodInfo method = typeof(PrileNo.IAddInExports).GetMethod(name) ?? throw new ArgumentException("unknown call " + call);
-        string[] values = call.Contains("=") ? call.Substring(name.Length + 1).Split(',') : new string[0];
-        object[] arguments = method.GetParameters().Select((p, i) => Argument(p.ParameterType, call.Substring(name.Length + 1), values[i])).ToArray();
+        object[] arguments = method.GetParameters().Select((p, i) => Argument(p.ParameterType, call.Substring(name.Length + 1), parts[i])).ToArray();
         object result = method.Invoke(exports, arguments);
         if (result is double[,] table)
             result = string.Join(" / ", Enumerable.Range(0, table.GetLength(0)).Select(r => string.Join(", ", Enumerable.Range(0, table.GetLength(1)).Select(c => table[r, c].ToString(CultureInfo.InvariantCulture)))));

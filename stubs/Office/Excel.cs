@@ -5,7 +5,7 @@ using System;
 namespace Microsoft.Office.Interop.Excel
 {
     public enum XlSearchOrder { xlByRows = 1, xlByColumns = 2 }
-    public enum XlSearchDirection { xlNext = 1, xlPrevious = 2 }
+    public enum XlSearchDirection { xlPrevious = 2 }
     public enum XlCategoryType { xlAutomaticScale = -4105 }
 
     public interface Application

@@ -22,7 +22,6 @@ namespace OfficeStandIn
         public double Top => 0;
         public double Width => 720;
         public double Height => 540;
-        public int CalculateCount;
 
         public Book AddBook(string name, string path = "")
         {
@@ -33,7 +32,6 @@ namespace OfficeStandIn
 
         public void Calculate()
         {
-            CalculateCount++;
             foreach (Book b in Books)
                 foreach (Sheet s in b.Sheets)
                     s.Calculate();
@@ -393,7 +391,7 @@ namespace OfficeStandIn
             return External as bool? == true ? "[" + Sheet.Book.Name + "]" + Sheet.Name + "!" + address : address;
         }
 
-        /// <summary>Finds the first (xlNext) or last (xlPrevious) filled cell, row by row or column by
+        /// <summary>Finds the first or, with xlPrevious, the last filled cell, row by row or column by
         /// column, whose text holds What; "*" matches any filled cell. Nothing found gives null.</summary>
         public Excel.Range Find(object What, object After, object LookIn, object LookAt, object SearchOrder, Excel.XlSearchDirection SearchDirection, object MatchCase, object MatchByte, object SearchFormat)
         {

@@ -78,7 +78,6 @@ namespace Telerik.Windows.Controls.Docking
 	{
 		public static readonly DependencyProperty InitialSizeProperty =
 			DependencyProperty.RegisterAttached("InitialSize", typeof(Size), typeof(DockingPanel), new PropertyMetadata(new Size(double.NaN, double.NaN)));
-		public static Size GetInitialSize(DependencyObject element) { return (Size)element.GetValue(InitialSizeProperty); }
 		public static void SetInitialSize(DependencyObject element, Size value) { element.SetValue(InitialSizeProperty, value); }
 	}
 
@@ -241,18 +240,6 @@ namespace Telerik.Windows.Controls
 		{
 			PaneStateChange?.Invoke(this, new RadRoutedEventArgs(null, pane));
 			LayoutChangeEnded?.Invoke(this, EventArgs.Empty);
-		}
-
-		/// <summary>Closes (hides) panes, letting a PreviewClose handler cancel through Handled.</summary>
-		public void ClosePanes(IEnumerable<RadPane> panes)
-		{
-			var args = new StateChangeEventArgs(panes);
-			PreviewClose?.Invoke(this, args);
-			if (args.Handled)
-				return;
-			foreach (RadPane pane in panes)
-				pane.IsHidden = true;
-			Close?.Invoke(this, new StateChangeEventArgs(panes));
 		}
 
 		public void SaveLayout(Stream destination)

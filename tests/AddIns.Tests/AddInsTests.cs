@@ -185,9 +185,9 @@ public class AddInsTests
 
         string file = Path.Combine(Path.GetTempPath(), "ELRORIAProfilerData.dsv");
         Assert.Equal(new[] { "x\twhen\tprice", "1\t2023-03-15 00:00:00\t9.5", "3\t\tn/a" }, File.ReadAllLines(file));
-        Assert.Equal("dt = Open( \"" + file.Replace('\\', '/') + "\" ); dt << Set Name( \"Sales_Q1\" ); Column( dt, 3 ) << Format( \"Currency\", 7 ); Current Data Table( dt ); Distribution();",
-            Assert.Single(gui.JMPapp.Commands));
-        Assert.True(gui.JMPapp.Visible && gui.JMPapp.InteractiveMode);
+        Assert.Equal(new[] { "Visible = True", "ShowStartupWindow()", "ShowLogHonorPreferences()", "EnableInteractiveMode(True)",
+            "RunCommand(dt = Open( \"" + file.Replace('\\', '/') + "\" ); dt << Set Name( \"Sales_Q1\" ); Column( dt, 3 ) << Format( \"Currency\", 7 ); Current Data Table( dt ); Distribution();)" },
+            gui.JMPapp.Asked);
     }
 
     [Fact]

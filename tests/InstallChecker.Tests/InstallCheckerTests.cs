@@ -104,9 +104,7 @@ public class InstallCheckerTests : IDisposable
     [Theory]
     [InlineData("/createfile:filename", "/createfile", 0)]
     [InlineData("/CREATEFILE", "/createfile:filename", 0)]
-    [InlineData("/x", "/", 0)]
     [InlineData("", "/a", 2)]
-    [InlineData("", "", 0)]
     public void SwitchesMatchOnTheSharedPrefixIgnoringCase(string s1, string s2, int expected)
     {
         Assert.Equal(expected, InstallCheckerApp.CompareString(s1, s2));

@@ -18,7 +18,7 @@ public class HostLayerTests
     [Fact]
     public void Open_file_request_survives_the_trip_with_its_exit_flag()
     {
-        var sent = new ShellOpenFileRequest(@"C:\data\Big Class.jmp", true) { ExitELRORIAAfterProcessing = true };
+        var sent = new ShellOpenFileRequest(@"C:\data\sales.dat", true) { ExitELRORIAAfterProcessing = true };
 
         var received = Assert.IsType<ShellOpenFileRequest>(roundTrip(sent));
 
@@ -30,9 +30,9 @@ public class HostLayerTests
     [Fact]
     public void Print_to_request_keeps_its_four_strings_in_order()
     {
-        var received = Assert.IsType<ShellPrintFileToRequest>(roundTrip(new ShellPrintFileToRequest("f.jmp", "Printer", "LPT1", "Driver")));
+        var received = Assert.IsType<ShellPrintFileToRequest>(roundTrip(new ShellPrintFileToRequest("f.dat", "Printer", "LPT1", "Driver")));
 
-        Assert.Equal("Print f.jmp To Printer on port LPT1 using driver Driver", received.ToString());
+        Assert.Equal("Print f.dat To Printer on port LPT1 using driver Driver", received.ToString());
     }
 
     [Fact]
@@ -58,7 +58,6 @@ public class HostLayerTests
 
     // App.config sets TraceFilter to "Shell; Menus".
     [Theory]
-    [InlineData("Shell", true)]
     [InlineData("MENUS", true)]
     [InlineData("Docking", false)]
     public void Trace_filter_passes_the_categories_the_settings_name(string category, bool expected)

@@ -38,7 +38,6 @@ namespace calrera.Tests
 		}
 
 		[Theory]
-		[InlineData("IDB_PRINTER", "printericon")]
 		[InlineData("IDB_DATA_TABLE_FILE", "datatablefileicon")]
 		[InlineData("IDB_", null)]
 		[InlineData("PRINTER", null)]

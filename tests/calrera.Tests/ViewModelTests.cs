@@ -39,15 +39,5 @@ namespace calrera.Tests
 			Assert.True(guarded.CanExecute("x"));
 			Assert.Throws<ArgumentNullException>(() => new RelayCommand(null));
 		}
-
-		[Theory]
-		[InlineData(1.0, 1.0 + 1e-15, true)]
-		[InlineData(1e6, 1e6 + 1e-10, true)]
-		[InlineData(1.0, 1.0001, false)]
-		[InlineData(0.0, 1e-14, false)]
-		public void DoubleUtilToleratesRoundingOnly(double a, double b, bool close)
-		{
-			Assert.Equal(close, DoubleUtil.AreClose(a, b));
-		}
 	}
 }

@@ -63,8 +63,6 @@ namespace WinHost
         private readonly Dictionary<EditCode, bool> m_States = new Dictionary<EditCode, bool>();
 
         public void @set(EditCode code, bool enable) => m_States[code] = enable;
-
-        public bool get(EditCode code) => m_States.TryGetValue(code, out bool enable) && enable;
     }
 
     /// <summary>

@@ -31,6 +31,7 @@ namespace NativeLayouts
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeBlock8_48 { private long storage; }
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeBlock8_56 { private long storage; }
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeBlockBase { private long storage; }
+    [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeBuffer { private long storage; }
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeListA { private long storage; }
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeListB { private long storage; }
     [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct NativeListBase { private long storage; }

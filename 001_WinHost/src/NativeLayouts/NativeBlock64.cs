@@ -16,7 +16,8 @@ namespace NativeLayouts
     	[SpecialName]
 		public static unsafe void Destroy(NativeBlock64* target)
 		{
-			Module1.fme(target);
+			// The block is reinterpreted as a NativeBuffer for the native destroy call.
+			Module1.fme((NativeBuffer*)target);
 		}
 	}
 }

@@ -4,7 +4,6 @@
  * and touch input in the grid is forwarded to the engine's display window.
  */
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -86,11 +85,6 @@ namespace WinHost
             return m_EditBox;
         }
 
-        public void setEditBox(JEditBox editBox)
-        {
-            m_EditBox = editBox;
-        }
-
         public EditStates getEditStates()
         {
             return m_EditStates;
@@ -140,11 +134,6 @@ namespace WinHost
         public void setStatusBarOverride(bool bVisible)
         {
             m_StatusBarOverride = bVisible;
-        }
-
-        public bool StatusBarOverride
-        {
-            get { return m_StatusBarOverride; }
         }
 
         /// <summary>Blinks the view once to draw the eye to a new log status note.</summary>
@@ -226,7 +215,7 @@ namespace WinHost
     internal sealed unsafe class InteropCanvas : FrameworkElement, IDisposable
     {
         private readonly bool m_bTransparent;
-        private readonly Canvas m_HostCanvas = new Canvas();
+        private readonly HostControlCanvas m_HostCanvas = new HostControlCanvas();
         private IntPtr m_hBitmap;
         private InteropBitmap m_Bitmap;
 
@@ -239,31 +228,15 @@ namespace WinHost
         }
 
         /// <summary>The controls the engine hosts on the view.</summary>
-        public IEnumerable<FrameworkElement> HostControls()
+        public System.Collections.ArrayList HostControls()
         {
-            foreach (UIElement child in m_HostCanvas.Children)
-            {
-                if (child is FrameworkElement element)
-                    yield return element;
-            }
-        }
-
-        public Canvas HostCanvas
-        {
-            get { return m_HostCanvas; }
+            return m_HostCanvas.HostControls();
         }
 
         /// <summary>The DIB section the engine draws the view into; it lives as long as this size.</summary>
         public HBITMAP__* getStickyHBITMAP()
         {
             return (HBITMAP__*)m_hBitmap;
-        }
-
-        /// <summary>Shows what the engine drew into the bitmap since the last call.</summary>
-        public void present()
-        {
-            m_Bitmap?.Invalidate();
-            InvalidateVisual();
         }
 
         private void createBitmap(int width, int height)
@@ -342,11 +315,6 @@ namespace WinHost
         public FrameworkElement getFrameworkElement()
         {
             return m_Image;
-        }
-
-        public HBITMAP__* getHBITMAP()
-        {
-            return (HBITMAP__*)m_hBitmap;
         }
 
         /// <summary>Makes the bitmap of the given pixel size, dropping the previous one.</summary>

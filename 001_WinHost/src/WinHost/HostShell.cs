@@ -78,9 +78,6 @@ namespace WinHost
         public event EventHandler<StatusLogClearedEventArgs> LogStatusCleared;
         public event EventHandler<DataTableChainEventArgs> DataTableChainChanged;
 
-        /// <summary>The last status text set for every view.</summary>
-        public string StatusText { get; private set; }
-
         public void setStatusText(JString* msg, bool bImmediate)
         {
             setStatusText(msg, bImmediate, null);
@@ -89,8 +86,6 @@ namespace WinHost
         public void setStatusText(JString* msg, bool bImmediate, AnalysisView view)
         {
             string text = msg == null ? "" : new string(Module1.JStringChars(msg));
-            if (view == null)
-                StatusText = text;
             StatusTextChanged?.Invoke(this, new StatusTextChangedEventArgs(text, bImmediate, view));
         }
 

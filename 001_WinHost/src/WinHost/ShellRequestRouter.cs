@@ -12,7 +12,7 @@ using System.Windows.Interop;
 
 namespace WinHost
 {
-    internal sealed class ShellRequestRouter : IDisposable
+    internal sealed unsafe class ShellRequestRouter : IDisposable
     {
         private const int WM_COPYDATA = 0x004A;
         private readonly string m_Topic;
@@ -51,7 +51,7 @@ namespace WinHost
             {
                 if (hwnd == Handle)
                     continue;
-                return SendMessageW(hwnd, WM_COPYDATA, Handle, ref cds) != IntPtr.Zero;
+                return Module1.SendMessageW((HWND__*)hwnd, WM_COPYDATA, (ulong)Handle, (long)&cds) != 0;
             }
             return false;
         }
@@ -99,7 +99,5 @@ namespace WinHost
         private static extern bool EnumWindows(EnumWindowsProc callback, IntPtr lParam);
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         private static extern int GetWindowTextW(IntPtr hwnd, StringBuilder text, int maxCount);
-        [DllImport("user32.dll")]
-        private static extern IntPtr SendMessageW(IntPtr hwnd, int msg, IntPtr wParam, ref NativeExternal.COPYDATASTRUCT cds);
     }
 }

@@ -61,14 +61,18 @@ namespace WinHost
                 WindowPositioner.arrangeWindowsInRect(windows, 0, windows.Count, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea, options ?? new ArrangeOptions());
         }
 
+        /// <summary>Gives every view the graph tool (the cursor tool for graphs).</summary>
         public void broadcastSetGraphTool(CursorEnum tool)
         {
-            throw new NotImplementedException("window manager: setting the graph tool of every view");
+            foreach (View view in ViewListCreationOrder)
+                view.setGraphTool(tool);
         }
 
+        /// <summary>Gives every view the window tool.</summary>
         public void broadcastSetWindowTool(CursorEnum tool)
         {
-            throw new NotImplementedException("window manager: setting the window tool of every view");
+            foreach (View view in ViewListCreationOrder)
+                view.setWindowTool(tool);
         }
 
         public void showAllViewsExceptLog(bool bShow)

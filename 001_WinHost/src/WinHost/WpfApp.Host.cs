@@ -98,17 +98,12 @@ namespace WinHost
         }
 
         /// <summary>
-        /// The engine hands over its factory menu-bar and menu command lists; the menu editor
-        /// reverts accelerators to them.
+        /// The engine hands over its factory menu-bar and menu command lists: the default
+        /// portable shortcuts are set where a command has none.
         /// </summary>
         public unsafe void setFactoryDefaultAccelerators(GMenuCommandList* menuBarCommands, GMenuCommandList* menuCommands)
         {
-            this.FactoryMenuBarCommands = menuBarCommands;
-            this.FactoryMenuCommands = menuCommands;
             this.setDefaultPortableAccelerators();
         }
-
-        public unsafe GMenuCommandList* FactoryMenuBarCommands { get; private set; }
-        public unsafe GMenuCommandList* FactoryMenuCommands { get; private set; }
     }
 }

@@ -797,6 +797,7 @@ namespace WinHost
                 this.Resources["StatusBarCornerRadius"] = this.Resources["StatusBarCornerRadiusWin10"];
                 }
             this.Resources["ToolbarLabelVisibility"] = Visibility.Visible;
+            this.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new System.Uri("/calrera;component/Themes/calrera.xaml", System.UriKind.Relative) });
             System.GC.KeepAlive(this);
         }
 

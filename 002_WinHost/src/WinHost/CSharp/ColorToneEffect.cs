@@ -50,12 +50,6 @@ namespace WinHost.CSharp
 			UpdateShaderValue(DarkColorProperty);
 		}
 
-		public Brush Input
-		{
-			get { return (Brush)GetValue(InputProperty); }
-			set { SetValue(InputProperty, value); }
-		}
-
 		public double Desaturation
 		{
 			get { return (double)GetValue(DesaturationProperty); }

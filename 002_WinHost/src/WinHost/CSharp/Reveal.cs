@@ -80,7 +80,7 @@ namespace WinHost.CSharp
         /// 1201x901 pixel bitmap at 144 dpi. The +1 leaves room so that truncating to int does not
         /// cut off a partial edge row or column.
         /// </summary>
-        private static BitmapSource CaptureScreen(Visual target, double dpi, Size bounds)
+        internal static BitmapSource CaptureScreen(Visual target, double dpi, Size bounds)
         {
             if (target == null)
             {

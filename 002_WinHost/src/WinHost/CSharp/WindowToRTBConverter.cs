@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 namespace WinHost.CSharp
 {
@@ -29,18 +28,7 @@ namespace WinHost.CSharp
 
 			double maxSize = double.Parse(parameter as string ?? "256", CultureInfo.InvariantCulture);
 			double scale = Math.Min(1.0, maxSize / Math.Max(bounds.Width, bounds.Height));
-			int width = Math.Max(1, (int)(bounds.Width * scale));
-			int height = Math.Max(1, (int)(bounds.Height * scale));
-
-			// Painting through a VisualBrush draws the content at the origin, whatever its offset.
-			var dv = new DrawingVisual();
-			using (DrawingContext ctx = dv.RenderOpen())
-			{
-				ctx.DrawRectangle(new VisualBrush(content), null, new Rect(0, 0, width, height));
-			}
-			var rtb = new RenderTargetBitmap(width, height, 96, 96, PixelFormats.Pbgra32);
-			rtb.Render(dv);
-			return rtb;
+			return Reveal.CaptureScreen(content, 96, new Size(bounds.Width * scale, bounds.Height * scale));
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

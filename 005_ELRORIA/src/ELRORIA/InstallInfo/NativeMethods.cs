@@ -20,19 +20,10 @@ namespace ELRORIA.InstallInfo
         [Flags]
         internal enum ASSOCF : uint
         {
-            NONE = 0x0,
-            INIT_NOREMAPCLSID = 0x1,
-            INIT_BYEXENAME = 0x2,
-            NOTRUNCATE = 0x20,
-            VERIFY = 0x40
         }
 
         internal enum ASSOCSTR
         {
-            COMMAND = 1,
-            EXECUTABLE = 2,
-            FRIENDLYDOCNAME = 3,
-            FRIENDLYAPPNAME = 4
         }
 
         [DllImport("shlwapi.dll", CharSet = CharSet.Unicode, EntryPoint = "AssocQueryStringW")]

@@ -49,8 +49,8 @@ namespace GARRETRA.Pdf.Generator
 
             PdfArray bBoxArray = new PdfArray(Doc, false);
             // The cast to int applies before the scaling, so fractional bounds are truncated
-            // first. The third and fourth values are width and height, not the right and top
-            // corners.
+            // first. The third and fourth values are Width and Height, which FontInfo sets to the
+            // right and top corners.
             bBoxArray.AddEntry((int)fontInfo.BBox.Left * 1000 / fontInfo.UnitsPerEm);
             bBoxArray.AddEntry((int)fontInfo.BBox.Top * 1000 / fontInfo.UnitsPerEm);
             bBoxArray.AddEntry((int)fontInfo.BBox.Width * 1000 / fontInfo.UnitsPerEm);
