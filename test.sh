@@ -8,7 +8,8 @@ runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 dlls=$(ls tests/*/bin/Release/net48/*.Tests.dll 2>/dev/null)
 [ -n "$dlls" ] || { echo "no test assemblies"; exit 1; }
 log=$(mktemp)
-timeout 1800 xvfb-run -a mono "$runner" $dlls -noshadow | tee "$log"
+# -parallel none: Mono's type loader races when test collections run at once (TypeLoadException).
+timeout 1800 xvfb-run -a mono "$runner" $dlls -noshadow -parallel none | tee "$log"
 rc=${PIPESTATUS[0]}
 awk -F'[:,]' '/ Total: /{t+=$2; f+=$6+$4; s+=$8} END{printf "%d passed, %d failed, %d skipped\n", t-f-s, f, s}' "$log"
 rm -f "$log"
