@@ -55,8 +55,8 @@ internal sealed unsafe partial class XmlDisplayBoxNavigator : System.Xml.XPath.X
 	[return: global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
 	public override sealed bool MoveToAttribute(String name, String ns)
 	{
-		// A name that is not found leaves the position unchanged.
-		int offset = getAttributeIndex(name);
+		// Only an element has attributes; a name that is not found leaves the position unchanged.
+		int offset = mNodeType == System.Xml.XPath.XPathNodeType.Element ? getAttributeIndex(name) : -1;
 		if (offset == -1)
 			return false;
 		mCurrentAttribute = offset;

@@ -42,7 +42,6 @@ namespace WinHost
         private readonly ClientGrid m_ClientGrid;
         private readonly EditStates m_EditStates = new EditStates();
         private bool m_StatusBarOverride = true;
-        private static AnalysisView s_ActiveAnalysisView;
 
         /// <summary>Made by the engine for one of its display windows.</summary>
         public AnalysisView(WPFDisplayWindowImpl* impl) : base(false)
@@ -50,14 +49,12 @@ namespace WinHost
             m_Impl = impl;
             m_ClientGrid = new ClientGrid(this);
             Content = m_ClientGrid;
-            Activated += (s, e) => s_ActiveAnalysisView = this;
-            Closed += (s, e) => { if (s_ActiveAnalysisView == this) s_ActiveAnalysisView = null; };
         }
 
-        /// <summary>The analysis view activated last, while it is open.</summary>
+        /// <summary>The active view when it is an analysis view, else null.</summary>
         public static AnalysisView getActiveAnalysisView()
         {
-            return s_ActiveAnalysisView;
+            return WindowMgr.Instance.getActiveWindow() as AnalysisView;
         }
 
         /// <summary>
@@ -72,6 +69,11 @@ namespace WinHost
         public DisplayWindow* getDisplayWindow()
         {
             return m_Impl == null ? null : Module1.WPFDisplayWindowImpl_getDisplayWindow(m_Impl);
+        }
+
+        public override JWindowClass* getWindowClass()
+        {
+            return m_Impl == null ? null : Module1.WPFDisplayWindowImpl_getWindowClass(m_Impl);
         }
 
         public InteropCanvas getClientCanvas()
@@ -109,7 +111,7 @@ namespace WinHost
         /// <summary>Redraws now what inval marked.</summary>
         public void updateWindow()
         {
-            m_ClientGrid.getCanvas().InvalidateVisual();
+            m_ClientGrid.getCanvas().invalidateBitmap();
             UpdateLayout();
         }
 
@@ -217,6 +219,7 @@ namespace WinHost
         private readonly bool m_bTransparent;
         private readonly HostControlCanvas m_HostCanvas = new HostControlCanvas();
         private IntPtr m_hBitmap;
+        private IntPtr m_hSection;
         private InteropBitmap m_Bitmap;
 
         public InteropCanvas(bool bTransparent)
@@ -244,18 +247,19 @@ namespace WinHost
             releaseBitmap();
             if (width <= 0 || height <= 0)
                 return;
-            m_hBitmap = InteropImage.CreateDib(width, height, out IntPtr bits);
-            m_Bitmap = (InteropBitmap)Imaging.CreateBitmapSourceFromHBitmap(m_hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            m_hBitmap = InteropImage.CreateDib(width, height, out m_hSection, out m_Bitmap);
+        }
+
+        /// <summary>Shows what the engine has drawn into the DIB since.</summary>
+        public void invalidateBitmap()
+        {
+            m_Bitmap?.Invalidate();
         }
 
         private void releaseBitmap()
         {
             m_Bitmap = null;
-            if (m_hBitmap != IntPtr.Zero)
-            {
-                InteropImage.DeleteObject(m_hBitmap);
-                m_hBitmap = IntPtr.Zero;
-            }
+            InteropImage.FreeDib(ref m_hBitmap, ref m_hSection);
         }
 
         protected override int VisualChildrenCount
@@ -303,6 +307,7 @@ namespace WinHost
         private readonly Image m_Image;
         private readonly bool m_bTransparent;
         private IntPtr m_hBitmap;
+        private IntPtr m_hSection;
 
         public InteropImage(Image image, bool bTransparent, bool bClickThrough)
         {
@@ -323,19 +328,14 @@ namespace WinHost
             releaseBitmap();
             if (width <= 0 || height <= 0)
                 return;
-            m_hBitmap = CreateDib(width, height, out IntPtr bits);
-            BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(m_hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            m_hBitmap = CreateDib(width, height, out m_hSection, out InteropBitmap source);
             m_Image.Source = m_bTransparent ? new FormatConvertedBitmap(source, PixelFormats.Pbgra32, null, 0) : source;
         }
 
         private void releaseBitmap()
         {
             m_Image.Source = null;
-            if (m_hBitmap != IntPtr.Zero)
-            {
-                DeleteObject(m_hBitmap);
-                m_hBitmap = IntPtr.Zero;
-            }
+            FreeDib(ref m_hBitmap, ref m_hSection);
         }
 
         public void Dispose()
@@ -343,8 +343,11 @@ namespace WinHost
             releaseBitmap();
         }
 
-        /// <summary>A top-down 32-bit DIB section of the given size.</summary>
-        internal static IntPtr CreateDib(int width, int height, out IntPtr bits)
+        /// <summary>
+        /// A top-down 32-bit DIB section of the given size in a file mapping, and the WPF bitmap over
+        /// the same memory: its Invalidate shows what was drawn into the DIB.
+        /// </summary>
+        internal static IntPtr CreateDib(int width, int height, out IntPtr section, out InteropBitmap bitmap)
         {
             var header = new BITMAPINFOHEADER
             {
@@ -354,8 +357,27 @@ namespace WinHost
                 biPlanes = 1,
                 biBitCount = 32
             };
-            return CreateDIBSection(IntPtr.Zero, ref header, 0, out bits, IntPtr.Zero, 0);
+            section = CreateFileMapping(new IntPtr(-1), IntPtr.Zero, PAGE_READWRITE, 0, (uint)(width * height * 4), null);
+            IntPtr hBitmap = CreateDIBSection(IntPtr.Zero, ref header, 0, out IntPtr bits, section, 0);
+            bitmap = (InteropBitmap)Imaging.CreateBitmapSourceFromMemorySection(section, width, height, PixelFormats.Bgr32, width * 4, 0);
+            return hBitmap;
         }
+
+        internal static void FreeDib(ref IntPtr hBitmap, ref IntPtr section)
+        {
+            if (hBitmap != IntPtr.Zero)
+            {
+                DeleteObject(hBitmap);
+                hBitmap = IntPtr.Zero;
+            }
+            if (section != IntPtr.Zero)
+            {
+                CloseHandle(section);
+                section = IntPtr.Zero;
+            }
+        }
+
+        private const uint PAGE_READWRITE = 0x04;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct BITMAPINFOHEADER
@@ -376,6 +398,10 @@ namespace WinHost
         [DllImport("gdi32.dll")]
         private static extern IntPtr CreateDIBSection(IntPtr hdc, ref BITMAPINFOHEADER header, uint usage, out IntPtr bits, IntPtr section, uint offset);
         [DllImport("gdi32.dll")]
-        internal static extern bool DeleteObject(IntPtr handle);
+        private static extern bool DeleteObject(IntPtr handle);
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr CreateFileMapping(IntPtr hFile, IntPtr attributes, uint protect, uint sizeHigh, uint sizeLow, string name);
+        [DllImport("kernel32.dll")]
+        private static extern bool CloseHandle(IntPtr handle);
     }
 }

@@ -392,13 +392,9 @@ namespace ELRORIAProfilerGUI
             string file = Path.Combine(Path.GetTempPath(), "ELRORIAProfilerData.dsv");
             try
             {
-                File.Delete(file);
                 File.WriteAllLines(file, lines);
             }
             catch (Exception)
-            {
-            }
-            if (!File.Exists(file))
             {
                 Forms.MessageBox.Show(Properties.Resources.TransferPrefs_IncompleteXFER, Properties.Resources.Transfer2ELRORIA, Forms.MessageBoxButtons.OK, Forms.MessageBoxIcon.Error);
                 return;

@@ -122,14 +122,15 @@ namespace WinHost.CSharp
 				return Rect.Empty;
 			}
 			var bounds = visual.TransformToAncestor(this).TransformBounds(rectangle);
-			double x = offset.X, y = offset.Y;
+			double oldX = offset.X, oldY = offset.Y;
+			double x = oldX, y = oldY;
 			if (bounds.Left < 0) x += bounds.Left;
 			else if (bounds.Right > viewport.Width) x += Math.Min(bounds.Left, bounds.Right - viewport.Width);
 			if (bounds.Top < 0) y += bounds.Top;
 			else if (bounds.Bottom > viewport.Height) y += Math.Min(bounds.Top, bounds.Bottom - viewport.Height);
 			SetHorizontalOffset(x);
 			SetVerticalOffset(y);
-			bounds.Offset(offset.X - x, offset.Y - y);
+			bounds.Offset(oldX - offset.X, oldY - offset.Y);
 			return bounds;
 		}
 	}
