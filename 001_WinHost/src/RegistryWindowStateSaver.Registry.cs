@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Microsoft.Win32;
@@ -14,16 +15,22 @@ internal sealed partial class RegistryWindowStateSaver
 
 	public unsafe void loadSavedWindowPosition(Window wnd, JString* key)
 	{
-		using (RegistryKey k = Registry.CurrentUser.OpenSubKey(BaseKey + @"\" + keyName(key)))
+		loadSavedWindowPosition(wnd, keyName(key));
+	}
+
+	/// <summary>The form under a plain key, which the views use with their window class name.</summary>
+	internal static void loadSavedWindowPosition(Window wnd, string key)
+	{
+		using (RegistryKey k = Registry.CurrentUser.OpenSubKey(BaseKey + @"\" + key))
 		{
 			if (k == null)
 				return;
-			wnd.Left = Convert.ToDouble(k.GetValue("Left", wnd.Left));
-			wnd.Top = Convert.ToDouble(k.GetValue("Top", wnd.Top));
+			wnd.Left = Convert.ToDouble(k.GetValue("Left", wnd.Left), CultureInfo.InvariantCulture);
+			wnd.Top = Convert.ToDouble(k.GetValue("Top", wnd.Top), CultureInfo.InvariantCulture);
 			if (k.GetValue("Width") != null)
 			{
-				wnd.Width = Convert.ToDouble(k.GetValue("Width"));
-				wnd.Height = Convert.ToDouble(k.GetValue("Height"));
+				wnd.Width = Convert.ToDouble(k.GetValue("Width"), CultureInfo.InvariantCulture);
+				wnd.Height = Convert.ToDouble(k.GetValue("Height"), CultureInfo.InvariantCulture);
 				wnd.WindowState = (WindowState)Convert.ToInt32(k.GetValue("State", (int)WindowState.Normal));
 			}
 		}
@@ -31,15 +38,20 @@ internal sealed partial class RegistryWindowStateSaver
 
 	public unsafe void saveWindowPosition(Window wnd, JString* key, [MarshalAs(UnmanagedType.U1)] bool bPositionOnly)
 	{
-		using (RegistryKey k = Registry.CurrentUser.CreateSubKey(BaseKey + @"\" + keyName(key)))
+		saveWindowPosition(wnd, keyName(key), bPositionOnly);
+	}
+
+	internal static void saveWindowPosition(Window wnd, string key, bool bPositionOnly)
+	{
+		using (RegistryKey k = Registry.CurrentUser.CreateSubKey(BaseKey + @"\" + key))
 		{
 			Rect bounds = wnd.WindowState == WindowState.Normal ? new Rect(wnd.Left, wnd.Top, wnd.Width, wnd.Height) : wnd.RestoreBounds;
-			k.SetValue("Left", bounds.Left.ToString("R"));
-			k.SetValue("Top", bounds.Top.ToString("R"));
+			k.SetValue("Left", bounds.Left.ToString("R", CultureInfo.InvariantCulture));
+			k.SetValue("Top", bounds.Top.ToString("R", CultureInfo.InvariantCulture));
 			if (!bPositionOnly)
 			{
-				k.SetValue("Width", bounds.Width.ToString("R"));
-				k.SetValue("Height", bounds.Height.ToString("R"));
+				k.SetValue("Width", bounds.Width.ToString("R", CultureInfo.InvariantCulture));
+				k.SetValue("Height", bounds.Height.ToString("R", CultureInfo.InvariantCulture));
 				k.SetValue("State", (int)(wnd.WindowState == WindowState.Minimized ? WindowState.Normal : wnd.WindowState));
 			}
 			k.SetValue("Saved", DateTime.UtcNow.Ticks, RegistryValueKind.QWord);

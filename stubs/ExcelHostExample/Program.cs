@@ -118,7 +118,8 @@ static class Program
         if (name == "define")
         {
             Sheet sheet = app.Active.Current;
-            var dialog = new ELRORIAProfilerGUI.DefineModel(app) { modelName = parts[0] };
+            var dialog = new ELRORIAProfilerGUI.DefineModel(app);
+            dialog.Controls.Find("mModelName", true)[0].Text = parts[0];
             dialog.chooseTerms(sheet.At(parts[1]), true);
             dialog.chooseTerms(sheet.At(parts[2]), false);
             Console.WriteLine("  saved: " + dialog.saveModel() + "; ELRORIA_Models = " + ELRORIAProfilerGUI.Utility.GetString(app.Active, "ELRORIA_Models"));

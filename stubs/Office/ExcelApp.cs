@@ -148,7 +148,7 @@ namespace OfficeStandIn
             return new CellRange(this, Math.Min(a.Item1, b.Item1), Math.Min(a.Item2, b.Item2), Math.Max(a.Item1, b.Item1), Math.Max(a.Item2, b.Item2));
         }
 
-        static (int, int) ParseCell(string cell)
+        internal static (int, int) ParseCell(string cell)
         {
             Match m = Regex.Match(cell.Trim(), @"^\$?([A-Za-z]{1,3})\$?([0-9]+)$");
             if (!m.Success)
@@ -288,10 +288,8 @@ namespace OfficeStandIn
             pos += m.Length;
             if (m.Groups[2].Success)
             {
-                int col = 0;
-                foreach (char ch in m.Groups[2].Value.ToUpperInvariant())
-                    col = col * 26 + (ch - 'A' + 1);
-                return cell(int.Parse(m.Groups[3].Value), col);
+                var (row, col) = Sheet.ParseCell(m.Value);
+                return cell(row, col);
             }
             return double.Parse(m.Value, CultureInfo.InvariantCulture);
         }

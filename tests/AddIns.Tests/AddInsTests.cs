@@ -108,7 +108,8 @@ public class AddInsTests
         sheet["A1"] = "Price"; sheet["B1"] = 10.0; sheet["C1"] = 5.0; sheet["D1"] = 20.0;
         sheet["A2"] = "Units"; sheet["B2"] = "=100-3*B1";
 
-        var dialog = new DefineModel(app) { modelName = "M1" };
+        var dialog = new DefineModel(app);
+        dialog.Controls.Find("mModelName", true)[0].Text = "M1";
         dialog.chooseTerms(sheet.At("B1"), true);
         dialog.chooseTerms(sheet.At("B2"), false);
         Assert.Empty(ClosingBoxes(() => Assert.True(dialog.saveModel())));

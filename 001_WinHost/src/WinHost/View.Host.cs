@@ -165,38 +165,17 @@ namespace WinHost
       return null == windowClass ? GetType().Name : Marshal.PtrToStringUni((IntPtr)Module1.JWindowClass_getName(windowClass));
     }
 
-    private const string WindowStateKey = @"Software\ELRORIA\WindowState\";
-
     /// <summary>Places the view where the last view of its class was closed (HKCU).</summary>
     protected void loadWindowState()
     {
-      using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(WindowStateKey + getWindowClassName()))
-      {
-        if (null == key)
-          return;
-        Left = Convert.ToDouble(key.GetValue("Left", Left), System.Globalization.CultureInfo.InvariantCulture);
-        Top = Convert.ToDouble(key.GetValue("Top", Top), System.Globalization.CultureInfo.InvariantCulture);
-        Width = Convert.ToDouble(key.GetValue("Width", Width), System.Globalization.CultureInfo.InvariantCulture);
-        Height = Convert.ToDouble(key.GetValue("Height", Height), System.Globalization.CultureInfo.InvariantCulture);
-        if (WindowState.Maximized == (WindowState)Convert.ToInt32(key.GetValue("State", 0)))
-          WindowState = WindowState.Maximized;
-      }
+      RegistryWindowStateSaver.loadSavedWindowPosition(this, getWindowClassName());
     }
 
     /// <summary>Remembers the view's normal bounds and whether it was maximized, per window class.</summary>
     protected void saveWindowState()
     {
-      if (IsBorderless)
-        return;
-      Rect bounds = RestoreBounds.IsEmpty ? new Rect(Left, Top, ActualWidth, ActualHeight) : RestoreBounds;
-      using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(WindowStateKey + getWindowClassName()))
-      {
-        key.SetValue("Left", bounds.Left.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        key.SetValue("Top", bounds.Top.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        key.SetValue("Width", bounds.Width.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        key.SetValue("Height", bounds.Height.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        key.SetValue("State", (int)(WindowState.Maximized == WindowState ? WindowState.Maximized : WindowState.Normal));
-      }
+      if (!IsBorderless)
+        RegistryWindowStateSaver.saveWindowPosition(this, getWindowClassName(), false);
     }
 
     [DllImport("ole32.dll")]

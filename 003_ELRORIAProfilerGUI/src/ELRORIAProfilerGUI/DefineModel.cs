@@ -64,12 +64,6 @@ namespace ELRORIAProfilerGUI
             }
         }
 
-        internal string modelName
-        {
-            get { return mModelName.Text; }
-            set { mModelName.Text = value; }
-        }
-
         /// <summary>
         /// Adds a term for each cell of the selection that the list does not hold yet. Its name is
         /// the text in the cell to the left, or else the cell's address; its initial value is the

@@ -94,7 +94,8 @@ namespace GARRETRA.Pdf.Generator
             FontNames = new[] { family, GetName(name, 16), GetName(name, 4) }
                 .Where(n => !string.IsNullOrEmpty(n)).Distinct().ToArray();
             PostScriptName = (GetName(name, 6) ?? family).Replace(" ", string.Empty);
-            IsSymbolic = FindCmapRecord(ReadTable(stream, "cmap"), out bool symbol) >= 0 && symbol;
+            cmapOffset = FindCmapRecord(ReadTable(stream, "cmap"), out bool symbol);
+            IsSymbolic = symbol;
         }
 
         /// <summary>
@@ -228,7 +229,6 @@ namespace GARRETRA.Pdf.Generator
                 {
                     cmap = ReadTable(stream, "cmap");
                 }
-                cmapOffset = FindCmapRecord(cmap, out _);
             }
             int glyph = Lookup(chr);
             if (glyph == 0 && IsSymbolic && chr < 0x100)
