@@ -39,6 +39,8 @@ static class Program
             string text = arg.Substring(arg.IndexOf('=') + 1);
             sheet[arg.Substring(0, arg.IndexOf('='))] = double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? (object)d : text;
         }
+        // A formula may name a cell given after it: work them out once all cells are in.
+        app.Calculate();
         if (Value(args, "select") != null)
             book.Selection = sheet.At(Value(args, "select"));
 
@@ -119,6 +121,8 @@ static class Program
         {
             Sheet sheet = app.Active.Current;
             var dialog = new ELRORIAProfilerGUI.DefineModel(app);
+            // Each define is a new model, as when the user presses New.
+            dialog.newModel();
             dialog.Controls.Find("mModelName", true)[0].Text = parts[0];
             dialog.chooseTerms(sheet.At(parts[1]), true);
             dialog.chooseTerms(sheet.At(parts[2]), false);
@@ -144,20 +148,29 @@ static class Program
             bookName = book.Name.LastIndexOf('.') > 0 ? book.Name.Substring(0, book.Name.LastIndexOf('.')) : book.Name,
             sheetName = sheet.Name
         };
+        // The table file of an earlier transfer is not this one's: a refused transfer writes none.
+        string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ELRORIAProfilerData.dsv");
+        System.IO.File.Delete(file);
         var last = (CellRange)sheet.Cells.Find("*", null, null, null, XlSearchOrder.xlByRows, XlSearchDirection.xlPrevious, false, null, null);
-        if (last == null)
-            return;
-        int numRows = last.Row, numCols = sheet.Cells.Find("*", null, null, null, XlSearchOrder.xlByColumns, XlSearchDirection.xlPrevious, false, null, null).Column;
-        Microsoft.Office.Interop.Excel.Range selection = book.Selection.Count <= 1 ? sheet.Range[sheet.Cells[1, 1], sheet.Cells[numRows, numCols]] : book.Selection;
-        var scripts = new System.Collections.Generic.Dictionary<string, string>
+        if (last != null)
         {
-            { "graphBuilder_btn", "Graph Builder();" }, { "distrib_btn", "Distribution();" }, { "fitybyx_btn", "FitYbyX();" },
-            { "fitmodel_btn", "FitModel();" }, { "timeseries_btn", "Time Series();" }, { "controlchart_btn", "Control Chart();" }
-        };
-        scripts.TryGetValue(id, out string script);
-        transfer.transferToELRORIA(selection, numRows, numCols, book.Date1904, script, script != null && id != "graphBuilder_btn");
-        Console.WriteLine("  sent " + System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ELRORIAProfilerData.dsv") + ":");
-        foreach (string line in System.IO.File.ReadAllLines(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ELRORIAProfilerData.dsv")))
+            int numRows = last.Row, numCols = sheet.Cells.Find("*", null, null, null, XlSearchOrder.xlByColumns, XlSearchDirection.xlPrevious, false, null, null).Column;
+            Microsoft.Office.Interop.Excel.Range selection = book.Selection.Count <= 1 ? sheet.Range[sheet.Cells[1, 1], sheet.Cells[numRows, numCols]] : book.Selection;
+            var scripts = new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "graphBuilder_btn", "Graph Builder();" }, { "distrib_btn", "Distribution();" }, { "fitybyx_btn", "FitYbyX();" },
+                { "fitmodel_btn", "FitModel();" }, { "timeseries_btn", "Time Series();" }, { "controlchart_btn", "Control Chart();" }
+            };
+            scripts.TryGetValue(id, out string script);
+            transfer.transferToELRORIA(selection, numRows, numCols, book.Date1904, script, script != null && id != "graphBuilder_btn");
+        }
+        if (!System.IO.File.Exists(file))
+        {
+            Console.WriteLine("  nothing was sent");
+            return;
+        }
+        Console.WriteLine("  sent " + file + ":");
+        foreach (string line in System.IO.File.ReadAllLines(file))
             Console.WriteLine("    " + line.Replace("\t", " | "));
     }
 

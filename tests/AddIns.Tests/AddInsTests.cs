@@ -123,6 +123,15 @@ public class AddInsTests
         Assert.True(engine.Initialize() && engine.SetCurrentModel("M1"));
         Assert.Equal("Units", engine.GetResponseLabel(0));
         Assert.Equal(new double[,] { { 76 } }, engine.predictGroup(new double[,] { { 8 } }));
+
+        // New starts a second model; the first keeps its name and cells.
+        dialog.newModel();
+        dialog.Controls.Find("mModelName", true)[0].Text = "M2";
+        dialog.chooseTerms(sheet.At("C1"), true);
+        dialog.chooseTerms(sheet.At("B2"), false);
+        Assert.Empty(ClosingBoxes(() => Assert.True(dialog.saveModel())));
+        Assert.Equal("M1;M2", Utility.GetString(sheet.Book, "ELRORIA_Models"));
+        Assert.Equal("Q1!$B$1", ((Parameters)xmlSerialization<ModelData>.DeserializeObject(Utility.GetString(sheet.Book, "ELRORIA_ModelData")).locate("M1").inputs[0]).cell);
     }
 
     [Theory]
@@ -170,6 +179,7 @@ public class AddInsTests
         sheet["A1"] = "x"; sheet["B1"] = "when"; sheet["C1"] = "price";
         sheet["A2"] = 1.0; sheet["B2"] = 45000.0; sheet["C2"] = 9.5;
         sheet["A3"] = 2.0; sheet["A4"] = 3.0; sheet["C4"] = "n/a";
+        sheet["B4"] = "=C4*2"; // an error cell, sent as a missing value
         sheet.SetFormat("B2", "yyyy-mm-dd");
         sheet.SetFormat("C2", "[$$-1409]#,##0.00");
         sheet.HiddenRows.Add(3);

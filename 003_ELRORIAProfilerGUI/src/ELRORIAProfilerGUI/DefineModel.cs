@@ -243,7 +243,7 @@ namespace ELRORIAProfilerGUI
             fillTerms();
         }
 
-        private void newModel()
+        internal void newModel()
         {
             mModel = new ModelParams();
             mLoadedName = null;

@@ -415,11 +415,14 @@ namespace ELRORIAProfilerGUI
 
         /// <summary>
         /// A cell as text for the table file: dates in the workbook's date system as
-        /// yyyy-MM-dd HH:mm:ss, numbers in full precision, and tabs or line breaks in text as spaces.
+        /// yyyy-MM-dd HH:mm:ss, numbers in full precision, tabs or line breaks in text as spaces, and an
+        /// error (which Excel hands back as an Int32 error code) as an empty, missing value.
         /// </summary>
         private static string cellText(Range cell, bool date1904)
         {
             object value = cell.get_Value(Type.Missing);
+            if (value is int)
+                return "";
             if (value is DateTime)
                 return ConvertExcelDateToDate(value, date1904).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             if (value is double)
