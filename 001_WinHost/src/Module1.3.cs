@@ -4,9 +4,9 @@
  * fills the slot with an empty normal handle, Store methods point it at an object, Get and Read
  * methods cast it back, and Free methods release it and zero the slot. Set methods build on these:
  * they compare the current target with the new one, dispose some old targets, then store. The rest
- * are Move methods that hand raw pointers between owner slots, lifecycle hooks with fixed answers,
- * forwarders to native helpers, and methods that OR the Interprocess flag into stored find
- * options.
+ * are the progress dialog's entries, Move methods that hand raw pointers between owner slots,
+ * lifecycle hooks with fixed answers, forwarders to native helpers, and methods that OR the
+ * Interprocess flag into stored find options.
  */
 using System;
 using System.Diagnostics;
@@ -38,32 +38,133 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Always answers false, so a caller polling this window never sees a cancellation.
+	/// The progress entries. The window's first 8 bytes are the GCHandle slot of its
+	/// HostProgressBar: CreateProgressWindow fills it, the others reach the dialog through it, and
+	/// ReleaseWindowState closes the dialog and frees it. Text arrives as null-terminated UTF-16;
+	/// percentages as fractions from 0 to 1.
+	/// </summary>
+	internal unsafe static void CreateProgressWindow(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool includeTop)
+	{
+		SetProgressBarHandle(AllocProgressBarHandle((ProgressBarHandle*)window), new HostProgressBar(includeTop));
+	}
+
+	internal unsafe static void ShowProgressWindow(ProgressWindow* window)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).Show();
+	}
+
+	internal unsafe static void SetProgressTitle(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setTitle(new string(text));
+	}
+
+	internal unsafe static void SetProgressMessage(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setMessage(new string(text));
+	}
+
+	internal unsafe static void SetProgressCancelText(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setCancelText(new string(text));
+	}
+
+	internal unsafe static void EnableProgressCancel(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool enabled)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).enableCancel(enabled);
+	}
+
+	internal unsafe static void SetProgressIndeterminate(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool isIndeterminate)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setIndeterminate(isIndeterminate);
+	}
+
+	internal unsafe static void UpdateProgress(ProgressWindow* window, double percentDone)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).update(percentDone);
+	}
+
+	internal unsafe static void SetProgressTopTitle(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setTopTitle(new string(text));
+	}
+
+	internal unsafe static void SetProgressTopMessage(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setTopMessage(new string(text));
+	}
+
+	internal unsafe static void SetProgressTopCancelText(ProgressWindow* window, char* text)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setTopCancelText(new string(text));
+	}
+
+	internal unsafe static void EnableProgressTopCancel(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool enabled)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).enableTopCancel(enabled);
+	}
+
+	internal unsafe static void SetProgressTopIndeterminate(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool isIndeterminate)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setTopIndeterminate(isIndeterminate);
+	}
+
+	internal unsafe static void UpdateProgressTop(ProgressWindow* window, double percentDone)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).topUpdate(percentDone);
+	}
+
+	/// <summary>
+	/// With confirm set, closing from the 'X' asks for a cancel and leaves the dialog open; a close
+	/// marked as the user's cancels the whole process.
+	/// </summary>
+	internal unsafe static void SetProgressConfirmCancel(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool confirm)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setConfirmCancel(confirm);
+	}
+
+	internal unsafe static void SetProgressUserClosed(ProgressWindow* window, [MarshalAs(UnmanagedType.U1)] bool userClosed)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).setUserClosed(userClosed);
+	}
+
+	/// <summary>
+	/// True once the main row's Cancel has been clicked, until ResetWindowState.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool IsCancelled(ProgressWindow* window)
 	{
-		return false;
+		return GetProgressBarFromHandle((ProgressBarHandle*)window).cancelClicked();
 	}
 
 	/// <summary>
-	/// Does nothing with window; releasing or resetting the window state has no effect here.
+	/// Closes the dialog and frees its slot. The confirm setting is cleared first, so this close is
+	/// not turned into a cancel request that keeps the dialog open.
 	/// </summary>
 	internal unsafe static void ReleaseWindowState(ProgressWindow* window)
 	{
-	}
-
-	internal unsafe static void ResetWindowState(ProgressWindow* window)
-	{
+		HostProgressBar progressBar = GetProgressBarFromHandle((ProgressBarHandle*)window);
+		progressBar.setConfirmCancel(false);
+		progressBar.Close();
+		progressBar.Dispose();
+		FreeProgressBarHandle((ProgressBarHandle*)window);
 	}
 
 	/// <summary>
-	/// Always false, so callers never find a pending update to process.
+	/// Clears both cancel flags, so the dialog can be dismissed without counting as a cancel.
+	/// </summary>
+	internal unsafe static void ResetWindowState(ProgressWindow* window)
+	{
+		GetProgressBarFromHandle((ProgressBarHandle*)window).resetCancel();
+	}
+
+	/// <summary>
+	/// True once the top row's Cancel (the whole process) has been clicked, or the dialog closed
+	/// as a cancel, until ResetWindowState.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HasPendingUpdate(ProgressWindow* window)
+	internal unsafe static bool IsTopCancelled(ProgressWindow* window)
 	{
-		return false;
+		return GetProgressBarFromHandle((ProgressBarHandle*)window).topCancelClicked();
 	}
 
 	/// <summary>

@@ -780,16 +780,17 @@ internal unsafe partial class Module1
         return slot;
     }
 
+    // This copy's two progress polls: the main row's and the top row's cancel (Module1.3).
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ProgressWindowFlagA(ProgressWindow* window)
     {
-        return false;
+        return IsCancelled(window);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ProgressWindowFlagB(ProgressWindow* window)
     {
-        return false;
+        return IsTopCancelled(window);
     }
 
     [SecuritySafeCritical]

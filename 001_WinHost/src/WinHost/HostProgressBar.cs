@@ -35,13 +35,83 @@ namespace WinHost
         private bool mConfirmCancel;
         private static EventHandler mProgressDialogCLICreated;
 
+        /// <summary>
+        /// Builds the rows into m_ContentStackPanel: with includeTop, the top row (the whole
+        /// process) above the main row (the current step). Each row is a caption, a message, and a
+        /// line with the bar, the elapsed time and a Cancel button. The taskbar button shows the
+        /// progress, and ProgressDialogCLICreated is raised once the dialog is built.
+        /// </summary>
+        public HostProgressBar(bool includeTop)
+        {
+            mIncludeTop = includeTop;
+            m_StartTime = DateTime.Now;
+            Width = 420;
+            SizeToContent = SizeToContent.Height;
+            ResizeMode = ResizeMode.NoResize;
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
+
+            m_ContentStackPanel = new StackPanel();
+            m_ContentStackPanel.Margin = new Thickness(10);
+            if (includeTop == true)
+            {
+                buildRow(out m_TopCaptionText, out m_TopMessageText, out m_TopTimerText, out m_TopProgressBar, out m_TopCancelButton);
+                m_TopCancelButton.Click += m_TopCancelButton_Click;
+            }
+            buildRow(out m_CaptionText, out m_MessageText, out m_TimerText, out m_ProgressBar, out m_CancelButton);
+            m_CancelButton.Click += m_CancelButton_Click;
+            m_CancelButton.MouseEnter += m_CancelButton_MouseEnter;
+            m_CancelButton.MouseLeave += m_CancelButton_MouseLeave;
+            Content = m_ContentStackPanel;
+
+            TaskbarItemInfo = new TaskbarItemInfo();
+            TaskbarItemInfo.ProgressState = TaskbarItemProgressState.Normal;
+
+            EventHandler created = mProgressDialogCLICreated;
+            if (created != null)
+            {
+                created(this, EventArgs.Empty);
+            }
+        }
+
+        // Adds one row: the caption, the message, then the bar with the elapsed time and the
+        // Cancel button to its right. The bar runs from 0 to 100.
+        private void buildRow(out TextBlock caption, out TextBlock message, out TextBlock timer, out ProgressBar bar, out Button cancel)
+        {
+            caption = new TextBlock();
+            caption.FontWeight = FontWeights.Bold;
+            message = new TextBlock();
+            message.TextWrapping = TextWrapping.Wrap;
+            message.Margin = new Thickness(0, 4, 0, 4);
+            bar = new ProgressBar();
+            bar.Height = 18;
+            bar.Maximum = 100.0;
+            timer = new TextBlock();
+            timer.Margin = new Thickness(8, 0, 8, 0);
+            timer.VerticalAlignment = VerticalAlignment.Center;
+            cancel = new Button();
+            cancel.Content = "Cancel";
+            cancel.MinWidth = 75;
+
+            DockPanel line = new DockPanel();
+            line.Margin = new Thickness(0, 0, 0, 10);
+            DockPanel.SetDock(cancel, Dock.Right);
+            DockPanel.SetDock(timer, Dock.Right);
+            line.Children.Add(cancel);
+            line.Children.Add(timer);
+            line.Children.Add(bar);
+
+            m_ContentStackPanel.Children.Add(caption);
+            m_ContentStackPanel.Children.Add(message);
+            m_ContentStackPanel.Children.Add(line);
+        }
+
         private void updateElapsedTime()
         {
             string timerString;
 
             // Update the timer text with the elapsed time...
             DateTime endTime = DateTime.Now;
-            // Elapsed time is measured from m_StartTime and refreshed only when a message or top
+            // Elapsed time is measured from m_StartTime and refreshed only when a message or an
             // update arrives, not on a timer.
             TimeSpan elapsed = endTime.Subtract(m_StartTime);
             // The format grows with the elapsed time. 75 seconds shows "01:15", 1 hour 2 minutes 3
@@ -60,6 +130,10 @@ namespace WinHost
                 timerString = String.Format("{0:D2}:{1:D2}", elapsed.Minutes, elapsed.Seconds);
             }
             m_TimerText.Text = timerString;
+            if (m_TopTimerText != null)
+            {
+                m_TopTimerText.Text = timerString;
+            }
 
             GC.KeepAlive(this);
         }
@@ -277,6 +351,22 @@ namespace WinHost
         {
             m_ProgressBar.IsIndeterminate = isIndeterminate;
             GC.KeepAlive(this);
+        }
+
+        // Update the main progress bar
+        public void update(double percentDone)
+        {
+            // The same rule as topUpdate: values outside 0..1 only refresh the timer. The taskbar
+            // follows this bar unless a top row carries the whole process.
+            if (percentDone >= 0.0 && percentDone <= 1.0)
+            {
+                m_ProgressBar.Value = m_ProgressBar.Maximum * percentDone;
+                if (TaskbarItemInfo != null && mIncludeTop == false)
+                {
+                    TaskbarItemInfo.ProgressValue = percentDone;
+                }
+            }
+            updateElapsedTime();
         }
 
         // Update the top progress bar
