@@ -219,7 +219,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* GMenuItem_getShortcut(GMenuItem* item, int index);
     internal static NativeStd.nb dbc;
     internal static int hvn;
-    internal static WinHost.EViewTypes s_eFilter;
+    internal static WinHost.EViewTypes s_eFilter = WinHost.EViewTypes.eViewTypeAll;
 
     // Native globals of the engine (the values it reads and writes at run time).
     internal static DtFindOptions DefaultFindOptions;
@@ -621,6 +621,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void neh(WinHost.HostFilterFieldDisplay* p0, HostOnly p1);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void neh(WinHost.HostFilterFieldDisplay* p0, HostOnly p1, WinHost.HostFilterFieldDisplay* p2);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void newScriptWindow();
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void newDataTableWindow();
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void nhk(WinHost.HostLabelDisplay* p0, HostOnly p1);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void nhk(WinHost.HostLabelDisplay* p0, HostOnly p1, void* p2);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void nhq(WinHost.HostLabelDisplay* p0);

@@ -147,6 +147,21 @@ internal partial class Module1
         WinHost.WpfApp.Instance.enqueueIdleRequest(object2);
     }
 
+    /// <summary>
+    /// A second copy started with a file or a URL hands it to the copy already running; false when
+    /// no other copy took it, so the engine opens it itself.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool SendShellRequestToFirstInstance(WinHost.HostServices* a, char* szArg, [MarshalAs(UnmanagedType.U1)] bool bRunJSL)
+    {
+        string arg = new string(szArg);
+        Uri uri;
+        WinHost.IdleRequest request = Uri.TryCreate(arg, UriKind.Absolute, out uri) && !uri.IsFile
+            ? (WinHost.IdleRequest)new WinHost.ShellUrlRequest(arg)
+            : new WinHost.ShellOpenFileRequest(arg, bRunJSL);
+        return WinHost.IdleRequest.SendToFirstMember(request);
+    }
+
     internal static unsafe void CreateWpfApp(WinHost.HostServices* a)
     {
         // The new object is not kept. Every other entry point here reaches the app only through

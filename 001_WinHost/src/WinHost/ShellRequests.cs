@@ -284,12 +284,16 @@ namespace WinHost
     public ShellNewDataTableRequest()
     {
     }
+    public sealed override void Execute()
+    {
+      Module1.newDataTableWindow();
+    }
     public sealed override string ToString()
     {
       return "New Data Table";
     }
     /// <summary>
-    /// Only the kind is sent; the base Execute is inherited.
+    /// Only the kind is sent.
     /// </summary>
     protected sealed override string Kind() { return "ShellNewDataTableRequest"; }
   }
@@ -319,6 +323,14 @@ namespace WinHost
     }
     public ShellUrlRequest()
     {
+    }
+    /// <summary>
+    /// The URL goes to the engine's open, as a file name does; it is not added to the recent files
+    /// and runs no script.
+    /// </summary>
+    public sealed override void Execute()
+    {
+      WpfApp.Instance.openDocumentFile(URL, false, false, false);
     }
     public sealed override string ToString()
     {
@@ -363,18 +375,19 @@ namespace WinHost
     {
     }
     /// <summary>
-    /// Closes every view with the requested save prompting; when none is left open (no close
-    /// was cancelled) the application shuts down.
+    /// Marks the application closing, so the home window closes instead of hiding, and closes
+    /// every view with the requested save prompting; when none is left open (no close was
+    /// cancelled) the application shuts down, else it is no longer closing.
     /// </summary>
     public sealed override void Execute()
     {
       var views = new List<View>(WindowMgr.Instance.ViewListCreationOrder);
+      WpfApp.Instance.setIsClosing(true);
       WindowMgr.Instance.closeAllWindows(views, m_SavePromptingMode, true);
       if (WindowMgr.Instance.ViewListCreationOrder.Count == 0)
-      {
-        WpfApp.Instance.setIsClosing(true);
         WpfApp.Instance.Shutdown();
-      }
+      else
+        WpfApp.Instance.setIsClosing(false);
     }
     public sealed override string ToString()
     {
