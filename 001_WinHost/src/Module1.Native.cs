@@ -217,6 +217,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isGARRETRAWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void HostIME_destroy(HostIME* ime);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* GMenuItem_getShortcut(GMenuItem* item, int index);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* FileSpec_getPath(FileSpec* file);
     internal static NativeStd.nb dbc;
     internal static int hvn;
     internal static WinHost.EViewTypes s_eFilter = WinHost.EViewTypes.eViewTypeAll;

@@ -65,7 +65,6 @@ internal struct DelegateHostB
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GCanvas { private long storage; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GFont { private long storage; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GMenuBitmapWPF { private long storage; }
-[StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GMenuCommandList { private long storage; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GPath { private long storage; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GPicture { private long storage; }
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass] internal struct GWindowInfo { private long storage; }

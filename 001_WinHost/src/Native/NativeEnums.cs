@@ -58,6 +58,9 @@ internal enum GMenuItemType : int
 
 internal enum GMenuItemActionType : int { MIAT_BuiltIn, MIAT_JSLFile, MIAT_JSLText }
 
+/// <summary>Which of an item's texts GMenuItem.getText and setText read or write.</summary>
+internal enum GMenuItemText : int { Caption, InternalName, ToolTip, Action, Bitmap }
+
 internal enum EMenuItemSource : int { MISRC_Adjunct, eMIS_MENUEDITOR, eMenuItemDeactivated }
 
 internal enum BitmapStrType : int { BST_None, BST_BuiltIn, BST_File }
