@@ -107,6 +107,8 @@ namespace calrera.Tests
                 Assert.StartsWith((i + 1) + " 0 obj\n", raw.Substring(int.Parse(entries[i].Groups[1].Value)));
             }
 
+            Assert.Matches(@"/Length1 \d+", raw);
+
             string info = Run("pdfinfo", file, out string infoErrors);
             Assert.Matches(@"Pages:\s+2\n", info);
             Assert.Equal(string.Empty, infoErrors);
@@ -118,6 +120,18 @@ namespace calrera.Tests
             Assert.Matches(@"\+DejaVuSans\s+CID TrueType\s+Identity-H\s+yes\s+yes\s+yes", fonts);
             string xml = Run("pdftohtml", "-xml -i -stdout " + file, out _);
             Assert.Matches("<a href=\"[^\"]*#2\"", xml);
+        }
+
+        [Fact]
+        public void Save_to_a_read_only_stream_returns_false_with_the_reason()
+        {
+            using (var doc = new PdfDocument(new MemoryStream(new byte[16], false), new Rect(0, 0, 612, 792)))
+            {
+                Call(doc, "NewPage");
+                var save = new object[1];
+                Assert.False((bool)Call(doc, "Save", save));
+                Assert.NotEmpty((string)save[0]);
+            }
         }
     }
 }

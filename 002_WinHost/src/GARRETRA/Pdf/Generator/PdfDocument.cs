@@ -165,6 +165,11 @@ namespace GARRETRA.Pdf.Generator
 
             using (var writer = new PdfWriter(output, Encoding.UTF8))
             {
+                if (!writer.Success)
+                {
+                    errorMessage = writer.ErrorMessage;
+                    return false;
+                }
                 // The second line holds bytes above 127 so that transfer programs treat the file
                 // as binary.
                 writer.Write("%PDF-1.4\n%");

@@ -35,9 +35,9 @@ namespace GARRETRA.Pdf.Generator
         internal void Update(FontInfo fontInfo, byte[] content, string fontName)
         {
             fontStream.SetContent(content);
-            // Length must equal the byte count of the content set just above, or readers will
-            // misplace the end of the stream.
-            fontStream.SetEntry("Length", content.Length.ToString(CultureInfo.InvariantCulture));
+            // Length1 is the byte count of the font program before compression; the stream writes
+            // its own Length from the bytes it writes.
+            fontStream.SetEntry("Length1", content.Length.ToString(CultureInfo.InvariantCulture));
 
             SetEntry("ItalicAngle", fontInfo.ItalicAngle.ToString(CultureInfo.InvariantCulture));
             SetEntry("Ascent", (fontInfo.Ascent * 1000 / fontInfo.UnitsPerEm).ToString(CultureInfo.InvariantCulture));

@@ -19,8 +19,7 @@ namespace GARRETRA.Pdf.Generator
         internal PdfWriter(Stream output, Encoding encoding)
         {
             // If the stream is not writable or is null, the writer stays null and Success is
-            // false; later writes would then fail on the null writer, which is not among the
-            // caught exceptions.
+            // false; the caller checks Success before writing.
             try
             {
                 writer = new BinaryWriter(output, encoding);
@@ -181,7 +180,7 @@ namespace GARRETRA.Pdf.Generator
             {
                 if (disposing)
                 {
-                    writer.Dispose();
+                    writer?.Dispose();
                 }
 
                 disposedValue = true;
