@@ -421,14 +421,39 @@ namespace WinHost
                 view.selectForArrange(false);
         }
 
-        /// <summary>Closes the given views, the last created first.</summary>
-        public void closeAllWindows(List<View> views, SavePromptingMode mode, bool bExiting)
+        /// <summary>
+        /// Closes the given views, the last created first, saving as the mode says: all modified
+        /// documents first (SaveWithoutPrompt), none and without asking (NoSave, the engine's batch
+        /// mode while closing), or each view asking for itself. When several documents are unsaved
+        /// and the mode leaves it to the user, calrera's close-all prompt picks the mode first.
+        /// Returns the mode used, or CloseAllCancelled (nothing closed) when the user cancels.
+        /// </summary>
+        public SavePromptingMode closeAllWindows(List<View> views, SavePromptingMode mode, bool bExiting)
         {
+            if ((mode == SavePromptingMode.Undefined || mode == SavePromptingMode.SaveWithPrompt) && Module1.HasMultipleDirtyDocuments(views))
+            {
+                var prompt = new WinHost.CSharp.CloseAllPrompt(bExiting ? "Exit" : "Close Windows",
+                    "Several documents have unsaved changes. Save them before closing?",
+                    "Save All", "Save None", "Save Individually", "Cancel");
+                prompt.Owner = getActiveWindow();
+                if (prompt.ShowDialog() != true || prompt.CloseAllResult == WinHost.CSharp.CloseAllSaveResult.CloseCancel)
+                    return SavePromptingMode.CloseAllCancelled;
+                mode = prompt.CloseAllResult == WinHost.CSharp.CloseAllSaveResult.CloseSaveAll ? SavePromptingMode.SaveWithoutPrompt
+                    : prompt.CloseAllResult == WinHost.CSharp.CloseAllSaveResult.CloseSaveNone ? SavePromptingMode.NoSave
+                    : SavePromptingMode.SaveWithPrompt;
+            }
+            bool bWasBatch = Module1.isBatch();
+            if (mode == SavePromptingMode.SaveWithoutPrompt)
+                Module1.SaveAllModifiedDocs();
+            else if (mode == SavePromptingMode.NoSave)
+                Module1.setBatch(true);
             for (int i = views.Count - 1; i >= 0; i--)
             {
                 if (!views[i].IsClosed)
                     views[i].Close();
             }
+            Module1.setBatch(bWasBatch);
+            return mode;
         }
 
         public void closeAllWindowsOfType(JWindowClass* windowClass)
