@@ -356,6 +356,15 @@ internal partial class Module1
 		return true;
 	}
 
+	/// <summary>
+	/// The engine's web page box opens a page in its own window: the web address, or the HTML
+	/// source when url is null. The HTML view opens once the dispatcher is idle.
+	/// </summary>
+	internal static unsafe void OpenWebPageWindow(WinHost.HostWebPageDisplay* a, char* url, char* htmlSource)
+	{
+		new WinHost.ManagedNavigator(a, url != null ? new string(url) : null, htmlSource != null ? new string(htmlSource) : null).navigate();
+	}
+
 	internal static unsafe void FreeJStringWrapper(WinHost.ac.__l5.tz* a)
 	{
 		kgp((JString*)a);

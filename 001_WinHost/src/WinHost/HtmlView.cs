@@ -35,13 +35,19 @@ namespace WinHost
 			return false;
 		}
 		/// <summary>
-		/// Builds the browser into the zoom-mode grid and follows its page title and navigation.
+		/// Builds the browser into the zoom-mode grid, follows its page title and navigation, and
+		/// binds back, forward, refresh, clear selection and import table to their handlers.
 		/// </summary>
 		public HtmlView() : base(false)
 		{
 			buildContents();
 			m_webBrowserWrapper.TitleChanged += OnTitleChanged;
 			m_webBrowser.Navigated += OnNavigated;
+			CommandBindings.Add(new System.Windows.Input.CommandBinding(System.Windows.Input.NavigationCommands.BrowseBack, ExecuteBrowseBackCmd, CanBrowseBackCmdExecute));
+			CommandBindings.Add(new System.Windows.Input.CommandBinding(System.Windows.Input.NavigationCommands.BrowseForward, ExecuteBrowseForwardCmd, CanBrowseForwardCmdExecute));
+			CommandBindings.Add(new System.Windows.Input.CommandBinding(System.Windows.Input.NavigationCommands.Refresh, ExecuteBrowseRefreshCmd, CanBrowseRefreshCmdExecute));
+			CommandBindings.Add(new System.Windows.Input.CommandBinding(ClearSelectionCommand, ExecuteClearSelectionCmd, CanClearSelectionCmdExecute));
+			CommandBindings.Add(new System.Windows.Input.CommandBinding(ImportTableCommand, ExecuteImportTableCmd, CanImportTableCmdExecute));
 		}
 
 		protected void OnTitleChanged(object sender, WinHost.CSharp.TitleChangedEventArgs e)
@@ -194,6 +200,11 @@ namespace WinHost
 			m_webBrowser.Navigate(new System.Uri(url));
 		}
 
+		public void NavigateToString(string htmlSource)
+		{
+			m_webBrowser.NavigateToString(htmlSource);
+		}
+
 		public string GetURL()
 		{
 			return m_webBrowser.Source.AbsoluteUri;
@@ -217,6 +228,12 @@ namespace WinHost
 		public void ExecuteBrowseRefreshCmd(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
 		{
 			m_webBrowser.Refresh();
+		}
+
+		public void ExecuteImportTableCmd(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+		{
+			// The engine opens the page's address and brings its tables in as data tables.
+			WpfApp.Instance.openDocumentFile(GetURL(), false, TextImportType.Default);
 		}
 
 		public void CanClearSelectionCmdExecute(object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
@@ -278,8 +295,9 @@ namespace WinHost
 		{
 			switch (nCmdID)
 			{
-				case 30080: return CanCopy();
-				case 30088: return CanSelectAll();
+				// The ids WpfApp maps Copy and Select All to (EDIT:COPY, EDIT:SELECT ALL).
+				case 30158: return CanCopy();
+				case 30166: return CanSelectAll();
 				default: return false;
 			}
 		}
@@ -301,8 +319,8 @@ namespace WinHost
 			switch (nCmdID)
 			{
 				// Only these two edit ids are acted on. Any other id does nothing.
-				case 1: DoCopy(); break;
-				case 15: DoSelectAll(); break;
+				case 30158: DoCopy(); break;
+				case 30166: DoSelectAll(); break;
 				default: break;
 			}
 		}

@@ -18,6 +18,10 @@ delegate void DelayedNavigateDelegate();
 
 namespace WinHost
 {
+    /// <summary>
+    /// Opens a web address, or HTML source when there is no address, in an HTML view. The view is
+    /// created and navigated once the dispatcher is idle, after the engine's call has returned.
+    /// </summary>
     unsafe sealed class ManagedNavigator
     {
         string mUrl = null;
@@ -27,5 +31,27 @@ namespace WinHost
         /// not track what it points to.
         /// </summary>
         HostWebPageDisplay* mBrowserBox;
+
+        public ManagedNavigator(HostWebPageDisplay* browserBox, string url, string htmlSource)
+        {
+            mBrowserBox = browserBox;
+            mUrl = url;
+            mHtmlSource = htmlSource;
+        }
+
+        public void navigate()
+        {
+            Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new DelayedNavigateDelegate(delayedNavigate));
+        }
+
+        void delayedNavigate()
+        {
+            HtmlView view = new HtmlView();
+            view.Show();
+            if (mUrl != null)
+                view.Navigate(mUrl);
+            else
+                view.NavigateToString(mHtmlSource);
+        }
     }
 }
