@@ -105,7 +105,23 @@ namespace WinHost
     {
     }
 
+    /// <summary>
+    /// What the recent files pane shows: the file types checked in its filter menu and the text of
+    /// its search box (matched against the file name).
+    /// </summary>
     internal class RecentFilesFilter
     {
+        public RecentFileType FileTypes { get; set; } = RecentFileType.All;
+        public SearchCriteria Search { get; set; }
+
+        public bool IsFilteringTypes => FileTypes != RecentFileType.All;
+
+        public bool passes(string fileName, RecentFileType type)
+        {
+            if ((FileTypes & type) == 0)
+                return false;
+            string text = Search?.MatchText;
+            return string.IsNullOrEmpty(text) || fileName.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
     }
 }

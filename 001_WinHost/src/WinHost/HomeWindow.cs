@@ -237,6 +237,9 @@ internal sealed partial class HomeWindow : View
         // Clearing the singleton lets Exists report false and makes Instance create a fresh
         // window.
         s_Instance = null;
+        // The window list pane unsubscribes from the window manager, the status manager and Idle.
+        (m_RecentFilesControl as IDisposable)?.Dispose();
+        (m_WindowListControl as IDisposable)?.Dispose();
         base.OnClosed(e);
     }
 
@@ -417,6 +420,8 @@ internal sealed partial class HomeWindow : View
         m_radDocking.PreviewClose += new EventHandler<StateChangeEventArgs>(radDocking_PreviewClose);
         m_radDocking.PaneStateChange += new EventHandler<RadRoutedEventArgs>(radDocking_PaneStateChange);
         m_radDocking.Close += new EventHandler<StateChangeEventArgs>(radDocking_Close);
+        m_radDocking.ContextMenu = new ContextMenu();
+        m_radDocking.ContextMenuOpening += onDockingContextMenuOpening;
 
         Content = m_radDocking;
     }
@@ -431,6 +436,7 @@ internal sealed partial class HomeWindow : View
         m_radDocking.PreviewClose -= new EventHandler<StateChangeEventArgs>(radDocking_PreviewClose);
         m_radDocking.PaneStateChange -= new EventHandler<RadRoutedEventArgs>(radDocking_PaneStateChange);
         m_radDocking.Close -= new EventHandler<StateChangeEventArgs>(radDocking_Close);
+        m_radDocking.ContextMenuOpening -= onDockingContextMenuOpening;
         m_radDocking = null;
         Content = null;
     }

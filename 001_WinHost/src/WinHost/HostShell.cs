@@ -584,7 +584,10 @@ namespace WinHost
             }
         }
 
-        /// <summary>At start-up with no view on screen, the home window is shown.</summary>
+        /// <summary>
+        /// With no view on screen the home window is shown: made at start-up (shown once the work
+        /// queued before it has run), or shown again after a close hid it.
+        /// </summary>
         public void autoShowStartupWindow()
         {
             foreach (View view in ViewListCreationOrder)
@@ -592,7 +595,7 @@ namespace WinHost
                 if (view.IsVisible)
                     return;
             }
-            activateSafely(HomeWindow.Instance);
+            HomeWindow.createInstance(!HomeWindow.Exists);
         }
 
         public static void autoSaveSession(bool bPrompt)

@@ -5,6 +5,14 @@ namespace WinHost
 {
     internal sealed partial class RecentFile
     {
+        public RecentFile(string fullPath, bool bPinned)
+        {
+            m_FullPath = fullPath;
+            m_FullPathLower = fullPath.ToLowerInvariant();
+            m_FileType = RecentFiles.fileTypeOf(fullPath);
+            m_bPinned = bPinned;
+        }
+
         /// <summary>False, after telling the user, when the file is no longer where the list says.</summary>
         private bool checkExistBeforeOpen()
         {

@@ -73,6 +73,62 @@ namespace WinHost
     #region Construction
     public RecentFilesControl()
     {
+      m_ViewModel = new RecentFilesViewModel();
+      DataContext = m_ViewModel;
+      Focusable = true;
+
+      m_SearchTextBox = new SearchTextBox { HintText = "Search recent files", Margin = new Thickness(0, 0, 0, 2) };
+      DockPanel.SetDock(m_SearchTextBox, Dock.Top);
+
+      var icon = new FrameworkElementFactory(typeof(Image));
+      icon.SetBinding(Image.SourceProperty, new System.Windows.Data.Binding("Icon"));
+      icon.SetValue(Image.MarginProperty, new Thickness(0, 0, 4, 0));
+      var name = new FrameworkElementFactory(typeof(TextBlock));
+      name.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("ShortName"));
+      name.SetValue(TextBlock.VerticalAlignmentProperty, VerticalAlignment.Center);
+      var row = new FrameworkElementFactory(typeof(StackPanel));
+      row.SetValue(StackPanel.OrientationProperty, Orientation.Horizontal);
+      row.SetBinding(StackPanel.ToolTipProperty, new System.Windows.Data.Binding("FullPath"));
+      row.SetBinding(StackPanel.OpacityProperty, new System.Windows.Data.Binding("Opacity"));
+      row.AppendChild(icon);
+      row.AppendChild(name);
+
+      // The pinned group comes first and has no header; the header of the others is a rule.
+      var header = new FrameworkElementFactory(typeof(Separator));
+      header.SetBinding(Separator.VisibilityProperty, new System.Windows.Data.Binding { Converter = new GroupHeaderVisibilityConverter() });
+      m_groupHeaderStyle = new GroupStyle { HeaderTemplate = new DataTemplate { VisualTree = header } };
+
+      var itemStyle = new Style(typeof(ListBoxItem));
+      itemStyle.Setters.Add(new Setter(ListBoxItem.IsSelectedProperty, new System.Windows.Data.Binding("IsSelected") { Mode = System.Windows.Data.BindingMode.TwoWay }));
+
+      m_RecentFilesListBox = new ListBox
+      {
+        SelectionMode = SelectionMode.Extended,
+        IsSynchronizedWithCurrentItem = true,
+        ItemsSource = m_ViewModel.FilesView,
+        ItemTemplate = new DataTemplate { VisualTree = row },
+        ItemContainerStyle = itemStyle,
+        // Set so that the list box is the target of its context menu; onContextMenuOpening fills it.
+        ContextMenu = new ContextMenu()
+      };
+      m_RecentFilesListBox.GroupStyle.Add(m_groupHeaderStyle);
+
+      m_RecentFilesListBox.MouseDoubleClick += onDoubleClick;
+      m_RecentFilesListBox.ContextMenuOpening += onContextMenuOpening;
+      m_RecentFilesListBox.SelectionChanged += onSelectionChanged;
+      m_RecentFilesListBox.KeyDown += onKeyDown;
+      m_RecentFilesListBox.MouseMove += onMouseMove;
+      m_RecentFilesListBox.PreviewMouseDown += onPreviewMouseDown;
+      m_RecentFilesListBox.PreviewMouseUp += onPreviewMouseUp;
+      m_ViewModel.PropertyChanged += onViewModelPropertyChanged;
+      PreviewGotKeyboardFocus += onPreviewGotKeyboardFocus;
+      m_SearchTextBox.Search += DoSearch;
+      m_SearchTextBox.Navigate += OnNavigate;
+
+      var panel = new DockPanel();
+      panel.Children.Add(m_SearchTextBox);
+      panel.Children.Add(m_RecentFilesListBox);
+      Content = panel;
     }
 
     /// <summary>

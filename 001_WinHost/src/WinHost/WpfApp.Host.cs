@@ -79,7 +79,12 @@ namespace WinHost
         [return: MarshalAs(UnmanagedType.U1)]
         public bool openDocumentFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bInRunJSL, [MarshalAs(UnmanagedType.U1)] bool bSuppressJSLPreFlightCheck, [MarshalAs(UnmanagedType.U1)] bool bReserved, TextImportType textImportType, [MarshalAs(UnmanagedType.U1)] bool bInDebugJSL)
         {
-            return Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
+            // Every file the host opens (dropped, sent by another copy, picked from the list) goes to
+            // the top of the recent files.
+            bool opened = Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
+            if (opened)
+                RecentFiles.add(fullPath);
+            return opened;
         }
 
         public void openAppBuilderFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bEdit)
