@@ -209,6 +209,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_mouseEvent(WPFDisplayWindowImpl* w, int message, int buttons, int x, int y, int wheelDelta);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void WPFDisplayWindowImpl_gestureEnd(WPFDisplayWindowImpl* w, [MarshalAs(UnmanagedType.U1)] bool bCancelled);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* JWindowClass_getName(JWindowClass* cls);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern GMenuCommandList* JWindowClass_getToolBars(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern JWindowClass* WPFDisplayWindowImpl_getWindowClass(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void WPFDisplayWindowImpl_destroy(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isJournalWindowClass(JWindowClass* windowClass);
@@ -218,6 +219,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void HostIME_destroy(HostIME* ime);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* GMenuItem_getShortcut(GMenuItem* item, int index);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* FileSpec_getPath(FileSpec* file);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool GMenuItem_isCheckable(GMenuItem* item);
     internal static NativeStd.nb dbc;
     internal static int hvn;
     internal static WinHost.EViewTypes s_eFilter = WinHost.EViewTypes.eViewTypeAll;

@@ -301,9 +301,9 @@ namespace WinHost
         /// Rewrites the whole key for this window class. Entries are numbered from 1 in dictionary
         /// order, and ToolBarCount holds how many were written.
         /// </summary>
-        protected void saveToolBars()
+        protected unsafe void saveToolBars()
         {
-            String winClassName = m_View.getWindowClassName();
+            String winClassName = getToolBarClassName(m_View.getWindowClass());
             String prefix = getBaseRegKey() + winClassName;
 
             try

@@ -4,8 +4,12 @@
  * definition, and the menu item that lists a toolbar in the toolbar context menu.
  */
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 
 namespace WinHost
 {
@@ -48,13 +52,128 @@ namespace WinHost
         /// <summary>Builds the toolbar of the given name as the window class defines it, or null.</summary>
         public static ELRORIAToolBar create(string name, JWindowClass* windowClass)
         {
-            throw new NotImplementedException("toolbars: building a toolbar from the engine's definition");
+            GMenuItem* definition = null;
+            foreach (IntPtr def in definitions(windowClass))
+            {
+                if (itemName((GMenuItem*)def) == name)
+                {
+                    definition = (GMenuItem*)def;
+                    break;
+                }
+            }
+            if (definition == null)
+                return null;
+
+            ELRORIAToolBar toolBar = new ELRORIAToolBar(name);
+            toolBar.ToolTip = itemCaption(definition);
+            GMenuCommandList* items = definition->getSubmenu(false);
+            int count = items == null ? 0 : items->count();
+            for (int i = 0; i < count; ++i)
+            {
+                GMenuItem* item = items->at(i);
+                if (item->IsHiddenStaged())
+                    continue;
+                if (item->getMenuItemType() == GMenuItemType.eMenuSeparator)
+                    toolBar.Items.Add(new Separator());
+                else if (item->getMenuItemType() == GMenuItemType.eMenuCommand)
+                    toolBar.Items.Add(createButton(name, item));
+            }
+            return toolBar;
         }
 
-        /// <summary>Fills the engine's portable toolbar definitions in from the host's toolbars.</summary>
+        /// <summary>
+        /// A command item as a button (a check box when the item toggles): its icon, and its caption
+        /// as a label that "Show Labels" shows or collapses through ToolbarLabelVisibility.
+        /// </summary>
+        private static ButtonBase createButton(string toolBarName, GMenuItem* item)
+        {
+            ButtonBase button = Module1.GMenuItem_isCheckable(item) ? (ButtonBase)new MenuStyleCheckBox() : new MenuStyleButton();
+            StackPanel content = new StackPanel();
+            content.Orientation = Orientation.Horizontal;
+            BitmapSource icon = ELRORIAMenuItem.createMenuItemBitmapSource(item, true, false);
+            if (icon != null)
+                content.Children.Add(new Image { Source = icon, Stretch = Stretch.None });
+            TextBlock label = new TextBlock { Text = itemCaption(item), VerticalAlignment = VerticalAlignment.Center };
+            label.SetResourceReference(UIElement.VisibilityProperty, "ToolbarLabelVisibility");
+            content.Children.Add(label);
+            button.Content = content;
+            button.ToolTip = label.Text;
+            button.Command = itemCommand(toolBarName, item);
+            return button;
+        }
+
+        /// <summary>
+        /// The host command that runs a toolbar item (named toolbar:item), made with the item's
+        /// shortcuts and bound to every view the first time; later it takes the item anew.
+        /// </summary>
+        private static ELRORIACommand itemCommand(string toolBarName, GMenuItem* item)
+        {
+            string name = toolBarName + ":" + itemName(item);
+            ELRORIACommand command = WpfApp.Instance.getCommand(name) as ELRORIACommand;
+            if (command == null)
+            {
+                command = ELRORIACommand.createInstance(name, item);
+                WpfApp.Instance.Commands.Add(name, command);
+                View.registerClassCommandBinding(command);
+            }
+            else
+                command.setItemInfo(item);
+            return command;
+        }
+
+        /// <summary>The English names and captions of the toolbars the window class offers, in the engine's order.</summary>
+        public static Dictionary<string, string> getToolBarCaptions(JWindowClass* windowClass)
+        {
+            Dictionary<string, string> captions = new Dictionary<string, string>();
+            foreach (IntPtr def in definitions(windowClass))
+                captions[itemName((GMenuItem*)def)] = itemCaption((GMenuItem*)def);
+            return captions;
+        }
+
+        /// <summary>The toolbar definitions of the window class (the home window's for null) that the user has not hidden.</summary>
+        private static List<IntPtr> definitions(JWindowClass* windowClass)
+        {
+            List<IntPtr> defs = new List<IntPtr>();
+            GMenuCommandList* list = Module1.JWindowClass_getToolBars(windowClass);
+            int count = list == null ? 0 : list->count();
+            for (int i = 0; i < count; ++i)
+            {
+                GMenuItem* item = list->at(i);
+                if (item->getMenuItemType() == GMenuItemType.eMenuToolBar && !item->IsHiddenStaged())
+                    defs.Add((IntPtr)item);
+            }
+            return defs;
+        }
+
+        private static string itemName(GMenuItem* item)
+        {
+            return item->getText(GMenuItemText.InternalName);
+        }
+
+        private static string itemCaption(GMenuItem* item)
+        {
+            return item->getText(GMenuItemText.Caption);
+        }
+
+        /// <summary>
+        /// Fills the engine's portable toolbar definitions in on the host side: every command of
+        /// every toolbar gets its host command, so its buttons and shortcuts run it.
+        /// </summary>
         public static void expandPortableToolbarDefs(GMenuCommandList* toolbarList)
         {
-            throw new NotImplementedException("toolbars: expanding the portable toolbar definitions");
+            int count = toolbarList->count();
+            for (int i = 0; i < count; ++i)
+            {
+                GMenuItem* toolBar = toolbarList->at(i);
+                GMenuCommandList* items = toolBar->getSubmenu(false);
+                int itemCount = items == null ? 0 : items->count();
+                for (int j = 0; j < itemCount; ++j)
+                {
+                    GMenuItem* item = items->at(j);
+                    if (item->getMenuItemType() == GMenuItemType.eMenuCommand)
+                        itemCommand(itemName(toolBar), item);
+                }
+            }
         }
     }
 }

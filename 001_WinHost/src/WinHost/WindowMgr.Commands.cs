@@ -90,9 +90,14 @@ namespace WinHost
             throw new NotImplementedException("window manager: building a view's main menu from the engine's menus");
         }
 
+        /// <summary>Rebuilds the toolbars of every view (bAll) or of the class's views, leaving view out.</summary>
         public void recreateToolbars(bool bAll, JWindowClass* windowClass, View view)
         {
-            throw new NotImplementedException("toolbars: recreating the toolbars of a window class");
+            foreach (View other in new List<View>(ViewListCreationOrder))
+            {
+                if (other != view && (bAll || other.getWindowClass() == windowClass))
+                    other.recreateToolbars();
+            }
         }
 
         public bool revertToFactoryDefaultMenus(bool bPrompt)
