@@ -6,9 +6,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Input;
 
 namespace WinHost
 {
@@ -28,8 +32,8 @@ namespace WinHost
             Parent = parent;
             m_GetFilter = getFilter;
             ChildViews = new ObservableCollection<ViewViewModel>();
-            foreach (View child in view.ChildViews)
-                ChildViews.Add(new ViewViewModel(child, this, getFilter));
+            view.ChildViews.CollectionChanged += onChildViewsChanged;
+            onChildViewsChanged(null, null);
             refreshView();
         }
 
@@ -43,7 +47,10 @@ namespace WinHost
             set { if (m_bIsSelected != value) { m_bIsSelected = value; raise("IsSelected"); } }
         }
 
-        /// <summary>True when the filter rejects the view.</summary>
+        /// <summary>
+        /// True when the view asks to stay out of the list, when the filter rejects it, or for a
+        /// top-level entry of a child view (it is listed under its parent).
+        /// </summary>
         public bool Hide
         {
             get { return m_bHide; }
@@ -60,7 +67,8 @@ namespace WinHost
         public void refreshView()
         {
             IFilterViews filter = m_GetFilter == null ? null : m_GetFilter();
-            Hide = filter != null && filter.IsFiltering && !filter.accept(MyView);
+            Hide = !MyView.ShowInWindowList || (Parent == null && MyView.ParentView != null)
+                || (filter != null && filter.IsFiltering && !filter.accept(MyView));
             foreach (ViewViewModel child in ChildViews)
                 child.refreshView();
         }
@@ -126,8 +134,27 @@ namespace WinHost
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
+        /// <summary>Keeps one entry per child view of the view, as children come and go.</summary>
+        private void onChildViewsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            for (int i = ChildViews.Count - 1; i >= 0; i--)
+            {
+                if (!MyView.ChildViews.Contains(ChildViews[i].MyView))
+                {
+                    ChildViews[i].Dispose();
+                    ChildViews.RemoveAt(i);
+                }
+            }
+            foreach (View child in MyView.ChildViews)
+            {
+                if (!ChildViews.Any(vvm => vvm.MyView == child))
+                    ChildViews.Add(new ViewViewModel(child, this, m_GetFilter));
+            }
+        }
+
         public void Dispose()
         {
+            MyView.ChildViews.CollectionChanged -= onChildViewsChanged;
             foreach (ViewViewModel child in ChildViews)
                 child.Dispose();
             ChildViews.Clear();
@@ -230,34 +257,102 @@ namespace WinHost
 
     /// <summary>
     /// The window list as a home window pane (or beside a zoomed view): the views in creation
-    /// order, bold for the active one, with the list's commands as the pane's tools.
+    /// order, bold for the active one, each with its child views below it. The selection is the
+    /// view models' (shown and set both ways); the list's commands are its context menu, the main
+    /// ones also the pane's tools.
     /// </summary>
     internal sealed class WindowListControl : UserControl, IHomeWindowPlugin, IDisposable
     {
         private readonly WindowListViewModel m_ViewModel;
+        private readonly ListBox m_ListBox;
+        private readonly MenuItem m_SelectGroupItem;
+        private readonly MenuItem m_SelectChildrenItem;
+        private readonly List<Control> m_FilterMenuItems;
 
         public WindowListControl(IFilterViews filter, bool bZoomMode)
         {
             m_ViewModel = new WindowListViewModel(filter);
             DataContext = m_ViewModel;
-            var text = new FrameworkElementFactory(typeof(TextBlock));
-            text.SetBinding(TextBlock.TextProperty, new System.Windows.Data.Binding("MyView.ShortTitle"));
-            text.SetBinding(TextBlock.FontWeightProperty, new System.Windows.Data.Binding("FontWeight"));
-            var list = new ListBox
+            Focusable = true;
+            m_ListBox = newListBox();
+            m_ListBox.ItemsSource = CollectionViewSource.GetDefaultView(m_ViewModel.TopLevelViews);
+            m_ListBox.MouseDoubleClick += (s, e) => m_ViewModel.ViewSelectedCommand.Execute(null);
+            m_ListBox.ContextMenuOpening += onContextMenuOpening;
+
+            m_SelectGroupItem = new MenuItem { Header = "Select Group", Command = m_ViewModel.SelectGroupCommand };
+            m_SelectChildrenItem = new MenuItem { Header = "Select Children", Command = m_ViewModel.SelectChildrenCommand };
+            m_FilterMenuItems = m_ViewModel.FilterMenuItems;
+            m_ListBox.ContextMenu = new ContextMenu
             {
-                SelectionMode = SelectionMode.Extended,
-                ItemsSource = System.Windows.Data.CollectionViewSource.GetDefaultView(m_ViewModel.TopLevelViews),
-                ItemTemplate = new DataTemplate { VisualTree = text }
+                ItemsSource = new Control[]
+                {
+                    new MenuItem { Header = "Activate", Command = m_ViewModel.ViewSelectedCommand },
+                    new MenuItem { Header = "Arrange", Command = m_ViewModel.ArrangeSelectedCommand },
+                    new MenuItem { Header = "Combine", Command = m_ViewModel.CombineSelectedCommand },
+                    new Separator(),
+                    new MenuItem { Header = "Hide", Command = m_ViewModel.HideSelectedCommand },
+                    new MenuItem { Header = "Minimize", Command = m_ViewModel.MinimizeSelectedCommand },
+                    new MenuItem { Header = "Move to Back", Command = m_ViewModel.MoveSelectedToBackCommand },
+                    new Separator(),
+                    new MenuItem { Header = "Close", Command = m_ViewModel.CloseSelectedCommand },
+                    new MenuItem { Header = "Close All But This", Command = m_ViewModel.CloseAllButThisCommand },
+                    new Separator(),
+                    new MenuItem { Header = "Select All", Command = m_ViewModel.SelectAllCommand },
+                    new MenuItem { Header = "Clear Selection", Command = m_ViewModel.ClearSelectionsCommand },
+                    m_SelectGroupItem,
+                    m_SelectChildrenItem,
+                    new Separator(),
+                    new MenuItem { Header = "Show", ItemsSource = m_FilterMenuItems }
+                }
             };
-            list.SelectionChanged += (s, e) =>
+            // Focus given to the pane goes on to the list.
+            PreviewGotKeyboardFocus += (s, e) =>
             {
-                foreach (ViewViewModel vvm in e.AddedItems)
-                    vvm.IsSelected = true;
-                foreach (ViewViewModel vvm in e.RemovedItems)
-                    vvm.IsSelected = false;
+                if (e.OriginalSource == this)
+                {
+                    m_ListBox.Focus();
+                    e.Handled = true;
+                }
             };
-            list.MouseDoubleClick += (s, e) => m_ViewModel.ViewSelectedCommand.Execute(null);
-            Content = list;
+            Content = m_ListBox;
+        }
+
+        /// <summary>
+        /// A list of entries whose items show the title and, nested the same way, the entry's
+        /// child views; an entry's IsSelected is its item's, and hidden entries collapse.
+        /// </summary>
+        private static ListBox newListBox()
+        {
+            var itemStyle = new Style(typeof(ListBoxItem));
+            itemStyle.Setters.Add(new Setter(ListBoxItem.IsSelectedProperty, new Binding("IsSelected") { Mode = BindingMode.TwoWay }));
+            var hidden = new DataTrigger { Binding = new Binding("Hide"), Value = true };
+            hidden.Setters.Add(new Setter(VisibilityProperty, Visibility.Collapsed));
+            itemStyle.Triggers.Add(hidden);
+
+            var title = new FrameworkElementFactory(typeof(TextBlock));
+            title.SetBinding(TextBlock.TextProperty, new Binding("MyView.ShortTitle"));
+            title.SetBinding(TextBlock.FontWeightProperty, new Binding("FontWeight"));
+            var children = new FrameworkElementFactory(typeof(ListBox));
+            children.SetValue(ListBox.SelectionModeProperty, SelectionMode.Extended);
+            children.SetValue(BorderThicknessProperty, new Thickness(0));
+            children.SetValue(MarginProperty, new Thickness(12, 0, 0, 0));
+            children.SetValue(ItemsControl.ItemContainerStyleProperty, itemStyle);
+            children.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("ChildViews"));
+            var entry = new FrameworkElementFactory(typeof(StackPanel));
+            entry.AppendChild(title);
+            entry.AppendChild(children);
+            var template = new DataTemplate { VisualTree = entry };
+            children.SetValue(ItemsControl.ItemTemplateProperty, template);
+
+            return new ListBox { SelectionMode = SelectionMode.Extended, ItemContainerStyle = itemStyle, ItemTemplate = template };
+        }
+
+        /// <summary>Select Group and Select Children act on the entry the menu was opened on.</summary>
+        private void onContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            var entry = (e.OriginalSource as FrameworkElement)?.DataContext as ViewViewModel;
+            m_SelectGroupItem.CommandParameter = entry;
+            m_SelectChildrenItem.CommandParameter = entry;
         }
 
         public string Caption
@@ -278,6 +373,11 @@ namespace WinHost
 
         public void Dispose()
         {
+            if (m_FilterMenuItems != null)
+            {
+                foreach (IDisposable item in m_FilterMenuItems.OfType<IDisposable>())
+                    item.Dispose();
+            }
             m_ViewModel.Dispose();
         }
     }

@@ -170,6 +170,11 @@ namespace WinHost
             if ( WpfApp.Instance.isClosing() )
                 return ;
 
+            // Views are given their parents after they join the list, so the entries' Hide is
+            // worked out again.
+            foreach ( ViewViewModel vvm in m_TopLevelViews )
+                vvm.refreshView();
+
             // While a queued refresh is still waiting, the idle pass skips its own, so the weights
             // are never recomputed twice for the same change.
             if ( null == m_PendingRefresh )
@@ -220,6 +225,11 @@ namespace WinHost
 
                 WindowMgr.Instance.arrangeSelectedViews( null );
             }
+        }
+
+        protected bool canExecuteViewSelected( object param )
+        {
+            return 0 < getSelectedItemsCount();
         }
 
         protected bool canExecuteArrangeSelected( object param )
@@ -668,7 +678,7 @@ namespace WinHost
                 if ( null == m_ViewSelectedCommand )
                     m_ViewSelectedCommand = new RelayCommand(
                         ( obj ) => { executeViewSelected( obj ); }
-                        , ( obj ) => { return canExecuteCloseSelected( obj ); }
+                        , ( obj ) => { return canExecuteViewSelected( obj ); }
                     ); 
 
                 return m_ViewSelectedCommand;
