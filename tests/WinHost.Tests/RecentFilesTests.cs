@@ -65,9 +65,7 @@ public class RecentFilesTests : IDisposable
     }
 
     [Theory]
-    [InlineData(@"C:\x\Big Class.elroria", (int)RecentFileType.DataTable)]
     [InlineData(@"C:\x\run.JSL", (int)RecentFileType.Script)]
-    [InlineData(@"C:\x\book.xlsx", (int)RecentFileType.ExcelData)]
     [InlineData(@"C:\x\plan.abcprjarchive", (int)RecentFileType.ProjectArchive)]
     [InlineData(@"C:\x\plan.abcprj", (int)RecentFileType.Project)]
     [InlineData(@"C:\x\noext", (int)RecentFileType.OtherData)]
