@@ -318,8 +318,9 @@ namespace WinHost
         }
 
         /// <summary>
-        /// A list of entries whose items show the title and, nested the same way, the entry's
-        /// child views; an entry's IsSelected is its item's, and hidden entries collapse.
+        /// A list of entries whose items show the title and, nested the same way (the entry
+        /// template is the list's template for every entry), the entry's child views; an entry's
+        /// IsSelected is its item's, and hidden entries collapse.
         /// </summary>
         private static ListBox newListBox()
         {
@@ -341,10 +342,10 @@ namespace WinHost
             var entry = new FrameworkElementFactory(typeof(StackPanel));
             entry.AppendChild(title);
             entry.AppendChild(children);
-            var template = new DataTemplate { VisualTree = entry };
-            children.SetValue(ItemsControl.ItemTemplateProperty, template);
 
-            return new ListBox { SelectionMode = SelectionMode.Extended, ItemContainerStyle = itemStyle, ItemTemplate = template };
+            var list = new ListBox { SelectionMode = SelectionMode.Extended, ItemContainerStyle = itemStyle };
+            list.Resources.Add(new DataTemplateKey(typeof(ViewViewModel)), new DataTemplate(typeof(ViewViewModel)) { VisualTree = entry });
+            return list;
         }
 
         /// <summary>Select Group and Select Children act on the entry the menu was opened on.</summary>
