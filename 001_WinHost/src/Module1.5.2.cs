@@ -1119,6 +1119,15 @@ internal partial class Module1
       return WinHost.TipView.hasTipsOfTheDay();
     }
 
+    /// <summary>
+    /// The engine asks for the tip of the day (at start-up when its preference says so): the tip
+    /// view opens, or comes forward, once the app is idle.
+    /// </summary>
+    internal unsafe static void ShowTipOfTheDay(WinHost.HostServices* self)
+    {
+      WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ShowTipOfTheDayRequest());
+    }
+
     internal static void SetFindOptionsNonary()
     {
       fgj = fgl | (DtFindOptions) 8;

@@ -65,9 +65,10 @@ internal enum EMenuItemSource : int { MISRC_Adjunct, eMIS_MENUEDITOR, eMenuItemD
 
 internal enum BitmapStrType : int { BST_None, BST_BuiltIn, BST_File }
 
-internal enum XR : int { XR_TIP_OF_THE_DAY }
+/// <summary>The engine's resources, numbered from 1; NavigateToIndex turns a number into jxr's 0-based index.</summary>
+internal enum XR : int { XR_TIP_OF_THE_DAY = 1 }
 
-internal enum METAPREF : int { PREF_AUTORUN }
+internal enum METAPREF : int { PREF_AUTORUN, PREF_SHOW_TIPS_AT_STARTUP }
 
 [Flags]
 internal enum MW_SWP : uint { MW_NOZORDER = 0x4, MW_NOACTIVATE = 0x10 }

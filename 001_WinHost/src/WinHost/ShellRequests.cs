@@ -354,9 +354,14 @@ namespace WinHost
     public ShowTipOfTheDayRequest()
     {
     }
-    public sealed override void Execute()
+    /// <summary>
+    /// Creates the one tip view, or brings it forward, and hands the tip of the day's resource to
+    /// the engine through the index rule of the other jxr calls.
+    /// </summary>
+    public sealed override unsafe void Execute()
     {
-      Module1.jxr((int)XR.XR_TIP_OF_THE_DAY);
+      TipView.showTipOfTheDay();
+      Module1.NavigateToIndex(null, (int)XR.XR_TIP_OF_THE_DAY);
     }
     protected sealed override string Kind() { return "ShowTipOfTheDayRequest"; }
   }

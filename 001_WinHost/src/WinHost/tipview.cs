@@ -23,6 +23,9 @@ namespace WinHost
         /// </summary>
         private void releaseResources()
         {
+            unhookWPFEvents();
+            unhookCoreWebViewEvents();
+            unhookWebViewEvents();
             if ( m_webBrowser != null ) { m_webBrowser.Dispose(); }
             theTipOfTheDay = null;
         }
