@@ -324,44 +324,48 @@ namespace WinHost
         }
 
         /// <summary>
-        /// Open, the ways to open the one selected file that its type offers, Pin or Unpin, and
-        /// Remove from List; null with no selection.
+        /// For a selection: Open, the ways to open the one selected file that its type offers, Pin
+        /// or Unpin, and Remove from List; then Refresh. The list box keeps a menu, so it stays the
+        /// target of the next right click.
         /// </summary>
         public ContextMenu generateContextMenu()
         {
             List<RecentFileViewModel> selection = selected();
-            if (selection.Count == 0)
-                return null;
             var menu = new ContextMenu();
-            addMenuItem(menu, "Open", () => OpenCommand.Execute(null));
-            if (selection.Count == 1)
+            if (selection.Count > 0)
             {
-                RecentFile file = selection[0].File;
-                switch (file.FileType)
+                addMenuItem(menu, "Open", () => OpenCommand.Execute(null));
+                if (selection.Count == 1)
                 {
-                    case RecentFileType.Script:
-                    case RecentFileType.PyScript:
-                        addMenuItem(menu, "Run Script", () => file.openScript(true, false, false));
-                        addMenuItem(menu, "Debug Script", () => file.openScript(false, true, false));
-                        addMenuItem(menu, "Edit Script", () => file.openScript(false, false, true));
-                        break;
-                    case RecentFileType.App:
-                        addMenuItem(menu, "Edit App", file.editApp);
-                        break;
-                    case RecentFileType.SQLQuery:
-                        addMenuItem(menu, "Edit Query", file.editQuery);
-                        addMenuItem(menu, "Open Query as Template", file.openQueryAsTemplate);
-                        break;
-                    case RecentFileType.Text:
-                        addMenuItem(menu, "Import with Best Guess", () => file.openText(TextImportType.BestGuess));
-                        addMenuItem(menu, "Import with Preview", () => file.openText(TextImportType.Preview));
-                        addMenuItem(menu, "Open as Plain Text", () => file.openText(TextImportType.PlainText));
-                        break;
+                    RecentFile file = selection[0].File;
+                    switch (file.FileType)
+                    {
+                        case RecentFileType.Script:
+                        case RecentFileType.PyScript:
+                            addMenuItem(menu, "Run Script", () => file.openScript(true, false, false));
+                            addMenuItem(menu, "Debug Script", () => file.openScript(false, true, false));
+                            addMenuItem(menu, "Edit Script", () => file.openScript(false, false, true));
+                            break;
+                        case RecentFileType.App:
+                            addMenuItem(menu, "Edit App", file.editApp);
+                            break;
+                        case RecentFileType.SQLQuery:
+                            addMenuItem(menu, "Edit Query", file.editQuery);
+                            addMenuItem(menu, "Open Query as Template", file.openQueryAsTemplate);
+                            break;
+                        case RecentFileType.Text:
+                            addMenuItem(menu, "Import with Best Guess", () => file.openText(TextImportType.BestGuess));
+                            addMenuItem(menu, "Import with Preview", () => file.openText(TextImportType.Preview));
+                            addMenuItem(menu, "Open as Plain Text", () => file.openText(TextImportType.PlainText));
+                            break;
+                    }
+                    menu.Items.Add(new Separator());
+                    addMenuItem(menu, file.Pinned ? "Unpin" : "Pin", () => RecentFiles.setPinned(file.FullPath, !file.Pinned));
                 }
+                addMenuItem(menu, "Remove from List", () => RemoveCommand.Execute(null));
                 menu.Items.Add(new Separator());
-                addMenuItem(menu, file.Pinned ? "Unpin" : "Pin", () => RecentFiles.setPinned(file.FullPath, !file.Pinned));
             }
-            addMenuItem(menu, "Remove from List", () => RemoveCommand.Execute(null));
+            addMenuItem(menu, "Refresh", () => RefreshCommand.Execute(null));
             return menu;
         }
 
