@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows;
@@ -925,6 +927,54 @@ internal partial class Module1
     internal static unsafe void DrawTextAlternate(PdfGCanvas* canvas, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment)
     {
         DrawTextWithMode(canvas, text, x, y, hAlignment, vAlignment, GARRETRA.Pdf.Generator.PdfDocument.TextMode.Alternate);
+    }
+
+    /// <summary>
+    /// Draws the text in the canvas's font on its last page, at (x, y) in the page's 96-dpi,
+    /// y-down units, aligned to that point by the two justifications. Normal text is filled;
+    /// Alternate text is invisible (PDF text render mode 3): it is found and copied, not seen.
+    /// </summary>
+    internal static unsafe void DrawTextWithMode(PdfGCanvas* canvas, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment, GARRETRA.Pdf.Generator.PdfDocument.TextMode mode)
+    {
+        GARRETRA.Pdf.Generator.PdfDocument doc = GetPdfDocumentHandle((afv*)&canvas->m_Document);
+        GARRETRA.Pdf.Generator.Font font = GetFontHandle(&canvas->m_Font);
+        GARRETRA.Pdf.Generator.PdfType0Font pdfFont = doc.GetFont(font.Name, font.Italic, font.Bold);
+        GARRETRA.Pdf.Generator.FontInfo fontInfo = pdfFont.FontInfo;
+        GARRETRA.Pdf.Generator.GlyphInfo[] glyphs = GARRETRA.Pdf.Generator.ScriptAdjust.GetGlyphs(JStringViewText(&text), fontInfo).ToArray();
+        pdfFont.Add(glyphs);
+        GARRETRA.Pdf.Generator.PdfPage page = doc.GetPage(canvas->m_PageCount - 1);
+        page.AddFont(pdfFont);
+
+        // The font size is in points, the page in 96-dpi units.
+        double size = font.Size / 0.75;
+        double unit = size / fontInfo.UnitsPerEm;
+        int[] glyphIds = glyphs.SelectMany(glyph => glyph.Glyphs).ToArray();
+        double width = glyphIds.Sum(glyph => fontInfo.GlyphWidth(glyph)) * unit;
+        if (hAlignment == EHorizontalJustify.Center)
+            x -= width / 2;
+        else if (hAlignment == EHorizontalJustify.Right)
+            x -= width;
+        // Descent is below the baseline, so it is negative.
+        if (vAlignment == EVerticalJustify.Top)
+            y += fontInfo.Ascent * unit;
+        else if (vAlignment == EVerticalJustify.Center)
+            y += (fontInfo.Ascent + fontInfo.Descent) * unit / 2;
+        else if (vAlignment == EVerticalJustify.Bottom)
+            y += fontInfo.Descent * unit;
+
+        // The text matrix turns the glyphs upright again in the page's y-down space.
+        page.AddContentLine(string.Format(CultureInfo.InvariantCulture, "BT /{0} {1:0.###} Tf {2:d} Tr 1 0 0 -1 {3:0.###} {4:0.###} Tm <{5}> Tj ET",
+            pdfFont.PdfName, size, mode == GARRETRA.Pdf.Generator.PdfDocument.TextMode.Alternate ? 3 : 0,
+            GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(x), GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(y),
+            string.Concat(glyphIds.Select(glyph => glyph.ToString("X4", CultureInfo.InvariantCulture)))));
+    }
+
+    /// <summary>
+    /// The text of an engine string view: a pointer to its UTF-16 characters and their count.
+    /// </summary>
+    internal static unsafe string JStringViewText(JStringView* view)
+    {
+        return new string(*(char**)view, 0, (int)((long*)view)[1]);
     }
 
     [SecuritySafeCritical]

@@ -713,11 +713,61 @@ internal partial class Module1
         hdc = hde | ((DtFindOptions)(8));
     }
 
+    /// <summary>
+    /// Ready to draw: the canvas has its document, a page started and a font.
+    /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool IsPdfCanvasReady(PdfGCanvas* t)
     {
-        // Ignores t and always reports true.
-        return (bool)(true);
+        return *(long*)&t->m_Document != 0 && t->m_PageCount > 0 && GetFontHandle(&t->m_Font) != null;
+    }
+
+    /// <summary>
+    /// Makes the canvas's document, written to the file on ClosePdfCanvas, every page width by
+    /// height points.
+    /// </summary>
+    internal static unsafe void OpenPdfCanvas(PdfGCanvas* canvas, JStringView file, double width, double height)
+    {
+        AllocatePdfCanvasHandle((afw*)&canvas->m_Document);
+        AllocatePdfCanvasHandle((afw*)&canvas->m_Font);
+        canvas->m_PageCount = 0;
+        SetPdfDocumentHandle(&canvas->m_Document, new GARRETRA.Pdf.Generator.PdfDocument(
+            System.IO.File.Create(JStringViewText(&file)), new System.Windows.Rect(0, 0, width, height)));
+    }
+
+    /// <summary>The font the canvas draws text in from now on; the size is in points.</summary>
+    internal static unsafe void SetPdfCanvasFont(PdfGCanvas* canvas, JStringView face, int size, [MarshalAs(UnmanagedType.U1)] bool bold, [MarshalAs(UnmanagedType.U1)] bool italic)
+    {
+        GCHandle handle = (GCHandle)new System.IntPtr(*(long*)&canvas->m_Font);
+        handle.Target = new GARRETRA.Pdf.Generator.Font(JStringViewText(&face), size) { Bold = bold, Italic = italic };
+    }
+
+    /// <summary>
+    /// Starts a page; its user space is in 96-dpi units from the top left corner, y downwards.
+    /// </summary>
+    internal static unsafe void StartPdfCanvasPage(PdfGCanvas* canvas)
+    {
+        GARRETRA.Pdf.Generator.PdfDocument doc = GetPdfDocumentHandle((afv*)&canvas->m_Document);
+        doc.NewPage().AddContentLine(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+            "0.75 0 0 -0.75 0 {0:0.###} cm", doc.MediaBox.Value.Height));
+        canvas->m_PageCount++;
+    }
+
+    /// <summary>
+    /// Saves the document to its file and lets it go with the font; false when the file could not
+    /// be written.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ClosePdfCanvas(PdfGCanvas* canvas)
+    {
+        bool saved = GetPdfDocumentHandle((afv*)&canvas->m_Document).Save(out string errorMessage);
+        if (!saved)
+            System.Diagnostics.Trace.WriteLine(errorMessage);
+        SetPdfDocumentHandle(&canvas->m_Document, null);
+        FreePdfDocumentHandle((afv*)&canvas->m_Document);
+        FreeFontHandle(&canvas->m_Font);
+        canvas->m_PageCount = 0;
+        return saved;
     }
 
     internal static unsafe void ReleaseAffBuffer(NativeStd.aff* that)

@@ -389,7 +389,6 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int DisplayWindowText_onCharacter(WPFDisplayWindowImpl* p0, int p1, int p2);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int DisplayWindowText_onEditCommand(WPFDisplayWindowImpl* p0, EditCode p1, Clipping* p2);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void DisplayWindow_tryToSetMyActiveCursor(DisplayWindow* p0);
-    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void DrawTextWithMode(PdfGCanvas* p0, JStringView p1, double p2, double p3, EHorizontalJustify p4, EVerticalJustify p5, GARRETRA.Pdf.Generator.PdfDocument.TextMode p6);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void ELRORIAExceptionFilter(_EXCEPTION_POINTERS* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void ElroriaStringHeapFree(JString* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void FlushPendingHostServices();

@@ -2,14 +2,23 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Opaque 1920-byte value type; only its size and layout are visible from managed code.
+/// The engine's 1920-byte PDF canvas. Its own members close the block, after the engine's canvas
+/// base: the GCHandle slots of the document it draws into and of the current font, and the number
+/// of pages started.
 /// </summary>
 [UnsafeValueType]
-[StructLayout(LayoutKind.Sequential, Size = 1920)]
+[StructLayout(LayoutKind.Explicit, Size = 1920)]
 [NativeCppClass]
 internal struct PdfGCanvas
 {
+	[FieldOffset(0)]
 	private long m_storage;
+	[FieldOffset(1896)]
+	internal msclr.ProxyAfq m_Document;
+	[FieldOffset(1904)]
+	internal afe m_Font;
+	[FieldOffset(1912)]
+	internal int m_PageCount;
 
 	public class delegate_proxy_type
 	{

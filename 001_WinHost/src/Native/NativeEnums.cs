@@ -40,9 +40,10 @@ internal enum CursorEnum : int { kInvalid = -1, kScriptProcessing = 0, CURSOR_NO
 
 internal enum eControlSize : int { }
 
-internal enum EHorizontalJustify : int { }
+/// <summary>Where text stands against its point; the values' order is a guess.</summary>
+internal enum EHorizontalJustify : int { Left, Center, Right }
 
-internal enum EVerticalJustify : int { }
+internal enum EVerticalJustify : int { Top, Center, Bottom, Baseline }
 
 internal enum EButtonIconLocation : int { }
 

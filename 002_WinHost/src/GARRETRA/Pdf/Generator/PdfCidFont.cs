@@ -112,6 +112,14 @@ namespace GARRETRA.Pdf.Generator
         #endregion
 
         #region Properties
+        internal FontInfo FontInfo
+        {
+            get
+            {
+                return fontInfo;
+            }
+        }
+
         /// <summary>
         /// Name of the font in a page's Font resources, e.g. "F3".
         /// </summary>

@@ -9,10 +9,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+
+// WinHost's PDF canvas creates documents, starts pages, draws text and saves.
+[assembly: InternalsVisibleTo("WinHost")]
 
 namespace GARRETRA.Pdf.Generator
 {
@@ -43,6 +47,7 @@ namespace GARRETRA.Pdf.Generator
         private readonly Dictionary<object, PdfImage> images = new Dictionary<object, PdfImage>();
         private readonly Dictionary<Tuple<PdfImage, int, int, Matrix>, PdfImagePattern> patterns =
             new Dictionary<Tuple<PdfImage, int, int, Matrix>, PdfImagePattern>();
+        private readonly Dictionary<Tuple<string, bool, bool>, PdfType0Font> fonts = new Dictionary<Tuple<string, bool, bool>, PdfType0Font>();
         private readonly PdfDictionary catalog;
         private readonly PdfPageTree pageTree;
         private int lastId;
@@ -149,6 +154,20 @@ namespace GARRETRA.Pdf.Generator
             }
             return pattern;
         }
+
+        /// <summary>
+        /// One embedded font per face and style, so every page lists the same font object.
+        /// </summary>
+        internal PdfType0Font GetFont(string fontName, bool italic, bool bold)
+        {
+            var key = Tuple.Create(fontName, italic, bold);
+            if (!fonts.TryGetValue(key, out PdfType0Font font))
+            {
+                font = new PdfType0Font(this, fontName, italic, bold, true);
+                fonts[key] = font;
+            }
+            return font;
+        }
         #endregion
 
         #region Saving
@@ -210,6 +229,7 @@ namespace GARRETRA.Pdf.Generator
                 alphaStrokes.Clear();
                 images.Clear();
                 patterns.Clear();
+                fonts.Clear();
                 output?.Dispose();
             }
         }

@@ -46,6 +46,17 @@ namespace GARRETRA.Pdf.Generator
 		}
 
 		/// <summary>
+		/// The installed face the glyphs come from.
+		/// </summary>
+		internal FontInfo FontInfo
+		{
+			get
+			{
+				return cidFont.FontInfo;
+			}
+		}
+
+		/// <summary>
 		/// Return our PDF specific font name, e.g. "F3".
 		/// </summary>
 		internal override string PdfName
