@@ -389,7 +389,7 @@ internal unsafe partial class Module1
       // view, gives null.
       if (cookie == 0L)
         return (HBITMAP__*) null;
-      WinHost.AnalysisView viewFromHwnd = WinHost.WindowMgr.Instance.viewFromHwnd((IntPtr) cookie);
+      WinHost.AnalysisView viewFromHwnd = WinHost.WindowMgr.Instance.viewFromHwnd((IntPtr) cookie) as WinHost.AnalysisView;
       if ((object) viewFromHwnd != null)
         return viewFromHwnd.getClientCanvas().getStickyHBITMAP();
       return (HBITMAP__*) null;

@@ -343,7 +343,7 @@ internal unsafe partial class Module1 {
 
         if (cookie != 0)
         {
-            view = WindowMgr.Instance.viewFromHwnd(new IntPtr(cookie));
+            view = WindowMgr.Instance.viewFromHwnd(new IntPtr(cookie)) as AnalysisView;
             if (view != null)
             {
                 rslt = view.getClientCanvas().getStickyHBITMAP();
@@ -1015,11 +1015,11 @@ internal unsafe partial class Module1 {
             case Theme.System:
             case Theme.DefaultLight:
             default:
-                return new Uri(@"jmpcs;Component/Resources/Light.xaml", UriKind.Relative);
+                return new Uri(@"/calrera;component/Resources/Light.xaml", UriKind.Relative);
             case Theme.DefaultDark:
-                return new Uri(@"jmpcs;Component/Resources/Dark.xaml", UriKind.Relative);
+                return new Uri(@"/calrera;component/Resources/Dark.xaml", UriKind.Relative);
             case Theme.HighContrastDark:
-                return new Uri(@"jmpcs;Component/Resources/HighContrastDark.xaml", UriKind.Relative);
+                return new Uri(@"/calrera;component/Resources/HighContrastDark.xaml", UriKind.Relative);
         }
     }
 

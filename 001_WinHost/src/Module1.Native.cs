@@ -132,6 +132,21 @@ internal unsafe partial class Module1
 
     internal static WinHost.AnalysisView WPFDisplayWindowImpl_getAnalysisView(WPFDisplayWindowImpl* w) => w == null ? null : SlotTarget<WinHost.AnalysisView>(WPFDisplayWindowImpl_viewSlot(w));
     internal static WinHost.AnalysisView WPFDisplayWindowImpl_getAnalysisViewBase(WPFDisplayWindowImpl* w) => WPFDisplayWindowImpl_getAnalysisView(w);
+
+    /// <summary>
+    /// The engine made a display window: its document (holding the display window) and its frame
+    /// are made, the document takes the view, and the view's handle goes into the window's view
+    /// slot, where the display bridges read it.
+    /// </summary>
+    internal static WinHost.AnalysisView CreateAnalysisView(WPFDisplayWindowImpl* w)
+    {
+        var document = new WinHost.Document();
+        document.setDisplayWindow(w);
+        var view = new WinHost.AnalysisView(w);
+        document.addView(view);
+        *(long*)WPFDisplayWindowImpl_viewSlot(w) = (long)GCHandle.ToIntPtr(GCHandle.Alloc(view));
+        return view;
+    }
     internal static WinHost.AnalysisView WPFWContext_getAnalysisView(WPFWContext* wc) => WPFDisplayWindowImpl_getAnalysisView(WPFWContext_getDisplayWindow(wc));
     internal static WinHost.AnalysisView lzl(WinHost.WPFScrollable* s) => WPFDisplayWindowImpl_getAnalysisView(WPFScrollable_getDisplayWindow(s));
     internal static ToolTip oac(ToolTipTimer* timer) => SlotTarget<ToolTip>(ToolTipTimer_toolTipSlot(timer));
@@ -204,6 +219,9 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode), SuppressUnmanagedCodeSecurity] internal static extern void openAppBuilderFile(string path, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bEdit);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode), SuppressUnmanagedCodeSecurity] internal static extern void openSQLQuery(string path, [MarshalAs(UnmanagedType.U1)] bool bEdit, [MarshalAs(UnmanagedType.U1)] bool bAsTemplate, [MarshalAs(UnmanagedType.U1)] bool bRecentFile);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void preferencesDlg([MarshalAs(UnmanagedType.U1)] bool bShowMenuPage);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern Theme getThemePreference();
+    /// <summary>The face name of one of the engine's preferred fonts; its size in points and style (1 bold, 2 italic) are written out.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* getFontPreference(ELRORIAFont font, double* pointSize, int* style);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern DisplayWindow* WPFDisplayWindowImpl_getDisplayWindow(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_textFocusCommit(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_mouseEvent(WPFDisplayWindowImpl* w, int message, int buttons, int x, int y, int wheelDelta);
@@ -211,6 +229,8 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* JWindowClass_getName(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern GMenuCommandList* JWindowClass_getToolBars(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern JWindowClass* WPFDisplayWindowImpl_getWindowClass(WPFDisplayWindowImpl* w);
+    /// <summary>0 for a document window class, 1 for a standalone tool window, 2 for a tool window parented to a document's view.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int JWindowClass_toolWindowKind(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void WPFDisplayWindowImpl_destroy(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isJournalWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isDataTableWindowClass(JWindowClass* windowClass);

@@ -15,25 +15,38 @@ internal sealed partial class RegistryWindowStateSaver
 
 	public unsafe void loadSavedWindowPosition(Window wnd, JString* key)
 	{
-		loadSavedWindowPosition(wnd, keyName(key));
+		bool bSizeRestored;
+		loadSavedWindowPosition(wnd, keyName(key), false, out bSizeRestored);
 	}
 
-	/// <summary>The form under a plain key, which the views use with their window class name.</summary>
-	internal static void loadSavedWindowPosition(Window wnd, string key)
+	/// <summary>
+	/// The form under a plain key, which the views use: true when a position was saved under the
+	/// key; the size is restored too (bSizeRestored) when one was saved and bPositionOnly is false.
+	/// </summary>
+	internal static bool loadSavedWindowPosition(Window wnd, string key, bool bPositionOnly, out bool bSizeRestored)
 	{
+		bSizeRestored = false;
 		using (RegistryKey k = Registry.CurrentUser.OpenSubKey(BaseKey + @"\" + key))
 		{
 			if (k == null)
-				return;
+				return false;
 			wnd.Left = Convert.ToDouble(k.GetValue("Left", wnd.Left), CultureInfo.InvariantCulture);
 			wnd.Top = Convert.ToDouble(k.GetValue("Top", wnd.Top), CultureInfo.InvariantCulture);
-			if (k.GetValue("Width") != null)
+			if (!bPositionOnly && k.GetValue("Width") != null)
 			{
 				wnd.Width = Convert.ToDouble(k.GetValue("Width"), CultureInfo.InvariantCulture);
 				wnd.Height = Convert.ToDouble(k.GetValue("Height"), CultureInfo.InvariantCulture);
 				wnd.WindowState = (WindowState)Convert.ToInt32(k.GetValue("State", (int)WindowState.Normal));
+				bSizeRestored = true;
 			}
+			return true;
 		}
+	}
+
+	/// <summary>A view saves under its SavePositionKey when it has one, else under its window class.</summary>
+	internal static string windowKey(string savePositionKey, string windowClassName)
+	{
+		return (String.IsNullOrEmpty(savePositionKey) ? windowClassName : savePositionKey).Replace('\\', '/');
 	}
 
 	public unsafe void saveWindowPosition(Window wnd, JString* key, [MarshalAs(UnmanagedType.U1)] bool bPositionOnly)

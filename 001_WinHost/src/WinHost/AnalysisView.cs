@@ -49,6 +49,21 @@ namespace WinHost
             m_Impl = impl;
             m_ClientGrid = new ClientGrid(this);
             Content = m_ClientGrid;
+            initComplete();
+        }
+
+        /// <summary>A closed view releases what it holds (View.cleanup) and its bitmaps.</summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            Dispose();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                m_ClientGrid.Dispose();
+            base.Dispose(disposing);
         }
 
         /// <summary>The active view when it is an analysis view, else null.</summary>
@@ -74,6 +89,49 @@ namespace WinHost
         public override JWindowClass* getWindowClass()
         {
             return m_Impl == null ? null : Module1.WPFDisplayWindowImpl_getWindowClass(m_Impl);
+        }
+
+        /// <summary>The document made with the view for the same display window.</summary>
+        public override Document getDocument()
+        {
+            foreach (Document document in Document.OpenDocuments)
+            {
+                if (document.getDisplayWindow() == m_Impl)
+                    return document;
+            }
+            return null;
+        }
+
+        /// <summary>Tool windows (the engine says which classes are) have no main menu or toolbars.</summary>
+        public override bool HasMainMenu
+        {
+            get { return !isToolWindow(); }
+        }
+
+        public override bool SupportsToolBars
+        {
+            get { return !isToolWindow(); }
+        }
+
+        public override bool isToolWindow()
+        {
+            return toolWindowKind() != 0;
+        }
+
+        public override bool isStandaloneToolWindow()
+        {
+            return toolWindowKind() == 1;
+        }
+
+        public override bool isParentedToolWindow()
+        {
+            return toolWindowKind() == 2;
+        }
+
+        private int toolWindowKind()
+        {
+            JWindowClass* windowClass = getWindowClass();
+            return windowClass == null ? 0 : Module1.JWindowClass_toolWindowKind(windowClass);
         }
 
         public InteropCanvas getClientCanvas()
@@ -106,6 +164,13 @@ namespace WinHost
         public void inval()
         {
             invalidate();
+        }
+
+        /// <summary>The canvas shows again what the engine has drawn into the bitmap.</summary>
+        public override void invalidate()
+        {
+            m_ClientGrid.getCanvas().invalidateBitmap();
+            m_ClientGrid.getCanvas().InvalidateVisual();
         }
 
         /// <summary>Redraws now what inval marked.</summary>

@@ -44,6 +44,7 @@ internal sealed partial class HomeWindow : View
         initToolBars();
         createTaskbarThumbnailToolbar();
         base.PendingFinishUI = false;
+        initComplete();
     }
     #region Public Methods/Properties...
 

@@ -113,6 +113,16 @@ namespace WinHost
     {
         public static Theme ActiveTheme { get; set; } = Theme.System;
 
+        /// <summary>
+        /// At start-up the engine's theme preference becomes the active theme, and its dictionary
+        /// (Module1.GetThemeUri) is merged into the application resources.
+        /// </summary>
+        public static void loadActiveTheme(Application app)
+        {
+            ActiveTheme = Module1.getThemePreference();
+            app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = Module1.GetThemeUri(ActiveTheme) });
+        }
+
         private static bool IsDark
         {
             get { return ActiveTheme == Theme.DefaultDark || ActiveTheme == Theme.HighContrastDark; }
@@ -246,6 +256,7 @@ namespace WinHost
             ViewListCreationOrder.Add(view);
             view.Activated += onViewActivated;
             view.Closed += onViewClosed;
+            queueAssignViewToParent(view);
         }
 
         private void onViewActivated(object sender, EventArgs e)
@@ -261,6 +272,8 @@ namespace WinHost
             ViewListCreationOrder.Remove(view);
             if (m_ActiveView == view)
                 m_ActiveView = null;
+            if (view.IsMainWindow)
+                View.clearMainWindow(view);
         }
 
         /// <summary>Runs once the application is first active: from then on DoEvents pumps.</summary>
@@ -304,15 +317,14 @@ namespace WinHost
             return null;
         }
 
-        public AnalysisView viewFromHwnd(IntPtr hwnd)
+        public View viewFromHwnd(IntPtr hwnd)
         {
             if (hwnd == IntPtr.Zero)
                 return null;
             foreach (View view in ViewListCreationOrder)
             {
-                AnalysisView av = view as AnalysisView;
-                if (av != null && (IntPtr)av.getHWND() == hwnd)
-                    return av;
+                if ((IntPtr)view.getHWND() == hwnd)
+                    return view;
             }
             return null;
         }
@@ -336,7 +348,8 @@ namespace WinHost
 
         /// <summary>
         /// Later at background priority, a view without a parent is given the first view of its
-        /// document as parent (when that is another view that is still open).
+        /// document as parent (when that is another view that is still open); a parented tool
+        /// window becomes its tool child.
         /// </summary>
         public void queueAssignViewToParent(View view)
         {
@@ -345,7 +358,11 @@ namespace WinHost
                 if (view.IsClosed || view.ParentView != null)
                     return;
                 View parent = getFirstAssociatedView(view);
-                if (parent != null && !parent.IsClosed && parent.ParentView != view)
+                if (parent == null || parent.IsClosed || parent.ParentView == view)
+                    return;
+                if (view.isParentedToolWindow())
+                    parent.addToolChildView(view);
+                else
                     parent.addChildView(view);
             }));
         }

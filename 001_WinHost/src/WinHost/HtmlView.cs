@@ -154,6 +154,7 @@ namespace WinHost
 		protected sealed override void finishUI()
 		{
 			PendingFinishUI = false;
+			initComplete();
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

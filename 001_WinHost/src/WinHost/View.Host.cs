@@ -165,17 +165,31 @@ namespace WinHost
       return null == windowClass ? GetType().Name : Marshal.PtrToStringUni((IntPtr)Module1.JWindowClass_getName(windowClass));
     }
 
-    /// <summary>Places the view where the last view of its class was closed (HKCU).</summary>
+    /// <summary>
+    /// Places the view where the last view of its key (SavePositionKey, else its window class) was
+    /// closed (HKCU); with SavePositionOnly only the place, not the size.
+    /// </summary>
     protected void loadWindowState()
     {
-      RegistryWindowStateSaver.loadSavedWindowPosition(this, getWindowClassName());
+      bool bSizeRestored;
+      WasPositionRestored = RegistryWindowStateSaver.loadSavedWindowPosition(this, RegistryWindowStateSaver.windowKey(SavePositionKey, getWindowClassName()), SavePositionOnly, out bSizeRestored);
+      if (bSizeRestored)
+        onSizeRestored();
     }
 
-    /// <summary>Remembers the view's normal bounds and whether it was maximized, per window class.</summary>
+    /// <summary>Remembers the view's normal bounds and whether it was maximized, per key.</summary>
     protected void saveWindowState()
     {
       if (!IsBorderless)
-        RegistryWindowStateSaver.saveWindowPosition(this, getWindowClassName(), false);
+        RegistryWindowStateSaver.saveWindowPosition(this, RegistryWindowStateSaver.windowKey(SavePositionKey, getWindowClassName()), SavePositionOnly);
+    }
+
+    /// <summary>A view that does close saves its state first (closeCleanup).</summary>
+    protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+    {
+      base.OnClosing(e);
+      if (!e.Cancel)
+        closeCleanup();
     }
 
     [DllImport("ole32.dll")]

@@ -896,10 +896,10 @@ namespace WinHost
     /// <include file="View_Doc.xml" path='DocText/Title/*' />
     public new string Title
     {
-      // Title hides Window.Title with new, so only references typed as View see the short title;
-      // the native caption still comes from Window.Title.
+      // Title hides Window.Title with new; setting it sets both the native caption and the short
+      // title that the window list and menus show.
       get { return ShortTitle; }
-      set { base.Title = value; }
+      set { base.Title = value; ShortTitle = value; }
     }
 
     /// <include file="View_Doc.xml" path='DocText/SupportsToolBars/*' />
@@ -1469,6 +1469,7 @@ namespace WinHost
     /// <include file="Window_Doc.xml" path='DocText/VirtualInternal/*' />
     public virtual void invalidate()
     {
+      InvalidateVisual();
     }
 
     /// <include file="Window_Doc.xml" path='DocText/FindResource/*' />
@@ -1984,6 +1985,13 @@ namespace WinHost
       if (!m_bInitCompleteCalled)
       {
         m_bInitCompleteCalled = true;
+        // The first framed view to register is the main window, until clearMainWindow.
+        if (!s_MainWindowSet && !IsBorderless)
+        {
+          s_MainWindowSet = true;
+          IsMainWindow = true;
+          applyShowInTaskbarPref();
+        }
         View.raise_ViewCreated(this, new EventArgs());
         loadWindowState();
       }

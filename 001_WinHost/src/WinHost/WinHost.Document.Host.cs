@@ -2,6 +2,11 @@ namespace WinHost
 {
     internal sealed partial class Document
     {
+        public unsafe void setDisplayWindow(WPFDisplayWindowImpl* displayWindow)
+        {
+            m_DisplayWindow = displayWindow;
+        }
+
         /// <summary>The engine's window class of the document's display window.</summary>
         public unsafe JWindowClass* getWindowType()
         {

@@ -33,25 +33,28 @@ namespace WinHost
 
         /// <summary>
         /// Sets the five font resources (Text, Heading, Title, Control, ControlSmall) from the
-        /// system message font; views bind to them by SetResourceReference.
+        /// engine's font preferences; views bind to them by SetResourceReference.
         /// </summary>
         private void refreshAllDynamicFontResources()
         {
-            double size = SystemFonts.MessageFontSize;
-            setFontResources("JTextFont", size);
-            setFontResources("JHeadingFont", size * 1.25);
-            setFontResources("JTitleFont", size * 1.5);
-            setFontResources("JControlFont", size);
-            setFontResources("JControlSmallFont", size * 0.88);
+            setFontResources("JTextFont", ELRORIAFont.JMPFONT_Text);
+            setFontResources("JHeadingFont", ELRORIAFont.JMPFONT_Heading);
+            setFontResources("JTitleFont", ELRORIAFont.JMPFONT_Title);
+            setFontResources("JControlFont", ELRORIAFont.JMPFONT_Control);
+            setFontResources("JControlSmallFont", ELRORIAFont.JMPFONT_ControlSmall);
             this.updateSmallFontRatio();
         }
 
-        private void setFontResources(string prefix, double size)
+        /// <summary>Points become device-independent units (1/96 inch).</summary>
+        private unsafe void setFontResources(string prefix, ELRORIAFont font)
         {
-            this.Resources[prefix + "_FontSize"] = size;
-            this.Resources[prefix + "_FontFamily"] = SystemFonts.MessageFontFamily;
-            this.Resources[prefix + "_FontStyle"] = SystemFonts.MessageFontStyle;
-            this.Resources[prefix + "_FontWeight"] = SystemFonts.MessageFontWeight;
+            double pointSize;
+            int style;
+            string face = new string(Module1.getFontPreference(font, &pointSize, &style));
+            this.Resources[prefix + "_FontSize"] = pointSize * 96.0 / 72.0;
+            this.Resources[prefix + "_FontFamily"] = new FontFamily(face);
+            this.Resources[prefix + "_FontStyle"] = (style & 2) != 0 ? FontStyles.Italic : FontStyles.Normal;
+            this.Resources[prefix + "_FontWeight"] = (style & 1) != 0 ? FontWeights.Bold : FontWeights.Normal;
         }
 
         /// <summary>

@@ -396,6 +396,10 @@ namespace WinHost
                         }
                     }
                 }
+            // The theme dictionary comes first: initStaticWpfResources reads its status bar radius.
+            ThemeMgr.loadActiveTheme(this);
+            this.initStaticWpfResources();
+            this.refreshDynamicWpfResources();
             System.GC.KeepAlive(this);
         }
 
