@@ -49,6 +49,21 @@ internal partial class Module1
         } // end if 
     }
 
+    internal static unsafe void EnableTouch(WPFDisplayWindowImpl* __this, GestureKind allowedGestures)
+    {
+        WPFDisplayWindowImpl_getAnalysisView(__this)?.enableTouch(allowedGestures);
+    }
+
+    /// <summary>
+    /// The analysis view's grid turns the wheel into pixels, -12 per notch forward
+    /// (ClientGrid.ScrollWheelDeltaToPixels); the engine takes WM_MOUSEWHEEL units, 120 per notch
+    /// forward.
+    /// </summary>
+    internal static int ScrollPixelsToWheelDelta(int pixels)
+    {
+        return -pixels * 120 / 12;
+    }
+
     internal static unsafe void RemoveDragHiliteStub(WPFDisplayWindowImpl* __this)
     {
         TraceFilter.NotImplemented("void WPFDisplayWindowImpl::removeDragHilite()", false);

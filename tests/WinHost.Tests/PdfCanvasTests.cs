@@ -65,4 +65,12 @@ public unsafe class PdfCanvasTests
         Assert.Equal(360, double.Parse(bottom.Groups[2].Value, CultureInfo.InvariantCulture), 0);
         Assert.Contains(">Hidden<", boxes);
     }
+
+    // The analysis view's grid gives -12 pixels per wheel notch forward; the engine takes +120.
+    [Fact]
+    public void Wheel_pixels_reach_the_engine_as_wheel_units_with_the_turn_direction()
+    {
+        Assert.Equal(120, Module1.ScrollPixelsToWheelDelta(-12));
+        Assert.Equal(-240, Module1.ScrollPixelsToWheelDelta(24));
+    }
 }

@@ -230,7 +230,10 @@ namespace WinHost
         /// <summary>A vertical (dx 0) or horizontal wheel turn at the point.</summary>
         public MouseResult OnMouseWheel(Point pt, int dx, int dy)
         {
-            return dx != 0 ? forward(WM_MOUSEHWHEEL, MouseButtons.NoButton, pt, dx) : forward(WM_MOUSEWHEEL, MouseButtons.NoButton, pt, dy);
+            // The grid gives pixels, scrolling right or down for positive values; the engine takes
+            // wheel units, positive for a turn forward (up) or to the right.
+            return dx != 0 ? forward(WM_MOUSEHWHEEL, MouseButtons.NoButton, pt, -Module1.ScrollPixelsToWheelDelta(dx))
+                : forward(WM_MOUSEWHEEL, MouseButtons.NoButton, pt, Module1.ScrollPixelsToWheelDelta(dy));
         }
 
         public void ELRORIAMouseLeave()
@@ -249,6 +252,23 @@ namespace WinHost
         {
             if (m_Impl != null)
                 Module1.WPFDisplayWindowImpl_gestureEnd(m_Impl, bCancelled);
+        }
+
+        /// <summary>
+        /// A step of a touch gesture at the point: its move, and its zoom and turn (degrees) since
+        /// the last step. False when the engine does not take the gesture.
+        /// </summary>
+        public bool gesture(GestureKind kind, Point pt, Vector translation, double scale, double rotation)
+        {
+            return m_Impl != null && Module1.WPFDisplayWindowImpl_gesture(m_Impl, kind,
+                (int)Math.Round(pt.X * WindowMgr.DPI_X_Scale), (int)Math.Round(pt.Y * WindowMgr.DPI_Y_Scale),
+                (int)Math.Round(translation.X * WindowMgr.DPI_X_Scale), (int)Math.Round(translation.Y * WindowMgr.DPI_Y_Scale), scale, rotation);
+        }
+
+        /// <summary>The touch gestures the engine takes in this view.</summary>
+        public void enableTouch(GestureKind allowedGestures)
+        {
+            m_ClientGrid.enableTouch(allowedGestures);
         }
 
         public override bool canSelectForArrange
@@ -312,7 +332,7 @@ namespace WinHost
             releaseBitmap();
             if (width <= 0 || height <= 0)
                 return;
-            m_hBitmap = InteropImage.CreateDib(width, height, out m_hSection, out m_Bitmap);
+            m_hBitmap = InteropImage.CreateDib(width, height, m_bTransparent, out m_hSection, out m_Bitmap);
         }
 
         /// <summary>Shows what the engine has drawn into the DIB since.</summary>
@@ -393,8 +413,8 @@ namespace WinHost
             releaseBitmap();
             if (width <= 0 || height <= 0)
                 return;
-            m_hBitmap = CreateDib(width, height, out m_hSection, out InteropBitmap source);
-            m_Image.Source = m_bTransparent ? new FormatConvertedBitmap(source, PixelFormats.Pbgra32, null, 0) : source;
+            m_hBitmap = CreateDib(width, height, m_bTransparent, out m_hSection, out InteropBitmap source);
+            m_Image.Source = source;
         }
 
         private void releaseBitmap()
@@ -410,9 +430,10 @@ namespace WinHost
 
         /// <summary>
         /// A top-down 32-bit DIB section of the given size in a file mapping, and the WPF bitmap over
-        /// the same memory: its Invalidate shows what was drawn into the DIB.
+        /// the same memory: its Invalidate shows what was drawn into the DIB. A transparent bitmap
+        /// reads the fourth byte as premultiplied alpha.
         /// </summary>
-        internal static IntPtr CreateDib(int width, int height, out IntPtr section, out InteropBitmap bitmap)
+        internal static IntPtr CreateDib(int width, int height, bool bTransparent, out IntPtr section, out InteropBitmap bitmap)
         {
             var header = new BITMAPINFOHEADER
             {
@@ -424,7 +445,7 @@ namespace WinHost
             };
             section = CreateFileMapping(new IntPtr(-1), IntPtr.Zero, PAGE_READWRITE, 0, (uint)(width * height * 4), null);
             IntPtr hBitmap = CreateDIBSection(IntPtr.Zero, ref header, 0, out IntPtr bits, section, 0);
-            bitmap = (InteropBitmap)Imaging.CreateBitmapSourceFromMemorySection(section, width, height, PixelFormats.Bgr32, width * 4, 0);
+            bitmap = (InteropBitmap)Imaging.CreateBitmapSourceFromMemorySection(section, width, height, bTransparent ? PixelFormats.Pbgra32 : PixelFormats.Bgr32, width * 4, 0);
             return hBitmap;
         }
 

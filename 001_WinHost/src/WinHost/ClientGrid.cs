@@ -435,6 +435,10 @@ namespace WinHost
             // mode is requested; the base handler is not called.
             e.ManipulationContainer = this;
             e.Mode = ManipulationModes.All;
+            // A view that wants raw touches gets them as mouse input: WPF promotes the touches of
+            // a cancelled manipulation.
+            if (wantRawTouches())
+                e.Cancel();
         }
 
         /// <summary>
@@ -447,6 +451,12 @@ namespace WinHost
         /// Bit mask written only by enableTouch and read by the gesture checks above.
         /// </summary>
         private GestureKind m_allowedGestures;
+        /// <summary>
+        /// When the manipulation started (Environment.TickCount); a touch held this long without
+        /// moving is a long tap.
+        /// </summary>
+        private int m_gestureStartTime;
+        private const int LongTapTime = 500;
 
         // Manipulation Event Sequences
         //
@@ -519,6 +529,34 @@ namespace WinHost
             // previous sequence's state does not reach this one's completion.
             m_currentGesture = GestureKind.None;
             m_gestureStarted = false;
+            m_gestureStartTime = Environment.TickCount;
+        }
+
+        protected sealed override void OnManipulationDelta(ManipulationDeltaEventArgs e)
+        {
+            // The first allowed gesture the fingers go far enough into is the one reported for the
+            // rest of the manipulation. The view refusing its first step cancels the manipulation.
+            if (m_currentGesture == GestureKind.None)
+                m_currentGesture = recognizeGesture(e.CumulativeManipulation);
+            if (m_currentGesture != GestureKind.None) {
+                ManipulationDelta delta = e.DeltaManipulation;
+                if (m_View.gesture(m_currentGesture, e.ManipulationOrigin, delta.Translation, delta.Scale.X, delta.Rotation))
+                    m_gestureStarted = true;
+                else if (!m_gestureStarted)
+                    e.Cancel();
+                e.Handled = true;
+            }
+        }
+
+        GestureKind recognizeGesture(ManipulationDelta cumulative)
+        {
+            if (isPinchAllowed() && Math.Abs(cumulative.Scale.X - 1.0) > 0.05)
+                return GestureKind.Pinch;
+            if (isRotateAllowed() && Math.Abs(cumulative.Rotation) > 5.0)
+                return GestureKind.Rotate;
+            if (isPanAllowed() && cumulative.Translation.Length > 10.0)
+                return GestureKind.Pan;
+            return GestureKind.None;
         }
 
         protected sealed override void OnManipulationInertiaStarting(ManipulationInertiaStartingEventArgs e)
@@ -527,8 +565,16 @@ namespace WinHost
 
         protected sealed override void OnManipulationCompleted(ManipulationCompletedEventArgs e)
         {
+            // A touch that became no gesture is a tap, or a long tap when held, if the view allows
+            // and takes it.
+            if (m_currentGesture == GestureKind.None) {
+                GestureKind tap = Environment.TickCount - m_gestureStartTime >= LongTapTime ? GestureKind.LongTap : GestureKind.Tap;
+                if ((tap == GestureKind.Tap ? isTapAllowed() : isLongTapAllowed()) && m_View.gesture(tap, e.ManipulationOrigin, new Vector(), 1.0, 0.0))
+                    m_gestureStarted = true;
+            }
             // The view gets gestureEnd only for a gesture it was told had started; otherwise the
-            // manipulation is cancelled. The false argument is passed in every case.
+            // manipulation is cancelled and WPF promotes its touches to mouse input. The false
+            // argument is passed in every case.
             if (m_gestureStarted) {
                 m_View.gestureEnd(false);
             } else {
