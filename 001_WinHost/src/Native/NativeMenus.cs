@@ -167,8 +167,14 @@ internal unsafe struct MenuEditorContext
     /// <summary>The add-in ID (bAddin) or the other file's path the context names; empty when none.</summary>
     public string getPath(bool bAddin) { fixed (MenuEditorContext* p = &this) return (Marshal.PtrToStringUni((System.IntPtr)MenuEditorContext_getPath(p, bAddin)) ?? string.Empty); }
     public void setPath(bool bAddin, string path) { fixed (MenuEditorContext* p = &this) MenuEditorContext_setPath(p, bAddin, path); }
-    /// <summary>The ID of the index-th installed add-in, or null past the last.</summary>
-    public static string getAddin(int index) { return Marshal.PtrToStringUni((System.IntPtr)MenuEditorContext_getAddin(index)); }
+    /// <summary>The IDs of the installed add-ins.</summary>
+    public static System.Collections.Generic.List<string> getAddins()
+    {
+        var addins = new System.Collections.Generic.List<string>();
+        for (char* id; (id = MenuEditorContext_getAddin(addins.Count)) != null; )
+            addins.Add(new string(id));
+        return addins;
+    }
 
     [DllImport(Module1.Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern MenuEditorContext* MenuEditorContext_new(MenuEditorContext* source);
     [DllImport(Module1.Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern void MenuEditorContext_delete(MenuEditorContext* context);

@@ -73,6 +73,134 @@ namespace WinHost
         private List<String> m_AddinList;
 
         /// <summary>
+        /// Builds the dialog over context, which the caller owns: the context type radio buttons
+        /// with the add-in list and the other file, and the baselines the context builds on.
+        /// </summary>
+        public MenuEditorChangeContextDialog(MenuEditorContext* context, Window owner)
+        {
+            m_Context = context;
+            m_AddinList = MenuEditorContext.getAddins();
+
+            m_rbCurrentUser = newRadio("Current user's menus and toolbars", PROP_ISCURRENTUSERTYPE);
+            m_rbAllUsers = newRadio("All users' menus and toolbars", PROP_ISALLUSERSTYPE);
+            m_rbELRORIAAddin = newRadio("An add-in's menus and toolbars", PROP_ISADDINTYPE);
+            m_comboELRORIAAddin = new System.Windows.Controls.ComboBox { ItemsSource = m_AddinList, Margin = new Thickness(20, 2, 2, 2) };
+            m_comboELRORIAAddin.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, PROP_SELECTEDADDIN);
+            m_comboELRORIAAddin.SetBinding(UIElement.IsEnabledProperty, PROP_ISADDINTYPE);
+            m_rbOtherFile = newRadio("Another file", PROP_ISOTHERTYPE);
+            m_editOtherFile = new System.Windows.Controls.TextBox { Width = 260 };
+            m_editOtherFile.SetBinding(System.Windows.Controls.TextBox.TextProperty, PROP_OTHERFILE);
+            m_editOtherFile.SetBinding(UIElement.IsEnabledProperty, PROP_ISOTHERTYPE);
+            m_btnBrowseOther = newButton("Browse...");
+            m_btnBrowseOther.SetBinding(UIElement.IsEnabledProperty, PROP_ISOTHERTYPE);
+            m_btnBrowseOther.Click += (sender, e) =>
+            {
+                var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Menu and toolbar files (*.xml)|*.xml|All files (*.*)|*.*" };
+                if (dialog.ShowDialog(m_Dialog) == true)
+                    OtherFile = dialog.FileName;
+            };
+            m_rbNew = newRadio("A new file", PROP_ISNEWTYPE);
+            m_cbELRORIABuiltins = new System.Windows.Controls.CheckBox { Content = "ELRORIA's built-in menus", IsChecked = true, IsEnabled = false, Margin = new Thickness(2) };
+            m_cbAllUsers = newCheck("All users' customizations", PROP_BASELINEALLUSERS, PROP_BASELINEALLUSERSENABLED);
+            m_cbELRORIAAddins = newCheck("Add-ins' menus", PROP_BASELINEADDINS, PROP_BASELINEADDINSENABLED);
+            m_cbCurrentUser = newCheck("Current user's customizations", PROP_BASELINECURRENTUSER, PROP_BASELINECURRENTUSERENABLED);
+            m_btnOK = newButton("OK");
+            m_btnOK.IsDefault = true;
+            m_btnOK.Click += (sender, e) => m_Dialog.DialogResult = true;
+            m_btnCancel = newButton("Cancel");
+            m_btnCancel.IsCancel = true;
+            m_btnHelp = newButton("Help");
+
+            var otherFile = new System.Windows.Controls.StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, Margin = new Thickness(20, 2, 2, 2) };
+            otherFile.Children.Add(m_editOtherFile);
+            otherFile.Children.Add(m_btnBrowseOther);
+            var edit = new System.Windows.Controls.StackPanel();
+            foreach (UIElement element in new UIElement[] { m_rbCurrentUser, m_rbAllUsers, m_rbELRORIAAddin, m_comboELRORIAAddin, m_rbOtherFile, otherFile, m_rbNew })
+                edit.Children.Add(element);
+            var baselines = new System.Windows.Controls.StackPanel();
+            foreach (UIElement element in new UIElement[] { m_cbELRORIABuiltins, m_cbAllUsers, m_cbELRORIAAddins, m_cbCurrentUser })
+                baselines.Children.Add(element);
+            var buttons = new System.Windows.Controls.StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            buttons.Children.Add(m_btnOK);
+            buttons.Children.Add(m_btnCancel);
+            buttons.Children.Add(m_btnHelp);
+            var content = new System.Windows.Controls.StackPanel { Margin = new Thickness(8) };
+            content.Children.Add(new System.Windows.Controls.GroupBox { Header = "Edit", Content = edit });
+            content.Children.Add(new System.Windows.Controls.GroupBox { Header = "Starting from", Content = baselines });
+            content.Children.Add(buttons);
+
+            m_Dialog = newDialog("Change Menus and Toolbars to Edit", owner, content, this);
+        }
+
+        /// <summary>A fixed-size dialog over owner showing content bound to viewModel (also the translations dialog).</summary>
+        internal static Window newDialog(String title, Window owner, UIElement content, Object viewModel)
+        {
+            return new Window
+            {
+                Title = title,
+                Owner = owner,
+                Content = content,
+                DataContext = viewModel,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                ResizeMode = ResizeMode.NoResize,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner,
+                ShowInTaskbar = false,
+            };
+        }
+
+        private static System.Windows.Controls.RadioButton newRadio(String text, String typeProperty)
+        {
+            var radio = new System.Windows.Controls.RadioButton { Content = text, GroupName = "ContextType", Margin = new Thickness(2) };
+            radio.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, typeProperty);
+            return radio;
+        }
+
+        private static System.Windows.Controls.CheckBox newCheck(String text, String property, String enabledProperty)
+        {
+            var check = new System.Windows.Controls.CheckBox { Content = text, Margin = new Thickness(2) };
+            check.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, property);
+            check.SetBinding(UIElement.IsEnabledProperty, enabledProperty);
+            return check;
+        }
+
+        internal static System.Windows.Controls.Button newButton(String text)
+        {
+            return new System.Windows.Controls.Button { Content = text, Margin = new Thickness(4), Padding = new Thickness(12, 2, 12, 2) };
+        }
+
+        /// <summary>The add-in the context edits; kept in the context.</summary>
+        public String SelectedAddin
+        {
+            get
+            {
+                String retVal = m_Context->getPath(true);
+                GC.KeepAlive(this);
+                return retVal;
+            }
+            set
+            {
+                m_Context->setPath(true, value);
+                OnPropertyChanged(PROP_SELECTEDADDIN);
+            }
+        }
+
+        /// <summary>The file the context edits; kept in the context.</summary>
+        public String OtherFile
+        {
+            get
+            {
+                String retVal = m_Context->getPath(false);
+                GC.KeepAlive(this);
+                return retVal;
+            }
+            set
+            {
+                m_Context->setPath(false, value);
+                OnPropertyChanged(PROP_OTHERFILE);
+            }
+        }
+
+        /// <summary>
         /// Returns true only when the window closed with DialogResult true. A null result, from
         /// closing without setting it, counts as cancel.
         /// </summary>

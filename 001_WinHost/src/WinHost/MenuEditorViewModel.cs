@@ -277,7 +277,7 @@ namespace WinHost
         /// Only IsDirty changes spread upward. Every item change recomputes the set-level dirty
         /// state, the dialog IsDirty, and the close/cancel caption, which depends on it.
         /// </summary>
-        protected void onItemPropertyChanged(object sender, PropertyChangedEventArgs e)
+        public void onItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == MenuItemViewModel.PROP_ISDIRTY)
             {

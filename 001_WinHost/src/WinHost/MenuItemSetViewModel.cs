@@ -704,7 +704,8 @@ namespace WinHost
         /* binders
          */
         public string Caption { 
-            // Write-only binder; the caption is set on every selected item.
+            // The caption is set on every selected item.
+            get { return ItemCount == 1 ? FirstViewModel.Caption : string.Empty; }
             set {
                 for (int i=0; i<ItemCount; i++)
                 {
@@ -717,6 +718,7 @@ namespace WinHost
 
         public string BuiltInCommandID
         {
+            get { return actionText(IsActionBuiltin); }
             set {
                 // Raised again on top of setAction's own notification; this is harmless.
                 setAction((string)value, GMenuItemActionType.MIAT_BuiltIn);
@@ -726,7 +728,7 @@ namespace WinHost
         
         public string JSLFile
         {
-            get { throw new NotImplementedException("menu editor: reading the script file of the selected item"); }
+            get { return actionText(IsActionJSLFile); }
             set {
                 setAction((string)value, GMenuItemActionType.MIAT_JSLFile);
                 OnPropertyChanged("JSLFile");
@@ -735,6 +737,7 @@ namespace WinHost
         
         public string EmbeddedJSL
         {
+            get { return actionText(IsActionEmbeddedJSL); }
             set {
                 setAction((string)value, GMenuItemActionType.MIAT_JSLText);
                 OnPropertyChanged("EmbeddedJSL");
@@ -743,6 +746,7 @@ namespace WinHost
 
         public string BuiltInIconID
         {
+            get { return bitmapText(IsIconBuiltin); }
             set {
                 setBitmap((string)value, BitmapStrType.BST_BuiltIn);
                 OnPropertyChanged("BuiltInIconID");
@@ -751,7 +755,7 @@ namespace WinHost
         
         public string IconFile
         {
-            get { throw new NotImplementedException("menu editor: reading the icon file of the selected item"); }
+            get { return bitmapText(IsIconFile); }
             set {
                 setBitmap((string)value, BitmapStrType.BST_File);
                 OnPropertyChanged("IconFile");
@@ -939,11 +943,10 @@ namespace WinHost
         
         public bool IsIconBuiltin
         {
-            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
+            get { return isBitmapType(BitmapStrType.BST_BuiltIn); }
 
             set 
             {
-                // Reads IsIconBuiltin, whose getter is not defined in this part of the class.
                 if (IsIconBuiltin != (bool)value)
                 {
                     if ((bool)value)
@@ -957,7 +960,7 @@ namespace WinHost
 
         public bool IsIconFile
         {
-            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
+            get { return isBitmapType(BitmapStrType.BST_File); }
             set 
             {
                 if (IsIconFile != (bool)value)
@@ -976,7 +979,7 @@ namespace WinHost
         
         public bool IsIconNone
         {
-            get { throw new NotImplementedException("menu editor: reading the icon kind of the selected item"); }
+            get { return isBitmapType(BitmapStrType.BST_None); }
             set 
             {
                 if (IsIconNone != (bool)value)

@@ -25,21 +25,29 @@ namespace WinHost
     {
         /// <summary>
         /// Replaces the command's gestures with the shortcuts of its engine menu item (as text such
-        /// as "Ctrl+Shift+W"); text that does not parse is skipped.
+        /// as "Ctrl+Shift+W").
         /// </summary>
         public unsafe void registerInputGestures()
         {
             InputGestures.Clear();
             if (m_ItemInfo == null)
                 return;
+            foreach (ELRORIAKeyGesture gesture in getItemShortcuts(m_ItemInfo))
+                InputGestures.Add(gesture);
+        }
+
+        /// <summary>The shortcuts of an engine menu item as gestures; text that does not parse is skipped.</summary>
+        public static unsafe List<ELRORIAKeyGesture> getItemShortcuts(GMenuItem* item)
+        {
+            var gestures = new List<ELRORIAKeyGesture>();
             for (int i = 0; ; i++)
             {
-                char* shortcut = Module1.GMenuItem_getShortcut(m_ItemInfo, i);
+                char* shortcut = Module1.GMenuItem_getShortcut(item, i);
                 if (shortcut == null)
-                    break;
+                    return gestures;
                 ELRORIAKeyGesture gesture = ELRORIAKeyGesture.Parse(new string(shortcut));
                 if (gesture != null)
-                    InputGestures.Add(gesture);
+                    gestures.Add(gesture);
             }
         }
     }

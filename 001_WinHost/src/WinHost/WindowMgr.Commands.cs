@@ -110,9 +110,10 @@ namespace WinHost
             customizeMenusAndToolBars(false, null);
         }
 
+        /// <summary>Opens the menu editor, or brings the open one forward, importing fsImport when asked.</summary>
         public void customizeMenusAndToolBars(bool bDoImport, FileSpec* fsImport)
         {
-            throw new NotImplementedException("menu editor: opening Customize Menus and Toolbars");
+            MenuEditorViewModel.showEditor(bDoImport, fsImport);
         }
     }
 }
