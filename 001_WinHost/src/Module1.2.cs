@@ -226,6 +226,72 @@ internal partial class Module1
         return null == edit ? 0 : edit.click(*pt);
     }
 
+    /// <summary>
+    /// The engine's text item opens the view's edit box over itself for in-place editing.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool AcquireEditBoxFocus(WPFDisplayWindowText* __this, TextFocusable* client, GFont* font, JString* text, NativePoint16* rect, NativePoint16* clipRect, int options, [MarshalAs(UnmanagedType.U1)] bool bCanUndo)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        if (null == edit) return false;
+        edit.setClient(client);
+        return edit.acquireFocus(font, text, rect, clipRect, options, bCanUndo);
+    }
+
+    /// <summary>
+    /// Ends in-place editing: the box's text goes into `text` and the box closes. True when the
+    /// text changed.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CommitEditBox(WPFDisplayWindowText* __this, JString* text)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        return null != edit && edit.getText(text) && edit.commitText(true);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool CancelEditBox(WPFDisplayWindowText* __this)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        return null != edit && edit.cancel();
+    }
+
+    internal static unsafe void SetEditBoxText(WPFDisplayWindowText* __this, JString* text, [MarshalAs(UnmanagedType.U1)] bool bSelectionOnly)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        if (null == edit) return;
+        if (bSelectionOnly) edit.replaceSelectedText(text); else edit.setText(text);
+    }
+
+    /// <summary>
+    /// The selected text and its start and length; false when nothing is selected or there is no
+    /// view.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool GetEditBoxSelection(WPFDisplayWindowText* __this, JString* text, int* start, int* length)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        return null != edit && edit.getSelection(start, length) && edit.getSelectedText(text);
+    }
+
+    internal static unsafe void SelectEditBoxText(WPFDisplayWindowText* __this, int start, int length)
+    {
+        WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox().select(start, length);
+    }
+
+    /// <summary>
+    /// The view scrolled or the item moved: the box moves to `rect`, and `outRect` gets where it
+    /// now stands. Returns the item being edited, null with no view.
+    /// </summary>
+    internal static unsafe TextFocusable* MoveEditBox(WPFDisplayWindowText* __this, NativePoint16* rect, NativePoint16* outRect)
+    {
+        JEditBox edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
+        if (null == edit) return null;
+        edit.move(rect);
+        edit.getRect(outRect);
+        return edit.getClient();
+    }
+
     // WPFDisplayWindowModal =================================================================
 
     internal static unsafe AnalysisView GetModalView(WPFDisplayWindowModal* __this)

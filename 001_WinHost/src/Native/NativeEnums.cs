@@ -30,7 +30,8 @@ internal enum OleFlags : int { None, Automated, AutoQuit, AutoJSLQuit, OA_QUIT }
 
 internal enum DirtyMode : int { Modified, DM_SEGMENTS_ADDED_OR_DELETED }
 
-internal enum EditCode : int { }
+/// <summary>The engine's edit commands, in Edit menu order; the values are a guess.</summary>
+internal enum EditCode : int { Undo, Cut, Copy, Paste, Clear, SelectAll }
 
 internal enum HostOnly : int { }
 

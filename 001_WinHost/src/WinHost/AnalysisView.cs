@@ -139,9 +139,15 @@ namespace WinHost
             return m_ClientGrid.getCanvas();
         }
 
-        /// <summary>The text edit box that has the focus in this view, when the engine has one open.</summary>
+        /// <summary>The view's in-place text editor, made over the surface on first use.</summary>
         public JEditBox getEditBox()
         {
+            if (m_EditBox == null)
+            {
+                var editBox = new WPFEditBox(this);
+                m_ClientGrid.Children.Add(editBox.getFrameworkElement());
+                m_EditBox = editBox;
+            }
             return m_EditBox;
         }
 
