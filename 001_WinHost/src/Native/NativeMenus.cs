@@ -42,7 +42,7 @@ internal unsafe struct GMenuItem
     /// <summary>Runs the item's destructor; the caller frees the block.</summary>
     public void Dispose() { fixed (GMenuItem* p = &this) Module1.koy(p); }
 
-    /// <summary>A new item of the given type on the engine's heap, owned by the caller.</summary>
+    /// <summary>A new item of the given type, the menu editor's own (eMIS_MENUEDITOR), on the engine's heap and owned by the caller.</summary>
     public static GMenuItem* create(GMenuItemType type) => GMenuItem_new(type);
     /// <summary>A deep copy (submenus included) on the engine's heap, owned by the caller.</summary>
     public GMenuItem* copy() { fixed (GMenuItem* p = &this) return GMenuItem_copy(p); }
