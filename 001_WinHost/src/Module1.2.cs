@@ -49,6 +49,28 @@ internal partial class Module1
         } // end if 
     }
 
+    /// <summary>
+    /// The engine lays a transparent overlay and its buffer over the view and draws into their
+    /// bitmaps; returns the layer's id, 0 with no view or while it has no size.
+    /// </summary>
+    internal static unsafe int AddViewLayer(WPFDisplayWindowImpl* __this, HBITMAP__** layerBitmap, HBITMAP__** bufferBitmap)
+    {
+        var view = WPFDisplayWindowImpl_getAnalysisView(__this);
+        return null == view ? 0 : view.addLayer(layerBitmap, bufferBitmap);
+    }
+
+    /// <summary>The rectangle is left, top, right, bottom in the layer's pixels.</summary>
+    internal static unsafe void InvalidateViewLayer(WPFDisplayWindowImpl* __this, int layerID, NativePoint16* rect)
+    {
+        int* r = (int*)rect;
+        WPFDisplayWindowImpl_getAnalysisView(__this)?.invalidateLayer(layerID, new Rect(r[0], r[1], r[2] - r[0], r[3] - r[1]));
+    }
+
+    internal static unsafe void RemoveViewLayer(WPFDisplayWindowImpl* __this, int layerID)
+    {
+        WPFDisplayWindowImpl_getAnalysisView(__this)?.removeLayer(layerID);
+    }
+
     internal static unsafe void EnableTouch(WPFDisplayWindowImpl* __this, GestureKind allowedGestures)
     {
         WPFDisplayWindowImpl_getAnalysisView(__this)?.enableTouch(allowedGestures);

@@ -277,6 +277,46 @@ namespace WinHost
             m_ClientGrid.enableTouch(allowedGestures);
         }
 
+        /// <summary>
+        /// Lays a transparent, click-through layer and its buffer over the view at its size, in
+        /// place of an earlier one; the engine draws into their bitmaps. Returns the layer's id, 0
+        /// while the view has no size.
+        /// </summary>
+        public int addLayer(HBITMAP__** layerBitmap, HBITMAP__** bufferBitmap)
+        {
+            removeLayer(m_Layer == null ? 0 : m_Layer.layerID());
+            m_ClientGrid.AddLayer();
+            if (m_ClientGrid.getLayerImage() == null)
+                return 0;
+            *layerBitmap = m_ClientGrid.getLayerImage().getStickyHBITMAP();
+            *bufferBitmap = m_ClientGrid.getLayerImageBuffer().getStickyHBITMAP();
+            m_Layer = new WPFLayer(Rect.Empty);
+            return m_Layer.layerID();
+        }
+
+        /// <summary>
+        /// Shows the layer with what the engine drew into the rectangle (pixels) and the ones
+        /// before it.
+        /// </summary>
+        public void invalidateLayer(int layerID, Rect dirty)
+        {
+            if (m_Layer == null || m_Layer.layerID() != layerID)
+                return;
+            m_Layer.invalidateRect(dirty);
+            InteropImage layer = m_ClientGrid.getLayerImage();
+            layer.getFrameworkElement().Visibility = Visibility.Visible;
+            layer.invalidateBitmap(m_Layer.getInvalidRect());
+        }
+
+        public void removeLayer(int layerID)
+        {
+            if (m_Layer != null && m_Layer.layerID() == layerID)
+            {
+                m_ClientGrid.RemoveLayer();
+                m_Layer = null;
+            }
+        }
+
         public override bool canSelectForArrange
         {
             get { return true; }
@@ -297,6 +337,7 @@ namespace WinHost
         }
 
         private JEditBox m_EditBox;
+        private WPFLayer m_Layer;
         private bool m_bSelectedForArrange;
     }
 
@@ -411,6 +452,23 @@ namespace WinHost
         public FrameworkElement getFrameworkElement()
         {
             return m_Image;
+        }
+
+        /// <summary>The DIB section the engine draws the layer into.</summary>
+        public HBITMAP__* getStickyHBITMAP()
+        {
+            return (HBITMAP__*)m_hBitmap;
+        }
+
+        /// <summary>Shows what the engine has drawn into the rectangle (pixels) of the DIB since.</summary>
+        public void invalidateBitmap(Rect dirty)
+        {
+            if (m_Image.Source is InteropBitmap bitmap)
+            {
+                dirty.Intersect(new Rect(0, 0, bitmap.PixelWidth, bitmap.PixelHeight));
+                if (!dirty.IsEmpty)
+                    bitmap.Invalidate(new Int32Rect((int)dirty.X, (int)dirty.Y, (int)Math.Ceiling(dirty.Width), (int)Math.Ceiling(dirty.Height)));
+            }
         }
 
         /// <summary>Makes the bitmap of the given pixel size, dropping the previous one.</summary>
