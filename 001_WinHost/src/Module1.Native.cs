@@ -753,7 +753,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern oo* qdd(JWindow* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void qgo(Subscriber* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool qhn(JString* p0);
-    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void qje(GMenuItem* p0);
+    [DllImport(Engine, EntryPoint = "koy", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void qje(GMenuItem* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool qjk();
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool qjl();
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void qjs(WinHost.IHostServices* p0);
@@ -785,7 +785,7 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void qxn(PushUsePrintingColors* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern WinHost.ElroriaLanguageBlock* qzg();
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int ram(CGdiObject* p0, void* p1);
-    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void rbo(GMenuCommandList* p0);
+    [DllImport(Engine, EntryPoint = "lfq", CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void rbo(GMenuCommandList* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void ren();
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void rjj(PushCachingGuiCloseSaveActions* p0);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void rjk(PushWindowMaybeClosing* p0);
