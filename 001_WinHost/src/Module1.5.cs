@@ -728,11 +728,61 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void OpenPdfCanvas(PdfGCanvas* canvas, JStringView file, double width, double height)
     {
+        OpenPdfCanvasFile(canvas, JStringViewText(&file), width, height);
+    }
+
+    private static unsafe void OpenPdfCanvasFile(PdfGCanvas* canvas, string file, double width, double height)
+    {
         AllocatePdfCanvasHandle((afw*)&canvas->m_Document);
         AllocatePdfCanvasHandle((afw*)&canvas->m_Font);
         canvas->m_PageCount = 0;
         SetPdfDocumentHandle(&canvas->m_Document, new GARRETRA.Pdf.Generator.PdfDocument(
-            System.IO.File.Create(JStringViewText(&file)), new System.Windows.Rect(0, 0, width, height)));
+            System.IO.File.Create(file), new System.Windows.Rect(0, 0, width, height)));
+    }
+
+    /// <summary>
+    /// Shows the page setup for the canvas, starting at the file and paper (points) given; on OK
+    /// the canvas keeps the setup and opens its document for the file and paper chosen. False
+    /// when cancelled.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool RunPdfPageSetup(PdfGCanvas* canvas, JStringView file, double width, double height)
+    {
+        AllocatePdfCanvasHandle((afw*)&canvas->m_PageSetup);
+        // The paper offered, in points, portrait.
+        var paperSizes = Array.AsReadOnly(new[]
+        {
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("Letter", "Letter", 612, 792),
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("Legal", "Legal", 612, 1008),
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("Tabloid", "Tabloid", 792, 1224),
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A3", "A3", 842, 1191),
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A4", "A4", 595, 842),
+            new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A5", "A5", 420, 595),
+        });
+        // With no translated strings the dialog keeps its own captions.
+        var setup = new GARRETRA.Pdf.Generator.PdfPageSetup(new string[0], paperSizes);
+        SetPdfPageSetupHandle(&canvas->m_PageSetup, setup);
+        setup.DestinationFile = JStringViewText(&file);
+        setup.PageSize = new System.Windows.Size(width, height);
+        setup.Landscape = width > height;
+        if (setup.ShowDialog() != true)
+        {
+            ReleasePdfPageSetup(canvas);
+            return false;
+        }
+        OpenPdfCanvasFile(canvas, setup.DestinationFile.Trim(), setup.PageSize.Width, setup.PageSize.Height);
+        return true;
+    }
+
+    /// <summary>The margins and scale chosen in the canvas's page setup.</summary>
+    internal static unsafe void GetPdfPageSetupLayout(PdfGCanvas* canvas, double* left, double* top, double* right, double* bottom, double* scale)
+    {
+        GARRETRA.Pdf.Generator.PdfPageSetup setup = GetPdfPageSetupHandle((afu*)&canvas->m_PageSetup);
+        *left = setup.LeftMargin;
+        *top = setup.TopMargin;
+        *right = setup.RightMargin;
+        *bottom = setup.BottomMargin;
+        *scale = setup.PageScale;
     }
 
     /// <summary>The font the canvas draws text in from now on; the size is in points.</summary>
@@ -754,8 +804,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Saves the document to its file and lets it go with the font; false when the file could not
-    /// be written.
+    /// Saves the document to its file and lets it go with the font and the page setup; false when
+    /// the file could not be written.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ClosePdfCanvas(PdfGCanvas* canvas)
@@ -766,8 +816,16 @@ internal partial class Module1
         SetPdfDocumentHandle(&canvas->m_Document, null);
         FreePdfDocumentHandle((afv*)&canvas->m_Document);
         FreeFontHandle(&canvas->m_Font);
+        if (*(long*)&canvas->m_PageSetup != 0)
+            ReleasePdfPageSetup(canvas);
         canvas->m_PageCount = 0;
         return saved;
+    }
+
+    private static unsafe void ReleasePdfPageSetup(PdfGCanvas* canvas)
+    {
+        SetPdfPageSetupHandle(&canvas->m_PageSetup, null);
+        FreePdfPageSetupHandle((afu*)&canvas->m_PageSetup);
     }
 
     internal static unsafe void ReleaseAffBuffer(NativeStd.aff* that)

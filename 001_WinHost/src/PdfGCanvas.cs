@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// The engine's 1920-byte PDF canvas. Its own members close the block, after the engine's canvas
-/// base: the GCHandle slots of the document it draws into and of the current font, and the number
-/// of pages started.
+/// base: the GCHandle slots of its page setup, of the document it draws into and of the current
+/// font, and the number of pages started.
 /// </summary>
 [UnsafeValueType]
 [StructLayout(LayoutKind.Explicit, Size = 1920)]
@@ -13,6 +13,8 @@ internal struct PdfGCanvas
 {
 	[FieldOffset(0)]
 	private long m_storage;
+	[FieldOffset(1888)]
+	internal msclr.ProxyAfo m_PageSetup;
 	[FieldOffset(1896)]
 	internal msclr.ProxyAfq m_Document;
 	[FieldOffset(1904)]

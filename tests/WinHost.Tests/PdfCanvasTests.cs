@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -34,25 +33,20 @@ public unsafe class PdfCanvasTests
     public void Text_drawn_on_the_canvas_is_saved_where_its_justification_places_it()
     {
         string file = Path.Combine(Path.GetTempPath(), "winhost-pdfcanvas-test.pdf");
-        PdfGCanvas* canvas = (PdfGCanvas*)Marshal.AllocHGlobal(sizeof(PdfGCanvas));
-        try
+        // The engine's canvas starts with its members zeroed.
+        PdfGCanvas canvasValue = default;
+        PdfGCanvas* canvas = &canvasValue;
+        fixed (char* path = file, face = "DejaVu Sans", topLeft = "Top left", bottomRight = "Bottom right", hidden = "Hidden")
         {
-            fixed (char* path = file, face = "DejaVu Sans", topLeft = "Top left", bottomRight = "Bottom right", hidden = "Hidden")
-            {
-                Module1.OpenPdfCanvas(canvas, View(path, file.Length), 612, 792);
-                Module1.SetPdfCanvasFont(canvas, View(face, 11), 12, false, false);
-                Assert.False(Module1.IsPdfCanvasReady(canvas));
-                Module1.StartPdfCanvasPage(canvas);
-                Assert.True(Module1.IsPdfCanvasReady(canvas));
-                Module1.DrawTextNormal(canvas, View(topLeft, 8), 96, 96, EHorizontalJustify.Left, EVerticalJustify.Top);
-                Module1.DrawTextNormal(canvas, View(bottomRight, 12), 480, 480, EHorizontalJustify.Right, EVerticalJustify.Bottom);
-                Module1.DrawTextAlternate(canvas, View(hidden, 6), 96, 600, EHorizontalJustify.Left, EVerticalJustify.Baseline);
-                Assert.True(Module1.ClosePdfCanvas(canvas));
-            }
-        }
-        finally
-        {
-            Marshal.FreeHGlobal((IntPtr)canvas);
+            Module1.OpenPdfCanvas(canvas, View(path, file.Length), 612, 792);
+            Module1.SetPdfCanvasFont(canvas, View(face, 11), 12, false, false);
+            Assert.False(Module1.IsPdfCanvasReady(canvas));
+            Module1.StartPdfCanvasPage(canvas);
+            Assert.True(Module1.IsPdfCanvasReady(canvas));
+            Module1.DrawTextNormal(canvas, View(topLeft, 8), 96, 96, EHorizontalJustify.Left, EVerticalJustify.Top);
+            Module1.DrawTextNormal(canvas, View(bottomRight, 12), 480, 480, EHorizontalJustify.Right, EVerticalJustify.Bottom);
+            Module1.DrawTextAlternate(canvas, View(hidden, 6), 96, 600, EHorizontalJustify.Left, EVerticalJustify.Baseline);
+            Assert.True(Module1.ClosePdfCanvas(canvas));
         }
 
         // Page units are 96 dpi: 96 px is 72 pt from the top left corner, 480 px is 360 pt.
