@@ -506,6 +506,15 @@ internal partial class Module1
         return (Canvas)handle.Target;
     }
 
+    /// <summary>
+    /// The engine's automation scope: the flags hold until its slot is cleared (SetPushAutomationFlags
+    /// with null disposes the scope, which puts the previous flags back).
+    /// </summary>
+    internal static unsafe void PushAutomationFlags(PushAutomationFlagsHandle* __this, OleFlags flags)
+    {
+        SetPushAutomationFlags((msclr.ProxyPb*)__this, new WinHost.WpfApp.PushAutomationFlags(flags));
+    }
+
     internal static unsafe void SetPushAutomationFlags(msclr.ProxyPb* __this, WinHost.WpfApp.PushAutomationFlags newPtr)
     {
         // Compares references, not values, so installing the object already held is a no-op and

@@ -620,6 +620,26 @@ internal unsafe partial class Module1 {
     }
 
     /// <summary>
+    /// The engine's wait cursor keeps its hourglass timer in this slot: made here, started when a
+    /// wait begins (the hourglass shows when the timer first pops) and stopped when it ends.
+    /// </summary>
+    internal static void CreateHourglassTimer(HourglassTimerHandle* thisptr)
+    {
+        *(long*)thisptr = (long)System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(new HourglassTimer()));
+    }
+
+    internal static void StartHourglassTimer(HourglassTimerHandle* thisptr)
+    {
+        GetHourglassTimerTarget(thisptr).start();
+    }
+
+    internal static void StopHourglassTimer(HourglassTimerHandle* thisptr)
+    {
+        GetHourglassTimerTarget(thisptr).stop();
+        hfz = false;
+    }
+
+    /// <summary>
     /// Frees the handle, then zeroes the slot. A second call sees zero and throws on the conversion
     /// rather than freeing twice.
     /// </summary>

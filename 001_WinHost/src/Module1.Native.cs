@@ -222,6 +222,8 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode), SuppressUnmanagedCodeSecurity] internal static extern void openSQLQuery(string path, [MarshalAs(UnmanagedType.U1)] bool bEdit, [MarshalAs(UnmanagedType.U1)] bool bAsTemplate, [MarshalAs(UnmanagedType.U1)] bool bRecentFile);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void preferencesDlg([MarshalAs(UnmanagedType.U1)] bool bShowMenuPage);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern Theme getThemePreference();
+    /// <summary>Runs a message the engine queued through WindowMgr.queuePostMessage.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void handlePostedMessage(uint msg, ulong wParam, long lParam);
     /// <summary>The face name of one of the engine's preferred fonts; its size in points and style (1 bold, 2 italic) are written out.</summary>
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* getFontPreference(ELRORIAFont font, double* pointSize, int* style);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern DisplayWindow* WPFDisplayWindowImpl_getDisplayWindow(WPFDisplayWindowImpl* w);
@@ -232,6 +234,8 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* JWindowClass_getName(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern GMenuCommandList* JWindowClass_getToolBars(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern JWindowClass* WPFDisplayWindowImpl_getWindowClass(WPFDisplayWindowImpl* w);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern Workspace* WPFDisplayWindowImpl_getWorkspace(WPFDisplayWindowImpl* w);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* Note_getText(Note* note);
     /// <summary>0 for a document window class, 1 for a standalone tool window, 2 for a tool window parented to a document's view.</summary>
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int JWindowClass_toolWindowKind(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void WPFDisplayWindowImpl_destroy(WPFDisplayWindowImpl* w);

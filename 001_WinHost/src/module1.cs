@@ -895,9 +895,10 @@ internal partial class Module1
     internal unsafe static void trans_func(uint __unnamed000, _EXCEPTION_POINTERS* p)
     {
         // The dbd flag lets only the first call do anything; later or nested calls return straight
-        // away. A debugger that is attached gets a break before ELRORIAExceptionFilter runs, and the
-        // process then exits with code 0.
-        if (!dbd)
+        // away, and so does every call when /NOEXCEPT turned exception handling off. A debugger
+        // that is attached gets a break before ELRORIAExceptionFilter runs, and the process then
+        // exits with code 0.
+        if (!dbd && !NoExceptionHandling)
         {
             dbd = true;
             if (IsDebuggerPresent() != 0)

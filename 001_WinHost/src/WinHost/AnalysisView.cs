@@ -42,6 +42,9 @@ namespace WinHost
         private readonly ClientGrid m_ClientGrid;
         private readonly EditStates m_EditStates = new EditStates();
         private bool m_StatusBarOverride = true;
+        private DockPanel m_StatusBar;
+        private TextBlock m_StatusText;
+        private TextBlock m_LogNoteText;
 
         /// <summary>Made by the engine for one of its display windows.</summary>
         public AnalysisView(WPFDisplayWindowImpl* impl) : base(false)
@@ -49,7 +52,54 @@ namespace WinHost
             m_Impl = impl;
             m_ClientGrid = new ClientGrid(this);
             Content = m_ClientGrid;
+            createStatusBar();
             initComplete();
+        }
+
+        /// <summary>
+        /// The status bar at the bottom: the engine's status text, a separator and the latest log
+        /// note of the view's workspace, following StatusMgr's events.
+        /// </summary>
+        private void createStatusBar()
+        {
+            m_StatusText = new TextBlock { Margin = new Thickness(4, 1, 4, 1), TextTrimming = TextTrimming.CharacterEllipsis };
+            m_LogNoteText = new TextBlock { Margin = new Thickness(4, 1, 4, 1) };
+            DockPanel.SetDock(m_LogNoteText, Dock.Right);
+            m_StatusBar = new DockPanel();
+            m_StatusBar.Children.Add(m_LogNoteText);
+            m_StatusBar.Children.Add(new StatusBarSeparator());
+            m_StatusBar.Children.Add(m_StatusText);
+            m_DockBottomStackPanel.Children.Add(m_StatusBar);
+            StatusMgr.Instance.StatusTextChanged += onStatusTextChanged;
+            StatusMgr.Instance.LogStatusNote += onLogStatusNote;
+            StatusMgr.Instance.LogStatusCleared += onLogStatusCleared;
+        }
+
+        /// <summary>Shown while the engine wants it (setStatusBarOverride).</summary>
+        public override bool SupportsStatusBar
+        {
+            get { return m_StatusBarOverride; }
+        }
+
+        private void onStatusTextChanged(object sender, StatusTextChangedEventArgs e)
+        {
+            if (e.View != null && e.View != this)
+                return;
+            m_StatusText.Text = e.Text;
+            if (e.Immediate)
+                WpfApp.DoEvents(System.Windows.Threading.DispatcherPriority.Render);
+        }
+
+        private void onLogStatusNote(object sender, StatusLogNoteEventArgs e)
+        {
+            if (m_Impl != null && e.Workspace == Module1.WPFDisplayWindowImpl_getWorkspace(m_Impl))
+                m_LogNoteText.Text = new string(Module1.Note_getText(e.Note));
+        }
+
+        private void onLogStatusCleared(object sender, StatusLogClearedEventArgs e)
+        {
+            if (m_Impl != null && e.Workspace == Module1.WPFDisplayWindowImpl_getWorkspace(m_Impl))
+                m_LogNoteText.Text = "";
         }
 
         /// <summary>A closed view releases what it holds (View.cleanup) and its bitmaps.</summary>
@@ -62,7 +112,12 @@ namespace WinHost
         protected override void Dispose(bool disposing)
         {
             if (disposing)
+            {
+                StatusMgr.Instance.StatusTextChanged -= onStatusTextChanged;
+                StatusMgr.Instance.LogStatusNote -= onLogStatusNote;
+                StatusMgr.Instance.LogStatusCleared -= onLogStatusCleared;
                 m_ClientGrid.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -207,6 +262,7 @@ namespace WinHost
         public void setStatusBarOverride(bool bVisible)
         {
             m_StatusBarOverride = bVisible;
+            m_StatusBar.Visibility = SupportsStatusBar ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>Blinks the view once to draw the eye to a new log status note.</summary>

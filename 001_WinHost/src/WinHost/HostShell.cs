@@ -329,6 +329,23 @@ namespace WinHost
             return null;
         }
 
+        /// <summary>
+        /// A new view with no saved position takes the next cascade position of the primary
+        /// monitor's work area (the positioner counts in device pixels, as the system metrics do).
+        /// </summary>
+        public void cascadeNewView(View view)
+        {
+            if (m_Positioner == null)
+            {
+                System.Drawing.Rectangle area = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
+                m_Positioner = new WindowPositioner(new Rect(area.X, area.Y, area.Width, area.Height), true);
+            }
+            m_Positioner.moveNext();
+            view.WindowStartupLocation = WindowStartupLocation.Manual;
+            view.Left = m_Positioner.Current.X * DPI_X_Unscale;
+            view.Top = m_Positioner.Current.Y * DPI_Y_Unscale;
+        }
+
         public int getGWindowInfoCount()
         {
             return ViewListCreationOrder.Count;
@@ -567,12 +584,13 @@ namespace WinHost
             WpfApp.DoEvents(bCheckInput ? DispatcherPriority.Input : DispatcherPriority.Background);
         }
 
-        /// <summary>Posts a window message to the main window (or the active view) for later.</summary>
+        /// <summary>
+        /// Hands a message the engine posted to itself back to the engine later, when the
+        /// dispatcher gets to it, as the window it was posted to would.
+        /// </summary>
         public void queuePostMessage(uint msg, ulong wParam, long lParam)
         {
-            View target = getMainWindow() ?? getActiveWindow();
-            if (target != null)
-                PostMessageW((IntPtr)target.getHWND(), msg, (UIntPtr)wParam, (IntPtr)lParam);
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() => Module1.handlePostedMessage(msg, wParam, lParam)));
         }
 
         public void setCaptionWindow(Window window)
@@ -620,11 +638,9 @@ namespace WinHost
             Module1.hostSaveSession();
         }
 
-        [DllImport("user32.dll")]
-        private static extern bool PostMessageW(IntPtr hWnd, uint msg, UIntPtr wParam, IntPtr lParam);
-
         private FrameworkElement m_ZoomModeWindowList;
         private View m_ActiveView;
+        private WindowPositioner m_Positioner;
         private bool m_bAppActive;
         private int m_DisableCount;
         private CWnd* m_ActiveNativeModalDialog;

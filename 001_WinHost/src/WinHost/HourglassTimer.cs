@@ -52,6 +52,7 @@ internal sealed class HourglassTimer : IDisposable
 
 	private void onHourglassTimerPopped(object sender, EventArgs args)
 	{
+		Module1.hfz = true;
 		Module1.jbm();
 		GC.KeepAlive(this);
 	}

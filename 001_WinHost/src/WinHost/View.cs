@@ -1994,6 +1994,8 @@ namespace WinHost
         }
         View.raise_ViewCreated(this, new EventArgs());
         loadWindowState();
+        if (!WasPositionRestored && !IsBorderless)
+          WindowMgr.Instance.cascadeNewView(this);
       }
     }
 

@@ -170,10 +170,11 @@ namespace WinHost
                             Module1.DeferWindowPos(hdwp, (void*)hWnd, 0,
                                 xRet, yCrt, newWidth, heightNow,
                                 (UInt32)(MW_SWP.MW_NOZORDER | MW_SWP.MW_NOACTIVATE));
-                            crtWindow.Left = xRet;
-                            crtWindow.Top = yCrt;
-                            crtWindow.Width = newWidth;
-                            crtWindow.Height = heightNow;
+                            // The rect is in device pixels; WPF sizes are device-independent.
+                            crtWindow.Left = xRet * WindowMgr.DPI_X_Unscale;
+                            crtWindow.Top = yCrt * WindowMgr.DPI_Y_Unscale;
+                            crtWindow.Width = newWidth * WindowMgr.DPI_X_Unscale;
+                            crtWindow.Height = heightNow * WindowMgr.DPI_Y_Unscale;
                             yCrt += (spacer + heightNow);
                             crtIndex++;
                         }
@@ -193,6 +194,7 @@ namespace WinHost
                         {
                             Window crtWindow = windows[crtIndex];
                             crtWindow.WindowState = WindowState.Normal;
+                            crtWindow.Visibility = Visibility.Visible;
                             AnalysisView.setManualWPFSizing(crtWindow);
                             Int32 widthNow = newWidth;
                             if (bFiller)
@@ -221,10 +223,10 @@ namespace WinHost
                             Module1.DeferWindowPos(hdwp, (void*)hWnd, 0,
                                 xCrt, yRet, widthNow, newHeight,
                                 (UInt32)(MW_SWP.MW_NOZORDER | MW_SWP.MW_NOACTIVATE));
-                            crtWindow.Left = xCrt;
-                            crtWindow.Top = yRet;
-                            crtWindow.Width = widthNow;
-                            crtWindow.Height = newHeight;
+                            crtWindow.Left = xCrt * WindowMgr.DPI_X_Unscale;
+                            crtWindow.Top = yRet * WindowMgr.DPI_Y_Unscale;
+                            crtWindow.Width = widthNow * WindowMgr.DPI_X_Unscale;
+                            crtWindow.Height = newHeight * WindowMgr.DPI_Y_Unscale;
                             xCrt += (spacer + widthNow);
                             crtIndex++;
                         }

@@ -624,7 +624,7 @@ namespace WinHost
                             TraceFilter.WriteLine("Shell", "Execute idle request: " + request.ToString());
                             request.Execute();
                             if (request.ExitELRORIAAfterProcessing)
-                                this.m_QueuedIdleRequests.Enqueue(new ExitELRORIARequest(SavePromptingMode.SaveWithPrompt, false));
+                                this.m_QueuedIdleRequests.Enqueue(new ExitELRORIARequest(this.m_bNoPrompt ? SavePromptingMode.NoSave : SavePromptingMode.SaveWithPrompt, false));
                             }
                         }
                     }
