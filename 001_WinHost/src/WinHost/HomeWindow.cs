@@ -242,6 +242,7 @@ internal sealed partial class HomeWindow : View
         (m_RecentFilesControl as IDisposable)?.Dispose();
         (m_WindowListControl as IDisposable)?.Dispose();
         base.OnClosed(e);
+        Dispose();
     }
 
 

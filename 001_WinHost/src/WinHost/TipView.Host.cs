@@ -62,6 +62,7 @@ namespace WinHost
             hookWebViewEvents();
             loadTips();
             showCurrentTip();
+            initComplete();
         }
 
         private static Button newButton(string caption)
