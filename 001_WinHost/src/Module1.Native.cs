@@ -135,8 +135,8 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// The engine made a display window: its document (holding the display window) and its frame
-    /// are made, the document takes the view, and the view's handle goes into the window's view
-    /// slot, where the display bridges read it.
+    /// are made, the document takes the view, and the view goes into the window's view slot (the
+    /// handle the engine allocated there, AllocEmptyHandle), where the display bridges read it.
     /// </summary>
     internal static WinHost.AnalysisView CreateAnalysisView(WPFDisplayWindowImpl* w)
     {
@@ -144,7 +144,11 @@ internal unsafe partial class Module1
         document.setDisplayWindow(w);
         var view = new WinHost.AnalysisView(w);
         document.addView(view);
-        *(long*)WPFDisplayWindowImpl_viewSlot(w) = (long)GCHandle.ToIntPtr(GCHandle.Alloc(view));
+        var slot = (AnalysisViewHandle*)WPFDisplayWindowImpl_viewSlot(w);
+        if (*(long*)slot == 0)
+            AllocEmptyHandle(slot);
+        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
+        handle.Target = view;
         return view;
     }
     internal static WinHost.AnalysisView WPFWContext_getAnalysisView(WPFWContext* wc) => WPFDisplayWindowImpl_getAnalysisView(WPFWContext_getDisplayWindow(wc));
