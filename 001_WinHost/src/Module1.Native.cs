@@ -237,6 +237,8 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_gesture(WPFDisplayWindowImpl* w, WinHost.GestureKind kind, int x, int y, int dx, int dy, double scale, double rotation);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* JWindowClass_getName(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern GMenuCommandList* JWindowClass_getToolBars(JWindowClass* cls);
+    /// <summary>The menu bar of the window class (the home window's for null): its heads, each with its submenu.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern GMenuCommandList* JWindowClass_getMenuBar(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern JWindowClass* WPFDisplayWindowImpl_getWindowClass(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern Workspace* WPFDisplayWindowImpl_getWorkspace(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* Note_getText(Note* note);
@@ -247,8 +249,15 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isDataTableWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isAnalysisWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isGARRETRAWindowClass(JWindowClass* windowClass);
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isLogWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void HostIME_destroy(HostIME* ime);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* GMenuItem_getShortcut(GMenuItem* item, int index);
+    /// <summary>Runs a command item (its built-in command or its script) for the active window; arg is handed to the script.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode), SuppressUnmanagedCodeSecurity] internal static extern void GMenuItem_execute(GMenuItem* item, string arg);
+    /// <summary>Drops the user's menu, toolbar and shortcut customizations, so the factory menus are in force.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void revertMenusToFactoryDefaults();
+    /// <summary>The edit code (SetEditState) of a built-in command id; 0 for a command that is no edit command.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern EditCode editCodeFromCommand(int nCmdID);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* FileSpec_getPath(FileSpec* file);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool GMenuItem_isCheckable(GMenuItem* item);
     internal static NativeStd.nb dbc;

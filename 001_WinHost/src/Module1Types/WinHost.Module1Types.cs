@@ -63,6 +63,9 @@ namespace WinHost
         private readonly Dictionary<EditCode, bool> m_States = new Dictionary<EditCode, bool>();
 
         public void @set(EditCode code, bool enable) => m_States[code] = enable;
+
+        /// <summary>What the engine last set for the code; true for a code it has not set.</summary>
+        public bool isEnabled(EditCode code) => !m_States.TryGetValue(code, out bool enable) || enable;
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
+using WinHost.CSharp;
 
 namespace WinHost
 {
@@ -254,6 +255,7 @@ namespace WinHost
             if (ViewListCreationOrder.Contains(view))
                 return;
             ViewListCreationOrder.Add(view);
+            view.queueCreateMainMenu();
             view.Activated += onViewActivated;
             view.Closed += onViewClosed;
             queueAssignViewToParent(view);
@@ -513,20 +515,17 @@ namespace WinHost
             WpfApp.Instance.refreshDynamicWpfResources();
         }
 
-        /// <summary>Menus carry translated captions: every view's main menu is built again.</summary>
+        /// <summary>Menus and toolbars carry translated captions: every view builds them again.</summary>
         public void onDisplayLanguageChange()
         {
-            foreach (View view in new List<View>(ViewListCreationOrder))
-                updateMainMenu(view);
+            onReloadMenusAndToolbars();
         }
 
+        /// <summary>Every view drops its main menu and toolbars and builds them again from the engine's.</summary>
         public void onReloadMenusAndToolbars()
         {
             foreach (View view in new List<View>(ViewListCreationOrder))
-            {
-                updateMainMenu(view);
-                recreateToolbars(false, view.getWindowClass(), view);
-            }
+                view.recreateMenuAndToolbars();
         }
 
         public void onPortableMenuDestroyed()
@@ -656,10 +655,20 @@ namespace WinHost
     /// <summary>An item of a main, context or popup menu built from an engine menu item.</summary>
     internal unsafe class ELRORIAMenuItem : WinHost.CSharp.ELRORIAMenuItemBase
     {
-        /// <summary>The icon of an engine menu item, small (menu) or toolbar size.</summary>
+        /// <summary>
+        /// The icon of an engine menu item, small or large: a built-in icon (an "IDB_" resource id or
+        /// an icon name) or an icon file. An item with none has no icon in a menu and the missing
+        /// icon on a toolbar, so its button still shows.
+        /// </summary>
         public static System.Windows.Media.Imaging.BitmapSource createMenuItemBitmapSource(GMenuItem* item, bool bToolbarItem, bool bLarge)
         {
-            throw new NotImplementedException("menu editor: loading a menu item's icon from the engine");
+            string bitmap = item->getText(GMenuItemText.Bitmap);
+            IconName name;
+            if (item->getBitmapType() == BitmapStrType.BST_None || bitmap.Length == 0)
+                name = bToolbarItem ? IconName.Missing : null;
+            else
+                name = MapIDBToResource.LookupIDB(bitmap) ?? new IconName(bitmap);
+            return name == null ? null : ImageLoader.LoadByName(name, bLarge ? ImageSize.Large : ImageSize.Small);
         }
     }
 

@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 
@@ -149,13 +150,40 @@ namespace WinHost
       }
     }
 
-    /// <summary>In auto-hide mode the thin strip stands for the menu, which opens over the content.</summary>
+    /// <summary>
+    /// In auto-hide mode the thin strip stands for the menu: the menu and the top toolbars move
+    /// into the animator, which opens over the content, and the hint toast says so until the user
+    /// closes it (WpfApp.ShowMenuHintToast). Out of it they go back to the top of the window.
+    /// </summary>
     protected void updateAutoHideMenuVisuals(bool bAutoHide)
     {
-      if (null != m_MenuAutoHideStrip)
-        m_MenuAutoHideStrip.Visibility = bAutoHide ? Visibility.Visible : Visibility.Collapsed;
-      if (null != m_MenuAnimator && !bAutoHide)
+      if (null == m_MenuAnimator)
+        return;
+      m_MenuAutoHideStrip.Visibility = bAutoHide ? Visibility.Visible : Visibility.Collapsed;
+      if (!bAutoHide)
         m_MenuAnimator.IsExpanded = false;
+      Panel from = bAutoHide ? (Panel)m_DockTopStackPanel : m_MenuAnimator;
+      Panel to = bAutoHide ? (Panel)m_MenuAnimator : m_DockTopStackPanel;
+      int index = 0;
+      foreach (UIElement element in new UIElement[] { m_MainMenu, m_TBTrayHolderTop })
+      {
+        if (null != element && from.Children.Contains(element))
+        {
+          from.Children.Remove(element);
+          to.Children.Insert(index++, element);
+        }
+      }
+      if (bAutoHide && null == m_MenuHintToast && WpfApp.Instance.ShowMenuHintToast)
+      {
+        m_MenuHintToast = new MenuHintToast("The menu is hidden. Point to the strip at the top of the window, or press Alt, to show it.");
+        m_MenuHintToast.Closing += onMenuHintToastClosing;
+        m_MenuHintToast.Closed += onMenuHintToastClosed;
+        m_MenuHintToast.ShowPreferences += onMenuHintShowPreferences;
+        DockPanel.SetDock(m_MenuHintToast, Dock.Top);
+        m_MainDock.Children.Insert(1, m_MenuHintToast);
+      }
+      if (null != m_MenuHintToast)
+        m_MenuHintToast.Visibility = bAutoHide ? Visibility.Visible : Visibility.Collapsed;
     }
 
     /// <summary>The engine's name of this view's window class, or the view type for a host-only view.</summary>

@@ -277,6 +277,12 @@ namespace WinHost
 
         m_MenuAnimator.AutoHideStrip = m_MenuAutoHideStrip;
         m_MenuAutoHideStrip.MenuAnimator = m_MenuAnimator;
+        // The strip tops the dock and shows only in auto-hide mode; the animator lies over the
+        // top of the window and takes the menu and top toolbars in that mode
+        // (updateAutoHideMenuVisuals).
+        m_MenuAutoHideStrip.Visibility = Visibility.Collapsed;
+        m_MainDock.Children.Insert(0, m_MenuAutoHideStrip);
+        m_RootGrid.Children.Add(m_MenuAnimator);
       }
       else
       {
@@ -1000,7 +1006,7 @@ namespace WinHost
         // disposed menu raises nothing into this view.
         m_MainMenu.PreviewGotKeyboardFocus -= onMainMenu_PreviewGotKeyboardFocus;
         m_MainMenu.PreviewLostKeyboardFocus -= onMainMenu_PreviewLostKeyboardFocus;
-        m_DockTopStackPanel.Children.Remove(m_MainMenu);
+        ((Panel)m_MainMenu.Parent).Children.Remove(m_MainMenu);
         IDisposable mainMenuDisposable = m_MainMenu as IDisposable;
         if (null != mainMenuDisposable)
           mainMenuDisposable.Dispose();

@@ -106,12 +106,30 @@ namespace WinHost
         }
 
         /// <summary>
-        /// The engine hands over its factory menu-bar and menu command lists: the default
-        /// portable shortcuts are set where a command has none.
+        /// The engine hands over its factory menu-bar and menu command lists: each command in them
+        /// takes its item's shortcuts, then the default portable shortcuts are set where a command
+        /// has none.
         /// </summary>
         public unsafe void setFactoryDefaultAccelerators(GMenuCommandList* menuBarCommands, GMenuCommandList* menuCommands)
         {
+            this.addItemCommands(menuBarCommands, string.Empty);
+            this.addItemCommands(menuCommands, string.Empty);
             this.setDefaultPortableAccelerators();
+        }
+
+        /// <summary>Every command item of the list and of its submenus gets its host command, named by its menu path.</summary>
+        private unsafe void addItemCommands(GMenuCommandList* list, string path)
+        {
+            int count = list == null ? 0 : list->count();
+            for (int i = 0; i < count; i++)
+            {
+                GMenuItem* item = list->at(i);
+                string name = path + item->getText(GMenuItemText.InternalName);
+                if (item->getMenuItemType() == GMenuItemType.eMenuCommand)
+                    this.getItemCommand(name, item);
+                else
+                    this.addItemCommands(item->getSubmenu(false), name + ":");
+            }
         }
     }
 }

@@ -672,6 +672,29 @@ namespace WinHost
         }
 
         /// <summary>
+        /// The host command of an engine command item, named by its menu path ("ROWS:NEXT SELECTED"):
+        /// made with the item's shortcuts and bound to every view the first time; later it takes the
+        /// item and its shortcuts anew. A name that a WPF edit command stands for ("EDIT:COPY") gives
+        /// that command, so text boxes keep their own handling; the host command holds the item.
+        /// </summary>
+        public unsafe RoutedCommand getItemCommand (string name, GMenuItem* item)
+        {
+            ELRORIACommand command = this.getELRORIACommand(name) as ELRORIACommand;
+            if (command == null)
+                {
+                command = ELRORIACommand.createInstance(name, item);
+                this.addELRORIACommand(name, command);
+                View.registerClassCommandBinding(command);
+                }
+            else
+                {
+                command.setItemInfo(item);
+                command.registerInputGestures();
+                }
+            return this.getMappedWPFCommand(name) ?? command;
+        }
+
+        /// <summary>
         /// Returns (-1, "") for any command not in the six-entry reverse map.
         /// </summary>
         public KeyValuePair<int, string> getMappedELRORIACommand (RoutedCommand cmd)
