@@ -98,27 +98,8 @@ namespace WinHost
             content.Children.Add(label);
             button.Content = content;
             button.ToolTip = label.Text;
-            button.Command = itemCommand(toolBarName, item);
+            button.Command = WpfApp.Instance.getItemCommand(toolBarName + ":" + itemName(item), item);
             return button;
-        }
-
-        /// <summary>
-        /// The host command that runs a toolbar item (named toolbar:item), made with the item's
-        /// shortcuts and bound to every view the first time; later it takes the item anew.
-        /// </summary>
-        private static ELRORIACommand itemCommand(string toolBarName, GMenuItem* item)
-        {
-            string name = toolBarName + ":" + itemName(item);
-            ELRORIACommand command = WpfApp.Instance.getCommand(name) as ELRORIACommand;
-            if (command == null)
-            {
-                command = ELRORIACommand.createInstance(name, item);
-                WpfApp.Instance.Commands.Add(name, command);
-                View.registerClassCommandBinding(command);
-            }
-            else
-                command.setItemInfo(item);
-            return command;
         }
 
         /// <summary>The English names and captions of the toolbars the window class offers, in the engine's order.</summary>
@@ -157,23 +138,12 @@ namespace WinHost
 
         /// <summary>
         /// Fills the engine's portable toolbar definitions in on the host side: every command of
-        /// every toolbar gets its host command, so its buttons and shortcuts run it.
+        /// every toolbar gets its host command (named toolbar:item), so its buttons and shortcuts
+        /// run it.
         /// </summary>
         public static void expandPortableToolbarDefs(GMenuCommandList* toolbarList)
         {
-            int count = toolbarList->count();
-            for (int i = 0; i < count; ++i)
-            {
-                GMenuItem* toolBar = toolbarList->at(i);
-                GMenuCommandList* items = toolBar->getSubmenu(false);
-                int itemCount = items == null ? 0 : items->count();
-                for (int j = 0; j < itemCount; ++j)
-                {
-                    GMenuItem* item = items->at(j);
-                    if (item->getMenuItemType() == GMenuItemType.eMenuCommand)
-                        itemCommand(itemName(toolBar), item);
-                }
-            }
+            WpfApp.Instance.addItemCommands(toolbarList, string.Empty);
         }
     }
 }

@@ -274,6 +274,7 @@ namespace WinHost
                 return false;
             Module1.revertMenusToFactoryDefaults();
             WpfApp.Instance.onRevertToFactoryDefaults();
+            ToolBarMgr.revertAllConfiguredToolBars();
             onReloadMenusAndToolbars();
             return true;
         }

@@ -118,7 +118,7 @@ namespace WinHost
         }
 
         /// <summary>Every command item of the list and of its submenus gets its host command, named by its menu path.</summary>
-        private unsafe void addItemCommands(GMenuCommandList* list, string path)
+        public unsafe void addItemCommands(GMenuCommandList* list, string path)
         {
             int count = list == null ? 0 : list->count();
             for (int i = 0; i < count; i++)
