@@ -265,7 +265,8 @@ namespace WinHost
         /// <summary>
         /// Drops every menu, toolbar and shortcut customization, after asking when bPrompt: the
         /// engine goes back to its factory menus, the host commands let go of their items and
-        /// shortcuts, and every view builds its menu and toolbars again. False when the user says no.
+        /// shortcuts, every view builds its menu and toolbars again and the default portable
+        /// shortcuts come back. False when the user says no.
         /// </summary>
         public bool revertToFactoryDefaultMenus(bool bPrompt)
         {
@@ -276,6 +277,7 @@ namespace WinHost
             WpfApp.Instance.onRevertToFactoryDefaults();
             ToolBarMgr.revertAllConfiguredToolBars();
             onReloadMenusAndToolbars();
+            WpfApp.Instance.setDefaultPortableAccelerators();
             return true;
         }
 
