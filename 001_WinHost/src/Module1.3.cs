@@ -158,11 +158,11 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// True once the top row's Cancel (the whole process) has been clicked, or the dialog closed
-	/// as a cancel, until ResetWindowState.
+	/// True while a cancel of the whole process waits for the engine: the top row's Cancel was
+	/// clicked, or the dialog was closed as a cancel, until ResetWindowState.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool IsTopCancelled(ProgressWindow* window)
+	internal unsafe static bool HasPendingUpdate(ProgressWindow* window)
 	{
 		return GetProgressBarFromHandle((ProgressBarHandle*)window).topCancelClicked();
 	}

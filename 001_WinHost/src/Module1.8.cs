@@ -790,7 +790,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ProgressWindowFlagB(ProgressWindow* window)
     {
-        return IsTopCancelled(window);
+        return HasPendingUpdate(window);
     }
 
     [SecuritySafeCritical]
