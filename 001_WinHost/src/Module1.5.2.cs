@@ -1121,11 +1121,12 @@ internal partial class Module1
 
     /// <summary>
     /// The engine asks for the tip of the day (at start-up when its preference says so): the tip
-    /// view opens, or comes forward, once the app is idle.
+    /// view opens, or comes forward, once the app is idle. Not through ShowTipOfTheDayRequest,
+    /// whose jxr call hands the tip back to the engine, which would ask again.
     /// </summary>
     internal unsafe static void ShowTipOfTheDay(WinHost.HostServices* self)
     {
-      WinHost.WpfApp.Instance.enqueueIdleRequest(new WinHost.ShowTipOfTheDayRequest());
+      System.Windows.Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new System.Action(WinHost.TipView.showTipOfTheDay));
     }
 
     internal static void SetFindOptionsNonary()
