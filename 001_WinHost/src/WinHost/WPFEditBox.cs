@@ -75,6 +75,8 @@ namespace WinHost
             deactivate();
             m_TextBox.Visibility = Visibility.Collapsed;
             m_TextBox.Clear();
+            // A commit after the box closed (Escape) finds no change.
+            m_OriginalText = string.Empty;
             m_pClient = null;
         }
 
