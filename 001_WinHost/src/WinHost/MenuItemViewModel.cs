@@ -718,6 +718,7 @@ namespace WinHost
                 RadTreeView treeView = MenuEditorViewModel.Instance.MenuEditorDialog.TreeView;
                 if (treeView != null)
                 {
+                    treeView.SelectedItems.Add(this);
                     RadTreeViewItem item = treeView.ContainerFromItemRecursive(this) as RadTreeViewItem;
                     if (item != null)
                     {
