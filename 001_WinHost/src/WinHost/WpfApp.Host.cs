@@ -82,10 +82,10 @@ namespace WinHost
         [return: MarshalAs(UnmanagedType.U1)]
         public bool openDocumentFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bInRunJSL, [MarshalAs(UnmanagedType.U1)] bool bSuppressJSLPreFlightCheck, [MarshalAs(UnmanagedType.U1)] bool bReserved, TextImportType textImportType, [MarshalAs(UnmanagedType.U1)] bool bInDebugJSL)
         {
-            // Every file the host opens (dropped, sent by another copy, picked from the list) goes to
-            // the top of the recent files.
+            // A file opened for the recent files (bRecentFile: dropped, picked from the list) goes to
+            // their top; addresses and files opened without the flag stay off the list.
             bool opened = Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
-            if (opened)
+            if (opened && bRecentFile)
                 RecentFiles.add(fullPath);
             return opened;
         }
