@@ -69,10 +69,11 @@ namespace WinHost
       FilterToolTip = IsFiltering ? "Showing " + m_ViewModel.FilterDescription : "Show only some file types";
     }
 
-    /// <summary>A double click opens the selected files, as the Open command does.</summary>
+    /// <summary>A double click on a file's row opens the selected files, as the Open command does.</summary>
     protected void onDoubleClick(object sender, MouseButtonEventArgs e)
     {
-      if (SelectionExists)
+      RecentFileViewModel row = getViewModelForElement(e.OriginalSource as FrameworkElement);
+      if (row != null && !row.IsPlaceholder)
         m_ViewModel.OpenCommand.Execute(this);
       e.Handled = true;
     }
