@@ -51,9 +51,7 @@ namespace WinHost
         {
             m_Impl = impl;
             m_ClientGrid = new ClientGrid(this);
-            // The client area goes into the frame's content grid, so the menu, toolbars and status
-            // bar of the frame stay around it.
-            m_ContentGrid.Children.Add(m_ClientGrid);
+            Content = m_ClientGrid;
             createStatusBar();
             initComplete();
         }
