@@ -256,8 +256,6 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode), SuppressUnmanagedCodeSecurity] internal static extern void GMenuItem_execute(GMenuItem* item, string arg);
     /// <summary>Drops the user's menu, toolbar and shortcut customizations, so the factory menus are in force.</summary>
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void revertMenusToFactoryDefaults();
-    /// <summary>The edit code (SetEditState) of a built-in command id; 0 for a command that is no edit command.</summary>
-    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern EditCode editCodeFromCommand(int nCmdID);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* FileSpec_getPath(FileSpec* file);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool GMenuItem_isCheckable(GMenuItem* item);
     internal static NativeStd.nb dbc;

@@ -14,30 +14,41 @@ namespace WinHost
     {
         /// <summary>
         /// A command is available in an enabled view that is not closing when the view answers for
-        /// it (its File, Edit or Tools commands, by the menu the command's name starts with, or an
-        /// extension item) or when it has an engine item that the engine has not disabled for the
-        /// view (the edit states it writes).
+        /// its id (its File or Edit commands, its Tools commands by the menu the command's name
+        /// starts with, or an extension item) or when it has an engine item that the engine has not
+        /// disabled for the view (the edit states it writes). A submenu command (the views bind every
+        /// host command, initInstanceCommandBindings) opens as the view allows.
         /// </summary>
         public void canExecuteCommand(object sender, CanExecuteRoutedEventArgs args, View view)
         {
+            ELRORIACommand submenu = args.Command as ELRORIACommand;
+            if (submenu != null && -1 != submenu.getSubmenuID())
+            {
+                allowSubmenuOpen(view, args);
+                return;
+            }
             GMenuItem* item;
             int nCmdID;
             string menu;
             resolveCommand(args.Command, out item, out nCmdID, out menu);
             args.CanExecute = view != null && view.IsEnabled && !view.IsClosed
-                && (("FILE" == menu && view.canExecuteHostFileCommand(nCmdID))
-                    || ("EDIT" == menu && view.canExecuteHostEditCommand(nCmdID))
+                && (view.canExecuteHostFileCommand(nCmdID) || view.canExecuteHostEditCommand(nCmdID)
                     || ("TOOLS" == menu && view.canExecuteHostToolsCommand(nCmdID))
                     || (item != null && (view.canExecuteExtensionCommand(item) || engineAllows(view, nCmdID))));
             args.Handled = true;
         }
 
-        /// <summary>An analysis view's edit command is off while the engine has set its edit state off.</summary>
+        /// <summary>
+        /// An analysis view's edit command (one a WPF edit command stands for) is off while the
+        /// engine has set the edit state of the same name (EditCode.Copy for Copy) off.
+        /// </summary>
         private static bool engineAllows(View view, int nCmdID)
         {
             AnalysisView analysisView = view as AnalysisView;
-            EditCode code = analysisView == null ? 0 : Module1.editCodeFromCommand(nCmdID);
-            return code == 0 || analysisView.getEditStates().isEnabled(code);
+            RoutedCommand editCommand = WpfApp.Instance.getMappedWPFCommand(nCmdID);
+            EditCode code;
+            return analysisView == null || editCommand == null || !Enum.TryParse(editCommand.Name, out code)
+                || analysisView.getEditStates().isEnabled(code);
         }
 
         /// <summary>
@@ -69,8 +80,8 @@ namespace WinHost
 
         /// <summary>
         /// Runs a command of the view: the view's own File or Edit command when it handles the id
-        /// (Shift held is the edit command's modifier), an extension item the view handles, else
-        /// the engine item.
+        /// (from a menu, a toolbar or a shortcut alike; Shift held is the edit command's modifier),
+        /// an extension item the view handles, else the engine item.
         /// </summary>
         public void executeCommand(object sender, ExecutedRoutedEventArgs args)
         {
@@ -79,9 +90,9 @@ namespace WinHost
             int nCmdID;
             string menu;
             resolveCommand(args.Command, out item, out nCmdID, out menu);
-            if ("FILE" == menu && view.canExecuteHostFileCommand(nCmdID))
+            if (view.canExecuteHostFileCommand(nCmdID))
                 view.executeHostFileCommand(nCmdID);
-            else if ("EDIT" == menu && view.canExecuteHostEditCommand(nCmdID))
+            else if (view.canExecuteHostEditCommand(nCmdID))
                 view.executeHostEditCommand(nCmdID, (Keyboard.Modifiers & ModifierKeys.Shift) != 0);
             else if (item != null && view.canExecuteExtensionCommand(item))
                 view.executeExtensionCommand(item);

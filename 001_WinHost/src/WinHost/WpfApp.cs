@@ -222,6 +222,22 @@ namespace WinHost
         }
 
         /// <summary>
+        /// The WPF edit command that stands for a host command id (30158 gives Copy); null for any
+        /// other id.
+        /// </summary>
+        public global::System.Windows.Input.RoutedCommand getMappedWPFCommand (int nCmdID)
+        {
+            foreach (KeyValuePair<RoutedCommand, KeyValuePair<int, string>> entry in this.m_WPFToELRORIACommandMap)
+                {
+                if (entry.Value.Key == nCmdID)
+                    {
+                    return entry.Key;
+                    }
+                }
+            return null;
+        }
+
+        /// <summary>
         /// Runs on the dispatcher at Normal priority when queueRunCallbacks posts it.
         /// </summary>
         protected void doRunCallbacks ()
@@ -674,8 +690,9 @@ namespace WinHost
         /// <summary>
         /// The host command of an engine command item, named by its menu path ("ROWS:NEXT SELECTED"):
         /// made with the item's shortcuts and bound to every view the first time; later it takes the
-        /// item and its shortcuts anew. A name that a WPF edit command stands for ("EDIT:COPY") gives
-        /// that command, so text boxes keep their own handling; the host command holds the item.
+        /// item and its shortcuts anew. An item whose id a WPF edit command stands for (Copy's 30158,
+        /// in a menu or a toolbar) gives that command, so text boxes keep their own handling; the
+        /// host command holds the item.
         /// </summary>
         public unsafe RoutedCommand getItemCommand (string name, GMenuItem* item)
         {
@@ -691,7 +708,7 @@ namespace WinHost
                 command.setItemInfo(item);
                 command.registerInputGestures();
                 }
-            return this.getMappedWPFCommand(name) ?? command;
+            return this.getMappedWPFCommand(item->CommandID) ?? command;
         }
 
         /// <summary>
