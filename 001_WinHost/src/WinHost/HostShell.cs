@@ -528,8 +528,10 @@ namespace WinHost
                 view.recreateMenuAndToolbars();
         }
 
+        /// <summary>The engine's menu items are gone: the host commands let go of them before the views build their menus anew.</summary>
         public void onPortableMenuDestroyed()
         {
+            WpfApp.Instance.discardPortableMenuItems();
             onDisplayLanguageChange();
         }
 

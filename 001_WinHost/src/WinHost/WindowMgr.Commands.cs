@@ -173,7 +173,8 @@ namespace WinHost
 
         /// <summary>
         /// Builds the view's main menu from the engine's menu bar for its window class; a view
-        /// without a main menu gets none.
+        /// without a main menu gets none. The commands take their items' shortcuts anew, so the
+        /// default portable shortcuts are set again where a command has none.
         /// </summary>
         public void updateMainMenu(View view)
         {
@@ -181,6 +182,7 @@ namespace WinHost
                 return;
             ELRORIAMenuItem root = new ELRORIAMenuItem();
             addMenuItems(root.Items, Module1.JWindowClass_getMenuBar(view.getWindowClass()), string.Empty, view);
+            WpfApp.Instance.setDefaultPortableAccelerators();
             view.onMainMenuStart(root);
             view.onMainMenuComplete(null);
         }
@@ -276,8 +278,8 @@ namespace WinHost
         /// <summary>
         /// Drops every menu, toolbar and shortcut customization, after asking when bPrompt: the
         /// engine goes back to its factory menus, the host commands let go of their items and
-        /// shortcuts, every view builds its menu and toolbars again and the default portable
-        /// shortcuts come back. False when the user says no.
+        /// shortcuts, and every view builds its menu (with the default portable shortcuts) and
+        /// toolbars again. False when the user says no.
         /// </summary>
         public bool revertToFactoryDefaultMenus(bool bPrompt)
         {
@@ -288,7 +290,6 @@ namespace WinHost
             WpfApp.Instance.onRevertToFactoryDefaults();
             ToolBarMgr.revertAllConfiguredToolBars();
             onReloadMenusAndToolbars();
-            WpfApp.Instance.setDefaultPortableAccelerators();
             return true;
         }
 
