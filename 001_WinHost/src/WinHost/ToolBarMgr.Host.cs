@@ -99,25 +99,31 @@ namespace WinHost
         }
 
         /// <summary>
-        /// Lists the class's toolbars in a menu, checked when shown; a click shows or hides the
-        /// toolbar in every view of the class.
+        /// Lists the class's toolbars in a menu, checked when shown (each time the menu opens, as
+        /// the toolbars change after the menu was built); a click shows or hides the toolbar in
+        /// every view of the class.
         /// </summary>
         public unsafe void addToolBarListToMenuItems(ItemCollection items)
         {
             foreach (KeyValuePair<string, string> tb in ToolBars.getToolBarCaptions(m_View.getWindowClass()))
             {
                 ToolBarMenuItem item = new ToolBarMenuItem(tb.Key, tb.Value);
-                item.IsChecked = m_ToolBars.ContainsKey(tb.Key);
+                item.Loaded += onToolBarListItemLoaded;
                 item.Click += onToolBarListClick;
                 items.Add(item);
             }
+        }
+
+        private void onToolBarListItemLoaded(object sender, RoutedEventArgs args)
+        {
+            ToolBarMenuItem mi = (ToolBarMenuItem)sender;
+            mi.IsChecked = m_ToolBars.ContainsKey(mi.EnglishName);
         }
 
         private unsafe void onToolBarListClick(object sender, RoutedEventArgs args)
         {
             ToolBarMenuItem mi = (ToolBarMenuItem)sender;
             new ToolBarVisMgr(m_View.getWindowClass()).setToolbarVisibility(mi.EnglishName, !m_ToolBars.ContainsKey(mi.EnglishName), true);
-            mi.IsChecked = m_ToolBars.ContainsKey(mi.EnglishName);
         }
     }
 

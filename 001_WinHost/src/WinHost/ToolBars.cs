@@ -131,9 +131,10 @@ namespace WinHost
             return item->getText(GMenuItemText.InternalName);
         }
 
+        /// <summary>The item's caption without the access-key marks ('&') a menu caption carries.</summary>
         private static string itemCaption(GMenuItem* item)
         {
-            return item->getText(GMenuItemText.Caption);
+            return item->getText(GMenuItemText.Caption).Replace("&", string.Empty);
         }
 
         /// <summary>
