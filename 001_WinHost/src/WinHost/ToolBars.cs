@@ -82,8 +82,9 @@ namespace WinHost
         }
 
         /// <summary>
-        /// A command item as a button (a check box when the item toggles): its icon, and its caption
-        /// as a label that "Show Labels" shows or collapses through ToolbarLabelVisibility.
+        /// A command item as a button (a check box when the item toggles): its icon, its caption
+        /// as a label that "Show Labels" shows or collapses through ToolbarLabelVisibility, and its
+        /// tooltip (the caption for an item with none).
         /// </summary>
         private static ButtonBase createButton(string toolBarName, GMenuItem* item)
         {
@@ -97,7 +98,8 @@ namespace WinHost
             label.SetResourceReference(UIElement.VisibilityProperty, "ToolbarLabelVisibility");
             content.Children.Add(label);
             button.Content = content;
-            button.ToolTip = label.Text;
+            string toolTip = item->getText(GMenuItemText.ToolTip);
+            button.ToolTip = toolTip.Length > 0 ? toolTip : label.Text;
             button.Command = WpfApp.Instance.getItemCommand(toolBarName + ":" + itemName(item), item);
             return button;
         }
