@@ -25,8 +25,8 @@ internal enum ColorModePref : int { AlwaysLightColorMode, AlwaysDarkColorMode, H
 
 internal enum IconColorSet : int { JMPICONCOLOR_Light, JMPICONCOLOR_Dark }
 
-/// <summary>Automation state of the application; OA_QUIT marks a quit requested by the automation client.</summary>
-internal enum OleFlags : int { None, Automated, AutoQuit, AutoJSLQuit, OA_QUIT }
+/// <summary>Automation state of the application; OA_QUIT, a quit requested by the automation client, is the AutoQuit mode that isAutoQuit reads.</summary>
+internal enum OleFlags : int { None, Automated, AutoQuit, AutoJSLQuit, OA_QUIT = AutoQuit }
 
 internal enum DirtyMode : int { Modified, DM_SEGMENTS_ADDED_OR_DELETED }
 
