@@ -147,8 +147,7 @@ internal unsafe partial class Module1
         var slot = (AnalysisViewHandle*)WPFDisplayWindowImpl_viewSlot(w);
         if (*(long*)slot == 0)
             AllocEmptyHandle(slot);
-        GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
-        handle.Target = view;
+        StoreAnalysisView(slot, view);
         return view;
     }
     internal static WinHost.AnalysisView WPFWContext_getAnalysisView(WPFWContext* wc) => WPFDisplayWindowImpl_getAnalysisView(WPFWContext_getDisplayWindow(wc));
