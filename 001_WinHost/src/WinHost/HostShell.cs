@@ -284,14 +284,16 @@ namespace WinHost
             InitComplete = true;
         }
 
+        /// <summary>
+        /// WpfApp keeps whether the application is active (isActive); nothing the window manager
+        /// does depends on it.
+        /// </summary>
         public void onAppActivated()
         {
-            m_bAppActive = true;
         }
 
         public void onAppDeactivated()
         {
-            m_bAppActive = false;
         }
 
         public View getActiveWindow()
@@ -642,7 +644,6 @@ namespace WinHost
         private FrameworkElement m_ZoomModeWindowList;
         private View m_ActiveView;
         private WindowPositioner m_Positioner;
-        private bool m_bAppActive;
         private int m_DisableCount;
         private CWnd* m_ActiveNativeModalDialog;
         private HWND__* m_ActiveNativeModalHwnd;
