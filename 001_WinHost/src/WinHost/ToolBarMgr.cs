@@ -301,9 +301,9 @@ namespace WinHost
         /// Rewrites the whole key for this window class. Entries are numbered from 1 in dictionary
         /// order, and ToolBarCount holds how many were written.
         /// </summary>
-        protected unsafe void saveToolBars()
+        protected void saveToolBars()
         {
-            String winClassName = getToolBarClassName(m_View.getWindowClass());
+            String winClassName = m_View.getWindowClassName();
             String prefix = getBaseRegKey() + winClassName;
 
             try
