@@ -206,8 +206,8 @@ internal partial class Module1
 
     internal static unsafe int ExecuteEditCommand(WPFDisplayWindowText* __this, EditCode command, Clipping* clipping)
     {
-        // The null-conditional operator makes `edit` null when either the view or its edit box is
-        // missing, so both cases go to the native handler.
+        // The null-conditional operator makes `edit` null when the view is missing (the view makes
+        // its edit box on first use), and that case goes to the native handler.
         var edit = WPFDisplayWindowImpl_getAnalysisView((WPFDisplayWindowImpl*)__this)?.getEditBox();
         if (null != edit)
         {

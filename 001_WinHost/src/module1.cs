@@ -1004,8 +1004,8 @@ internal partial class Module1
     {
         if (WinHost.WindowMgr.Instance != null)
         {
-            // Closes every window in NoSave mode. The meaning of the second argument is not
-            // visible here.
+            // Closes every window in NoSave mode: nothing is saved and nobody is asked
+            // (WindowMgr.closeAllWindows).
             WinHost.WindowMgr.Instance.closeAllWindows(new List<WinHost.View>(WinHost.WindowMgr.Instance.ViewListCreationOrder), WinHost.SavePromptingMode.NoSave, false);
         }
     }
