@@ -34,10 +34,11 @@ namespace WinHost
       e.Handled = true;
     }
 
-    /// <summary>Opens one dropped file as a document, as File > Open would.</summary>
+    /// <summary>Opens one dropped file as a document, as File > Open would, and adds it to the recent files.</summary>
     protected virtual void doFileDrop(string filePath, DragEventArgs e)
     {
-      WpfApp.Instance.openDocumentFile(filePath, true, TextImportType.Default);
+      if (WpfApp.Instance.openDocumentFile(filePath, true, TextImportType.Default))
+        RecentFiles.add(filePath);
       e.Handled = true;
     }
 

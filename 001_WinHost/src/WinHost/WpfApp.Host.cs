@@ -82,12 +82,7 @@ namespace WinHost
         [return: MarshalAs(UnmanagedType.U1)]
         public bool openDocumentFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bInRunJSL, [MarshalAs(UnmanagedType.U1)] bool bSuppressJSLPreFlightCheck, [MarshalAs(UnmanagedType.U1)] bool bReserved, TextImportType textImportType, [MarshalAs(UnmanagedType.U1)] bool bInDebugJSL)
         {
-            // A file opened for the recent files (bRecentFile: dropped, picked from the list) goes to
-            // their top; addresses and files opened without the flag stay off the list.
-            bool opened = Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
-            if (opened && bRecentFile)
-                RecentFiles.add(fullPath);
-            return opened;
+            return Module1.openDocumentFile(fullPath, bRecentFile, bInRunJSL, bSuppressJSLPreFlightCheck, bReserved, textImportType, bInDebugJSL);
         }
 
         public void openAppBuilderFile(string fullPath, [MarshalAs(UnmanagedType.U1)] bool bRecentFile, [MarshalAs(UnmanagedType.U1)] bool bEdit)
