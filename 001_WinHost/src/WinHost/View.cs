@@ -2177,6 +2177,8 @@ namespace WinHost
       // The holder wraps the tray and is what goes into the dock container; it is the visual
       // parent that onToolBarTrayEmpty later removes. Bottom trays go through the virtual
       // insertBottomToolBarTray, which by default places them first in the bottom stack panel.
+      // In auto-hide mode the top holder goes into the animator below the menu, as
+      // updateAutoHideMenuVisuals places it.
       ELRORIAToolBarTrayHolder holder = new ELRORIAToolBarTrayHolder(tray);
       switch (trayID)
       {
@@ -2186,7 +2188,7 @@ namespace WinHost
         break;
       case ToolBarTrayID.Top:
         m_TBTrayHolderTop = holder;
-        m_DockTopStackPanel.Children.Add(holder);
+        (InAutoHideMode ? (Panel)m_MenuAnimator : m_DockTopStackPanel).Children.Add(holder);
         break;
       case ToolBarTrayID.Right:
         m_TBTrayHolderRight = holder;

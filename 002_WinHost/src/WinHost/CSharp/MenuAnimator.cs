@@ -6,6 +6,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 
@@ -70,6 +71,24 @@ namespace WinHost.CSharp
 			}
 			// Fully shut, the panel leaves the strip under it free for the mouse.
 			animator.Visibility = reveal <= 0.0 ? Visibility.Collapsed : Visibility.Visible;
+		}
+
+		/// <summary>
+		/// Shuts the panel once the mouse is over neither it nor its AutoHideStrip, unless the keyboard
+		/// focus is within it (a menu opened from the keyboard shuts when the focus leaves).
+		/// </summary>
+		internal void CollapseOnMouseLeave()
+		{
+			if (!IsMouseOver && !IsKeyboardFocusWithin && (AutoHideStrip == null || !AutoHideStrip.IsMouseOver))
+			{
+				IsExpanded = false;
+			}
+		}
+
+		protected override void OnMouseLeave(MouseEventArgs e)
+		{
+			CollapseOnMouseLeave();
+			base.OnMouseLeave(e);
 		}
 
 		protected override Size MeasureOverride(Size availableSize)

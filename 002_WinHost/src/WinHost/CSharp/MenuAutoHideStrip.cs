@@ -185,6 +185,7 @@ namespace WinHost.CSharp
 			{
 				KillHoverTimer();
 			}
+			m_menuAnimator.CollapseOnMouseLeave();
 			base.OnMouseLeave(e);
 		}
 
