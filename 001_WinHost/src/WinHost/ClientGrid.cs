@@ -565,9 +565,9 @@ namespace WinHost
 
         protected sealed override void OnManipulationCompleted(ManipulationCompletedEventArgs e)
         {
-            // A touch that became no gesture is a tap, or a long tap when held, if the view allows
-            // and takes it.
-            if (m_currentGesture == GestureKind.None) {
+            // A touch that became no gesture and stayed in place (moved no further than a pan
+            // needs) is a tap, or a long tap when held, if the view allows and takes it.
+            if (m_currentGesture == GestureKind.None && e.TotalManipulation.Translation.Length <= 10.0) {
                 GestureKind tap = Environment.TickCount - m_gestureStartTime >= LongTapTime ? GestureKind.LongTap : GestureKind.Tap;
                 if ((tap == GestureKind.Tap ? isTapAllowed() : isLongTapAllowed()) && m_View.gesture(tap, e.ManipulationOrigin, new Vector(), 1.0, 0.0))
                     m_gestureStarted = true;
