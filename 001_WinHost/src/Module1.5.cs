@@ -749,8 +749,9 @@ internal partial class Module1
     internal static unsafe bool RunPdfPageSetup(PdfGCanvas* canvas, JStringView file, double width, double height)
     {
         AllocatePdfCanvasHandle((afw*)&canvas->m_PageSetup);
-        // The paper offered, in points, portrait.
-        var paperSizes = Array.AsReadOnly(new[]
+        // The paper offered, in points, portrait; the engine's paper, when it is none of them, under
+        // its size.
+        var paperSizes = new System.Collections.Generic.List<GARRETRA.Pdf.Generator.PdfStandardPaperSizes>
         {
             new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("Letter", "Letter", 612, 792),
             new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("Legal", "Legal", 612, 1008),
@@ -758,9 +759,18 @@ internal partial class Module1
             new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A3", "A3", 842, 1191),
             new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A4", "A4", 595, 842),
             new GARRETRA.Pdf.Generator.PdfStandardPaperSizes("A5", "A5", 420, 595),
-        });
-        // With no translated strings the dialog keeps its own captions.
-        var setup = new GARRETRA.Pdf.Generator.PdfPageSetup(new string[0], paperSizes);
+        };
+        double shorter = Math.Min(width, height), longer = Math.Max(width, height);
+        if (!paperSizes.Exists(paper => WinHost.CSharp.DoubleUtil.AreClose(paper.Width, shorter) && WinHost.CSharp.DoubleUtil.AreClose(paper.Height, longer)))
+        {
+            string name = string.Format(System.Globalization.CultureInfo.CurrentCulture, "{0:0.##} x {1:0.##}", shorter, longer);
+            paperSizes.Add(new GARRETRA.Pdf.Generator.PdfStandardPaperSizes(name, name, shorter, longer));
+        }
+        // The dialog's texts in the user's language, in the order SetTranslatableStrings reads them.
+        var texts = new string[39];
+        for (int i = 0; i < texts.Length; i++)
+            texts[i] = new string(getPdfPageSetupText(i));
+        var setup = new GARRETRA.Pdf.Generator.PdfPageSetup(texts, paperSizes.AsReadOnly());
         SetPdfPageSetupHandle(&canvas->m_PageSetup, setup);
         setup.DestinationFile = JStringViewText(&file);
         setup.PageSize = new System.Windows.Size(width, height);

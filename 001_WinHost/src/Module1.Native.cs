@@ -229,6 +229,8 @@ internal unsafe partial class Module1
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void handlePostedMessage(uint msg, ulong wParam, long lParam);
     /// <summary>The face name of one of the engine's preferred fonts; its size in points and style (1 bold, 2 italic) are written out.</summary>
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* getFontPreference(ELRORIAFont font, double* pointSize, int* style);
+    /// <summary>Text index (0 to 38) of the PDF page setup dialog in the user's language, in the order PdfPageSetup.SetTranslatableStrings reads them.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern char* getPdfPageSetupText(int index);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern DisplayWindow* WPFDisplayWindowImpl_getDisplayWindow(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_textFocusCommit(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_mouseEvent(WPFDisplayWindowImpl* w, int message, int buttons, int x, int y, int wheelDelta);
