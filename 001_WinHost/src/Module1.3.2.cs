@@ -931,7 +931,8 @@ internal partial class Module1
 
     /// <summary>
     /// Draws the text in the canvas's font on its last page, at (x, y) in the page's 96-dpi,
-    /// y-down units, aligned to that point by the two justifications. Normal text is filled;
+    /// y-down units, aligned to that point by the two justifications; a run of characters the font
+    /// lacks is drawn in the fallback font that shaped it. Normal text is filled;
     /// Alternate text is invisible (PDF text render mode 3): it is found and copied, not seen.
     /// </summary>
     internal static unsafe void DrawTextWithMode(PdfGCanvas* canvas, JStringView text, double x, double y, EHorizontalJustify hAlignment, EVerticalJustify vAlignment, GARRETRA.Pdf.Generator.PdfDocument.TextMode mode)
@@ -941,15 +942,33 @@ internal partial class Module1
         GARRETRA.Pdf.Generator.PdfType0Font pdfFont = doc.GetFont(font.Name, font.Italic, font.Bold);
         GARRETRA.Pdf.Generator.FontInfo fontInfo = pdfFont.FontInfo;
         GARRETRA.Pdf.Generator.GlyphInfo[] glyphs = GARRETRA.Pdf.Generator.ScriptAdjust.GetGlyphs(JStringViewText(&text), fontInfo).ToArray();
-        pdfFont.Add(glyphs);
         GARRETRA.Pdf.Generator.PdfPage page = doc.GetPage(canvas->m_PageCount - 1);
         page.AddFont(pdfFont);
 
         // The font size is in points, the page in 96-dpi units.
         double size = font.Size / 0.75;
         double unit = size / fontInfo.UnitsPerEm;
-        int[] glyphIds = glyphs.SelectMany(glyph => glyph.Glyphs).ToArray();
-        double width = glyphIds.Sum(glyph => fontInfo.GlyphWidth(glyph)) * unit;
+        // Each glyph is shown, and measured, in the font that shaped it.
+        var shown = new System.Text.StringBuilder(string.Format(CultureInfo.InvariantCulture, "/{0} {1:0.###} Tf <", pdfFont.PdfName, size));
+        GARRETRA.Pdf.Generator.PdfType0Font shownFont = pdfFont;
+        double width = 0;
+        foreach (GARRETRA.Pdf.Generator.GlyphInfo glyph in glyphs)
+        {
+            GARRETRA.Pdf.Generator.PdfType0Font glyphFont = glyph.FontInfo == fontInfo ? pdfFont
+                : doc.GetFont(glyph.FontInfo.FontNames[0], glyph.FontInfo.IsItalic, glyph.FontInfo.IsBold);
+            glyphFont.Add(glyph);
+            if (glyphFont != shownFont)
+            {
+                page.AddFont(glyphFont);
+                shown.AppendFormat(CultureInfo.InvariantCulture, "> Tj /{0} {1:0.###} Tf <", glyphFont.PdfName, size);
+                shownFont = glyphFont;
+            }
+            foreach (int id in glyph.Glyphs)
+            {
+                shown.Append(id.ToString("X4", CultureInfo.InvariantCulture));
+                width += glyph.FontInfo.GlyphWidth(id) * size / glyph.FontInfo.UnitsPerEm;
+            }
+        }
         if (hAlignment == EHorizontalJustify.Center)
             x -= width / 2;
         else if (hAlignment == EHorizontalJustify.Right)
@@ -963,10 +982,9 @@ internal partial class Module1
             y += fontInfo.Descent * unit;
 
         // The text matrix turns the glyphs upright again in the page's y-down space.
-        page.AddContentLine(string.Format(CultureInfo.InvariantCulture, "BT /{0} {1:0.###} Tf {2:d} Tr 1 0 0 -1 {3:0.###} {4:0.###} Tm <{5}> Tj ET",
-            pdfFont.PdfName, size, mode == GARRETRA.Pdf.Generator.PdfDocument.TextMode.Alternate ? 3 : 0,
-            GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(x), GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(y),
-            string.Concat(glyphIds.Select(glyph => glyph.ToString("X4", CultureInfo.InvariantCulture)))));
+        page.AddContentLine(string.Format(CultureInfo.InvariantCulture, "BT {0:d} Tr 1 0 0 -1 {1:0.###} {2:0.###} Tm {3}> Tj ET",
+            mode == GARRETRA.Pdf.Generator.PdfDocument.TextMode.Alternate ? 3 : 0,
+            GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(x), GARRETRA.Pdf.Generator.PdfDocument.ClampPdf(y), shown));
     }
 
     /// <summary>
