@@ -420,7 +420,7 @@ namespace WinHost
 
         public void onCustomized()
         {
-            this.fireAppearancePropertiesChanged(true);
+            this.fireAppearancePropertiesChanged(this.m_Parent != null);
         }
 
         unsafe public void revertCust()
@@ -802,8 +802,8 @@ namespace WinHost
             this.OnPropertyChanged(MenuItemViewModel.PROP_ICONBITMAPSOURCE);
             if (bNotifyParent)
             {
-                // When bNotifyParent is true, m_Parent must be set. onCustomized always passes
-                // true, so it is only valid on items that have a parent.
+                // When bNotifyParent is true, m_Parent must be set. onCustomized passes true only
+                // for items that have a parent, so the Main Menu and Toolbars heads skip this.
                 this.m_Parent.onChildChanged();
             }
         }
@@ -858,13 +858,14 @@ namespace WinHost
 
         unsafe public void revertItem()
         {
-            // The shortcut check is read before revertCust, so the shortcut assignment is removed
-            // only when the item had shortcuts before the revert.
+            // The shortcut check is read before revertCust, so the shortcut map is rebuilt only
+            // when the item had customized shortcuts before the revert. The rebuild drops the
+            // item's old shortcuts and takes in the ones the revert restores.
             bool revertingShortcut = this.PortableItem->ShortcutCustomization.HasShortcuts();
             this.revertCust();
             if (revertingShortcut)
             {
-                this.removeCurrentShortcutAssignment(this.PortableItem->MenuID);
+                MenuEditorViewModel.onShortcutsChanged();
             }
 
             this.raise_Reset(this, EventArgs.Empty);
