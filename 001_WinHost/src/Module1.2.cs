@@ -508,10 +508,15 @@ internal partial class Module1
 
     /// <summary>
     /// The engine's automation scope: the flags hold until its slot is cleared (SetPushAutomationFlags
-    /// with null disposes the scope, which puts the previous flags back).
+    /// with null disposes the scope, which puts the previous flags back). The first push allocates
+    /// the slot's handle; a later push first ends the scope held, so the new one saves the flags
+    /// from before both and its own flags stay.
     /// </summary>
     internal static unsafe void PushAutomationFlags(PushAutomationFlagsHandle* __this, OleFlags flags)
     {
+        if (*(long*)__this == 0)
+            AllocEmptyHandle((AnalysisViewHandle*)__this);
+        SetPushAutomationFlags((msclr.ProxyPb*)__this, null);
         SetPushAutomationFlags((msclr.ProxyPb*)__this, new WinHost.WpfApp.PushAutomationFlags(flags));
     }
 
