@@ -136,7 +136,8 @@ internal unsafe partial class Module1
     /// <summary>
     /// The engine made a display window: its document (holding the display window) and its frame
     /// are made, the document takes the view, and the view goes into the window's view slot (the
-    /// handle the engine allocated there, AllocEmptyHandle), where the display bridges read it.
+    /// handle the engine allocated there, AllocEmptyHandle), where the display bridges read it. A
+    /// parented tool window becomes the tool child of the view of the display window it was made for.
     /// </summary>
     internal static WinHost.AnalysisView CreateAnalysisView(WPFDisplayWindowImpl* w)
     {
@@ -148,6 +149,8 @@ internal unsafe partial class Module1
         if (*(long*)slot == 0)
             AllocEmptyHandle(slot);
         StoreAnalysisView(slot, view);
+        if (view.isParentedToolWindow())
+            WPFDisplayWindowImpl_getAnalysisView(WPFDisplayWindowImpl_getToolWindowOwner(w))?.addToolChildView(view);
         return view;
     }
     internal static WinHost.AnalysisView WPFWContext_getAnalysisView(WPFWContext* wc) => WPFDisplayWindowImpl_getAnalysisView(WPFWContext_getDisplayWindow(wc));
@@ -188,6 +191,8 @@ internal unsafe partial class Module1
 
     // Engine functions the helpers above stand on.
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern void* WPFDisplayWindowImpl_viewSlot(WPFDisplayWindowImpl* w);
+    /// <summary>The display window a parented tool window was made for (null for other windows).</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern WPFDisplayWindowImpl* WPFDisplayWindowImpl_getToolWindowOwner(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern WPFDisplayWindowImpl* WPFWContext_getDisplayWindow(WPFWContext* wc);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern WPFDisplayWindowImpl* WPFScrollable_getDisplayWindow(WinHost.WPFScrollable* s);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] private static extern void* ToolTipTimer_toolTipSlot(ToolTipTimer* timer);
