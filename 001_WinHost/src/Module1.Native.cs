@@ -251,6 +251,8 @@ internal unsafe partial class Module1
     /// <summary>0 for a document window class, 1 for a standalone tool window, 2 for a tool window parented to a document's view.</summary>
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern int JWindowClass_toolWindowKind(JWindowClass* cls);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] internal static extern void WPFDisplayWindowImpl_destroy(WPFDisplayWindowImpl* w);
+    /// <summary>Whether the display window may close: for a modified document the engine asks to save it (not in batch mode); false when the user cancels.</summary>
+    [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool WPFDisplayWindowImpl_queryClose(WPFDisplayWindowImpl* w);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isJournalWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isDataTableWindowClass(JWindowClass* windowClass);
     [DllImport(Engine, CallingConvention = CallingConvention.Cdecl), SuppressUnmanagedCodeSecurity] [return: MarshalAs(UnmanagedType.U1)] internal static extern bool isAnalysisWindowClass(JWindowClass* windowClass);

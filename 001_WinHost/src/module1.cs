@@ -1260,11 +1260,13 @@ internal partial class Module1
 
     internal static unsafe void NotifyViewClosePending(WPFDisplayWindowImpl* a, [MarshalAs(UnmanagedType.U1)] bool bClosePending)
     {
-        // Only a true value is passed on; false is ignored, as is a view that lcd cannot find.
-        if (bClosePending)
+        // The view keeps both values (isClosePending); a pending close also hands activation on. A
+        // view that lcd cannot find is ignored.
+        global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
+        if (analysisView != null)
         {
-            global::WinHost.AnalysisView analysisView = WPFDisplayWindowImpl_getAnalysisView(a);
-            if (analysisView != null)
+            analysisView.setClosePending(bClosePending);
+            if (bClosePending)
             {
                 WinHost.WindowMgr.Instance.onViewClosePending(analysisView);
             }

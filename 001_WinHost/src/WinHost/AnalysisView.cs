@@ -102,6 +102,33 @@ namespace WinHost
                 m_LogNoteText.Text = "";
         }
 
+        /// <summary>The engine is closing the window (NotifyViewClosePending), or no longer is.</summary>
+        public void setClosePending(bool bClosePending)
+        {
+            m_bClosePending = bClosePending;
+        }
+
+        public override bool isClosePending()
+        {
+            return m_bClosePending;
+        }
+
+        /// <summary>
+        /// A close the user starts asks the engine first whether its display window may close (it
+        /// prompts for a modified document); a refusal cancels the close. A close the engine started
+        /// (close pending), or one asked for while already asking, goes ahead without asking.
+        /// </summary>
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            if (!e.Cancel && !m_bClosePending && !m_bInOnClosing && m_Impl != null)
+            {
+                m_bInOnClosing = true;
+                e.Cancel = !Module1.WPFDisplayWindowImpl_queryClose(m_Impl);
+                m_bInOnClosing = false;
+            }
+            base.OnClosing(e);
+        }
+
         /// <summary>A closed view releases what it holds (View.cleanup) and its bitmaps.</summary>
         protected override void OnClosed(EventArgs e)
         {
@@ -395,6 +422,7 @@ namespace WinHost
         private JEditBox m_EditBox;
         private WPFLayer m_Layer;
         private bool m_bSelectedForArrange;
+        private bool m_bClosePending;
     }
 
     /// <summary>
