@@ -395,6 +395,8 @@ internal sealed partial class HomeWindow : View
         }
         catch (System.Exception /*ex*/)
         {
+            detachAllPlugins();
+            deleteDockingRoot();
             createDockingRoot();
             loadDefaultLayout();
         }
@@ -503,9 +505,10 @@ internal sealed partial class HomeWindow : View
         {
             // Any failure is ignored, so saving the layout never interrupts the user; a failed
             // save keeps the previous file or leaves a partial one.
-            System.IO.FileStream fs = System.IO.File.Create(A_0);
-            m_radDocking.SaveLayout(fs);
-            fs.Close();
+            using (System.IO.FileStream fs = System.IO.File.Create(A_0))
+            {
+                m_radDocking.SaveLayout(fs);
+            }
         }
         catch (System.Exception /*A_1*/)
         {
@@ -523,9 +526,10 @@ internal sealed partial class HomeWindow : View
             {
                 // Open without FileShare; a file that cannot be read or loaded is deleted so later
                 // start-ups go straight to the default layout.
-                var fs = System.IO.File.Open(A_0, System.IO.FileMode.Open);
-                m_radDocking.LoadLayout(fs);
-                fs.Close();
+                using (var fs = System.IO.File.Open(A_0, System.IO.FileMode.Open))
+                {
+                    m_radDocking.LoadLayout(fs);
+                }
                 result = true;
             }
         }
@@ -541,6 +545,7 @@ internal sealed partial class HomeWindow : View
             catch (System.Exception)
             {
             }
+            throw;
         }
         GC.KeepAlive(this);
 
@@ -728,8 +733,11 @@ internal sealed partial class HomeWindow : View
     {
         // Marks this change as programmatic so OnStateChanged does not minimize or restore the
         // other windows.
-        m_bInSysCommand = true;
-        WindowState = state;
+        if (WindowState != state)
+        {
+            m_bInSysCommand = true;
+            WindowState = state;
+        }
     }
     #endregion
 
