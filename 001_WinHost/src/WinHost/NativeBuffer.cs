@@ -70,6 +70,7 @@ namespace WinHost
 			if (disposing)
 			{
 				Module1.delete(mNativePtr, 96uL);
+				mNativePtr = null;
 
 				GC.KeepAlive(this);
 			}
