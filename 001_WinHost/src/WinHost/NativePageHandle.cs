@@ -29,6 +29,7 @@ namespace WinHost
             if (disposing)
             {
                 Module1.delete((void*)mNativePtr, 96uL);
+                mNativePtr = null;
                 GC.KeepAlive(this);
                 return;
             }
