@@ -215,13 +215,13 @@ namespace WinHost
       }
 
       // Walks the realized item containers to find the one under the pointer. A null container
-      // means the item is not generated (for example virtualized), and the loop stops there
-      // instead of testing the rest.
+      // means the item is not generated (for example virtualized), and it is skipped so the
+      // rest are still tested.
       for (var i = 0; i < m_RecentFilesListBox.Items.Count; ++i)
       {
         var itemUI = m_RecentFilesListBox.ItemContainerGenerator.ContainerFromIndex(i) as UIElement;
         if (itemUI == null)
-          break;
+          continue;
 
         var pt = e.GetPosition(itemUI);
         var bounds = VisualTreeHelper.GetDescendantBounds(itemUI);
@@ -261,9 +261,9 @@ namespace WinHost
           e.LeftButton == MouseButtonState.Pressed)
       {
         var curPt = e.GetPosition(this);
-        // Both axes must move more than 5 units: a move from (10,10) to (20,12) starts no drag
-        // because Y changed by only 2. A purely horizontal or vertical drag never starts one.
-        if (Math.Abs(curPt.X - m_MouseDownPt.X) > 5.0d &&
+        // Either axis moving more than 5 units starts a drag: a move from (10,10) to (20,12)
+        // starts one because X changed by 10.
+        if (Math.Abs(curPt.X - m_MouseDownPt.X) > 5.0d ||
             Math.Abs(curPt.Y - m_MouseDownPt.Y) > 5.0d)
         {
           // The view model decides what is dragged; a null data object means there is nothing to
