@@ -1233,7 +1233,7 @@ namespace WinHost
 
             // Handlers are removed before the owned objects are disposed, so none of them can fire
             // into a view that is half torn down.
-            m_ChildViews.CollectionChanged -= new NotifyCollectionChangedEventHandler(onVisChildViewCollChangedIntl);
+            m_VisibleChildViewSource.View.CollectionChanged -= new NotifyCollectionChangedEventHandler(onVisChildViewCollChangedIntl);
             IsVisibleChanged -= new DependencyPropertyChangedEventHandler(onIsVisibleChanged);
             Loaded -= new RoutedEventHandler(OnLoaded);
             IsVisibleChanged -= new DependencyPropertyChangedEventHandler(onIsVisibleChanged);
@@ -1955,14 +1955,14 @@ namespace WinHost
 
                 if (Module1.pref(PREF_TOOL_WINDOW_IN_TASKBAR, null) == TOOL_WINDOW_IN_TASKBAR_OFF)
                 {
-                    childView.ShowInTaskbar = true;
+                    childView.ShowInTaskbar = false;
                 }
 
                 childView.WindowStyle = System.Windows.WindowStyle.SingleBorderWindow;
                 WindowHandle* hwnd = childView.getHWND();
                 if (hwnd != null)
                 {
-                    Module1.SetWindowPos(hwnd, null, 0, 0, 0, 0, 62u);
+                    Module1.SetWindowPos(hwnd, null, 0, 0, 0, 0, 63u);
                 }
 
                 // The window style has just changed, so a new measure pass is requested.
