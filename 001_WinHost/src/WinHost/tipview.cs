@@ -198,10 +198,10 @@ namespace WinHost
 
             double showTipLength = m_showTipsAtStartupCheckBox.ActualWidth + showTipMargin.Left;
             double showTipLengthRight = showTipMarginRight.Right + showTipLength;
-            double buttonStackLength = m_buttonStackPanel.ActualWidth + showTipLengthRight;
+            double buttonStackLength = m_buttonStackPanel.ActualWidth + buttonStackMargin.Left + showTipLengthRight;
             double buttonStackLengthRight = buttonStackMarginRight.Right + buttonStackLength;
 
-            double prevMinWidth = buttonStackLengthRight + buttonStackMargin.Right + 15.0;
+            double prevMinWidth = buttonStackLengthRight + 15.0;
             this.MinWidth = Math.Max( prevMinWidth , 640.0);
         }
 
