@@ -894,10 +894,20 @@ namespace GARRETRA.Pdf.Generator
         }
         
         /// <summary>
-        /// Dispose of the background print timer if possible.
+        /// Dispose of the background timers if possible.
         /// </summary>
         public void Dispose()
         {
+            if (this.previewChangedDelay != null)
+            {
+                this.previewChangedDelay.Dispose();
+                this.previewChangedDelay = null;
+            }
+            if (this.previewSizeChangedDelay != null)
+            {
+                this.previewSizeChangedDelay.Dispose();
+                this.previewSizeChangedDelay = null;
+            }
             // The timer is set to null after disposal, so a later UpdatePageCount call would
             // create a fresh one.
             if (this.sizeChangedDelay != null)
@@ -1073,7 +1083,9 @@ namespace GARRETRA.Pdf.Generator
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Marking the event handled discards the typed text before it reaches the box.
-            e.Handled = !isValidPageNumber(e.Text);
+            TextBox box = sender as TextBox;
+            string pending = box == null ? e.Text : box.Text.Remove(box.SelectionStart, box.SelectionLength).Insert(box.SelectionStart, e.Text);
+            e.Handled = !isValidPageNumber(pending);
         }
 
         /// <summary>
