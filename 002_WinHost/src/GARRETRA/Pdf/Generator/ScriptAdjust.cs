@@ -110,7 +110,7 @@ namespace GARRETRA.Pdf.Generator
 
                 NativeMethods.SelectObject(screen, createdFont);
 
-                var buffer = new byte[instring.Length * 8];
+                var buffer = new byte[(instring.Length * 2 + 1) * 8];
 
                 int itemsUsed;
 
@@ -208,12 +208,12 @@ namespace GARRETRA.Pdf.Generator
                 }
                 if (screen != IntPtr.Zero)
                 {
+                    NativeMethods.DeleteDC(screen);
+
                     if (createdFont != IntPtr.Zero)
                     {
                         NativeMethods.DeleteObject(createdFont);
                     }
-
-                    NativeMethods.DeleteDC(screen);
                 }
             }
         }
