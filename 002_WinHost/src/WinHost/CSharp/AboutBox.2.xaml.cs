@@ -219,7 +219,13 @@ namespace WinHost.CSharp
         private void CreditLink_Click(Object sender, RequestNavigateEventArgs args)
         {
             // The Uri is handed to the shell, so it opens in the default handler for its scheme.
-            Process.Start(args.Uri.ToString());
+            try
+            {
+                Process.Start(args.Uri.ToString());
+            }
+            catch (System.ComponentModel.Win32Exception) { }
+            catch (ObjectDisposedException) { }
+            catch (FileNotFoundException) { }
         }
 
         private void OkButton_Click(Object sender, RoutedEventArgs e)
@@ -311,6 +317,7 @@ namespace WinHost.CSharp
             catch (ArgumentException) { }
             catch (UnauthorizedAccessException) { }
             catch (NotSupportedException) { }
+            catch (System.ComponentModel.Win32Exception) { }
         }
     }
 }
