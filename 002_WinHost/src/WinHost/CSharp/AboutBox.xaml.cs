@@ -364,9 +364,15 @@ namespace WinHost.CSharp
         //------------------------------------------------------------
         void CreditLink_Click(object sender, System.Windows.Navigation.RequestNavigateEventArgs args)
         {
-            // Opens the link's URI with shell execution, which passes it to the default handler
-            // for its scheme; no exception is caught here.
-            Process.Start(new ProcessStartInfo { FileName = args.Uri.ToString(), UseShellExecute = true });
+            try
+            {
+                // Opens the link's URI with shell execution, which passes it to the default handler
+                // for its scheme.
+                Process.Start(new ProcessStartInfo { FileName = args.Uri.ToString(), UseShellExecute = true });
+            }
+            catch (System.ComponentModel.Win32Exception) { }
+            catch (ObjectDisposedException) { }
+            catch (FileNotFoundException) { }
         }
 
         //------------------------------------------------------------
@@ -529,6 +535,10 @@ namespace WinHost.CSharp
             catch (NotSupportedException)
             {
                 // If the OS was a 64-bit file and ELRORIA is a 32-bit process but WOW64 is not enabled on the OS.
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                // If the checker could not be started, for example when elevation is declined.
             }
         }
     }
