@@ -84,6 +84,7 @@ namespace WinHost.CSharp
             // These keys return unhandled so the text box and window keep their usual behaviour,
             // such as Tab moving focus and Escape reaching a cancel button. A lone Ctrl, Alt or
             // Shift press also leaves the current gesture alone.
+            Key key = e.Key == Key.System ? e.SystemKey : e.Key;
             if (new List<Key>
                 {
                     Key.None, Key.Tab, Key.Escape,
@@ -93,7 +94,7 @@ namespace WinHost.CSharp
                     Key.Print, Key.Snapshot, Key.Pause,
                     Key.LaunchApplication1, Key.LaunchApplication2,
                     Key.LaunchMail, Key.System
-                }.Contains(e.Key))
+                }.Contains(key))
             {
                 return;
             }
@@ -113,7 +114,7 @@ namespace WinHost.CSharp
             ELRORIAKeyGestureBase gesture	= null;
             try
             {
-                gesture = new ELRORIAKeyGestureBase(e.Key, Keyboard.Modifiers);
+                gesture = new ELRORIAKeyGestureBase(key, Keyboard.Modifiers);
             }
             catch (Exception)
             {
