@@ -14,7 +14,7 @@ namespace WinHost.CSharp
 		public static readonly DependencyProperty StartingRectProperty =
 			DependencyProperty.RegisterAttached("StartingRect", typeof(Rect),
 			typeof(AnimatedCenteringCanvas),
-			new FrameworkPropertyMetadata(default(Rect)));
+			new FrameworkPropertyMetadata(Rect.Empty));
 
 		public static Rect GetStartingRect(DependencyObject element)
 		{
