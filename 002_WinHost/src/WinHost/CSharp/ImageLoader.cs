@@ -836,7 +836,7 @@ namespace WinHost.CSharp
                     // reads streams or files, not WPF bitmap sources.
                     using (var stream = GetDynamicIconStream(name, size))
                     {
-                        image = new Bitmap(stream);
+                        using (var loaded = new Bitmap(stream)) image = new Bitmap(loaded);
                     }
                 }
                 else if (PreferIcoFormat(name))
@@ -846,14 +846,14 @@ namespace WinHost.CSharp
                     using (var stream = GetIconStream(name, (Int32) size == (Int32) ImageSize.Small ? 16 : 32))
                     {
 
-                        image = new Bitmap(stream);
+                        using (var loaded = new Bitmap(stream)) image = new Bitmap(loaded);
                     }
                 }
                 else
                 {
                     using (var stream = GetPngStream(name, size))
                     {
-                        image = new Bitmap(stream);
+                        using (var loaded = new Bitmap(stream)) image = new Bitmap(loaded);
                     }
                 }
             }
@@ -926,7 +926,7 @@ namespace WinHost.CSharp
                 {
                     // Decodes the icon's frame list from the resource stream, which is disposed
                     // when the using block ends.
-                    var decoder = BitmapDecoder.Create(iconStream, BitmapCreateOptions.None, BitmapCacheOption.None);
+                    var decoder = BitmapDecoder.Create(iconStream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                     if (decoder == null)
                     {
                         return null;
