@@ -152,12 +152,17 @@ namespace WinHost.CSharp
 			if ( (m_menuAnimator.CurrentAnimation == null) && ! m_menuAnimator.IsExpanded )
 			{
 				mouseTimer = new System.Timers.Timer();
+				System.Timers.Timer timer = mouseTimer;
 				// Elapsed runs on a thread-pool thread, so the expansion is sent to the UI thread
 				// through the Dispatcher.
 				mouseTimer.Elapsed += (sender, args) => 
 				{ 
-					KillHoverTimer(); 
-					Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(ExpandOnHover));
+					Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+					{
+						if (mouseTimer != timer) { return; }
+						KillHoverTimer(); 
+						ExpandOnHover();
+					}));
 				};
 
 				// Entering within the left 50 pixels waits the long delay (1000 ms by default),
