@@ -172,9 +172,11 @@ namespace WinHost.CSharp
 
     void CreatePickerWindows()
     {
-      // PickerGrids and mapScreenToThumbnailGrid are not cleared here, so a second Show adds the
-      // same screens to the dictionary again.
+      // PickerGrids and mapScreenToThumbnailGrid are cleared here, so each Show adds every screen
+      // to the dictionary once.
       PickerWindows.Clear();
+      PickerGrids.Clear();
+      mapScreenToThumbnailGrid.Clear();
 
       foreach (var screen in System.Windows.Forms.Screen.AllScreens)
       {
