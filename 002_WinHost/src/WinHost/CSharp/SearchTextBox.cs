@@ -402,12 +402,13 @@ namespace WinHost.CSharp
                 return;
             // The pending debounce is cancelled first, so it cannot raise a second Search after
             // this click.
+            bool wasTimerRunning = IsTextChangedTimerRunning;
             StopAnyTextChangeTimer();
             if (HasText)
             {
                 if (IsLiveFiltering)
                 {
-                    if (IsTextChangeDelayed && IsTextChangedTimerRunning)
+                    if (IsTextChangeDelayed && wasTimerRunning)
                     {
                         RaiseSearchEvent();
                     }
