@@ -75,10 +75,10 @@ namespace WinHost.CSharp
             // Disable the system menu items
             IntPtr hSysMenu = NativeMethods.GetSystemMenu(hwnd, false);
             // Maximize, minimize, size and restore are greyed out in the system menu.
-            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_MAXIMIZE, (int)MenuStatus.MF_DISABLED);
-            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_MINIMIZE, (int)MenuStatus.MF_DISABLED);
-            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_SIZE, (int)MenuStatus.MF_DISABLED);
-            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_RESTORE, (int)MenuStatus.MF_DISABLED);
+            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_MAXIMIZE, (int)MenuStatus.MF_DISABLED | (int)NativeMethods.MF_GRAYED);
+            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_MINIMIZE, (int)MenuStatus.MF_DISABLED | (int)NativeMethods.MF_GRAYED);
+            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_SIZE, (int)MenuStatus.MF_DISABLED | (int)NativeMethods.MF_GRAYED);
+            NativeMethods.EnableMenuItem(hSysMenu, (int)OldSystemMenuItems.SC_RESTORE, (int)MenuStatus.MF_DISABLED | (int)NativeMethods.MF_GRAYED);
 
             // Force a redraw of the menu bar
             NativeMethods.DrawMenuBar(hwnd);
@@ -94,7 +94,7 @@ namespace WinHost.CSharp
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             // Any sender other than the custom or open button counts as Cancel.
-            DismissButton = sender.Equals(customButton) ? WPFZoneAlertAction.WPFZAA_Custom : sender.Equals(openButton) ? WPFZoneAlertAction.WPFZAA_Open : WPFZoneAlertAction.WPFZAA_Cancel;
+            DismissButton = sender.Equals(customButton) ? WPFZoneAlertAction.Custom : sender.Equals(openButton) ? WPFZoneAlertAction.Open : WPFZoneAlertAction.Cancel;
             try
             {
                 // This throws InvalidOperationException when the window was opened with Show
