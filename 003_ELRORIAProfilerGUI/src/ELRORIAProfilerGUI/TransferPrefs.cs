@@ -75,6 +75,7 @@ namespace ELRORIAProfilerGUI
                 try
                 {
                     object row = System.ComponentModel.TypeDescriptor.GetConverter(mRowCount).ConvertFrom(mNumRows);
+                    mRowCount = (int)row;
                 }
                 catch
                 {
@@ -255,6 +256,11 @@ namespace ELRORIAProfilerGUI
             {
                 // no access to the preference store so use the default values
                 setDefaultPrefs();
+                if (mBookName != null)
+                    mName = mName.Replace("&[File]", mBookName);
+                if (mSheetName != null)
+                    mName = mName.Replace("&[Tab]", mSheetName);
+                mName = Regex.Replace(mName, @"[\\\/\:\*\?\<\>\|]", "_");
             }
             finally
             {
