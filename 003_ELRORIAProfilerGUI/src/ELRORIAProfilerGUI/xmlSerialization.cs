@@ -29,7 +29,7 @@ namespace ELRORIAProfilerGUI
             }
             finally
             {
-                xmlTextWriter.Close();
+                if (xmlTextWriter != null) xmlTextWriter.Close();
             }
             return xmlString;
         }
