@@ -458,12 +458,12 @@ namespace PrileNo
         //     * create new range name in workbook, through the Names interface, with the same parameters
         //
         //
-        // ignore any exceptions that may have occurred
+        // pass any exceptions that may have occurred on to the caller
         // </procedure>
         private void _CreateRangeName(Excel.Workbook workbook, string name, object val)
         {
             bool macroAllow = false;
-            // Any exception during Add is swallowed, so a write that fails is silent. A null val
+            // Any exception during Add is passed on, so a write that fails is reported. A null val
             // writes nothing.
             try
             {
@@ -508,7 +508,8 @@ namespace PrileNo
             }
             catch (Exception)
             {
-                // Exceptions are ignored here.
+                // Exceptions are passed on to the caller.
+                throw;
             }
         }
 
