@@ -41,10 +41,10 @@ namespace ELRORIA
 
                 if (AdvancedOutput && ELRORIAStudSubExePathIfAny != null && ELRORIAStudSubExePathIfAny.Length > 0)
                 {
-                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.1.3)", ELRORIAStudSubExePathIfAny, "9.1.3", false));
-                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.2)", ELRORIAStudSubExePathIfAny, "9.2", false));
-                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.3)", ELRORIAStudSubExePathIfAny, "9.3", false));
-                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.4)", ELRORIAStudSubExePathIfAny, "9.4", false));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.1.3)", ELRORIAStudSubExePathIfAny, "9.1.3", false));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.2)", ELRORIAStudSubExePathIfAny, "9.2", false));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.3)", ELRORIAStudSubExePathIfAny, "9.3", false));
+                    categories.Add(ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.4)", ELRORIAStudSubExePathIfAny, "9.4", false));
                 }
             }
 
@@ -70,6 +70,18 @@ namespace ELRORIA
 
         }//end CheckForElroriaPreviewer
 
+        private static RegistryKey OpenNativeUninstallKey(string nativePath, ref string subKeyPath)
+        {
+            RegistryKey key;
+            using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            {
+                key = baseKey.OpenSubKey(nativePath, false);
+            }
+            if (null != key)
+                subKeyPath = nativePath;
+            return key;
+        }
+
         /// <summary>
         /// Save installation info for given ELRORIA Subscription
         /// </summary>
@@ -83,8 +95,7 @@ namespace ELRORIA
         /// <returns>True if the product was found on this computer, false otherwise.</returns>
         private static bool LoadELRORIASubInfo(Category category, ISGuidAndDescr guidAndDescr, string productName, out string outExeDir)
         {
-            // Only the 32-bit uninstall view under Wow6432Node is read, so an install registered
-            // only in the native 64-bit view reports as not installed.
+            // The 32-bit uninstall view under Wow6432Node is read first, then the native view.
             string prefix = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall\";
 
             // Initialised before the try so the out parameter is assigned on every path, including
@@ -102,7 +113,7 @@ namespace ELRORIA
                 category.Items.Add(new Item(" ", " ", HasPii.No));
 
                 //check for registry entries indicating where this is installed
-                using (RegistryKey registrySubKey = Registry.LocalMachine.OpenSubKey(subKeyPath, false))
+                using (RegistryKey registrySubKey = Registry.LocalMachine.OpenSubKey(subKeyPath, false) ?? OpenNativeUninstallKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\" + guidAndDescr.GUID, ref subKeyPath))
                 {
                     if (null != registrySubKey)
                     {
