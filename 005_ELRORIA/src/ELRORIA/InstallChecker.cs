@@ -79,6 +79,7 @@ namespace ELRORIA
         /// </summary>
         protected static Option[] options = new Option[] {
                                                   new Option("/createfile:filename", "",       "Create XML file based on the state of the current machine."),
+                                                  new Option("/advanced", "",                 "Include advanced information in the created file (use with /createfile option)"),
                                                   new Option("/loadbenchmark:filename", "",   "Load XML file with a stored benchmark"),
                                                   new Option("/comparewith:filename", "",     "Compare a benchmark with another file with another stored benchmark (use with /loadbenchmark option)"),
                                                   new Option("/?", "",                             "Show help message")
@@ -229,7 +230,6 @@ namespace ELRORIA
                     else if (CompareString(s.option.value, "/advanced") == 0)
                     {
                         advancedLoad = true;
-                        break;
                     }
                     else if ((CompareString(s.option.value, "/createfile") == 0) && (s.value != null))
                     {
@@ -643,10 +643,10 @@ namespace ELRORIA
                 categories.Add(elroriaStudentSubcategory);
                 if (AdvancedOutput && elroriaStudentToJavaDir != null && elroriaStudentToJavaDir.Length > 0)
                 {
-                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.1.3)", elroriaStudentToJavaDir, "9.1.3", false));
-                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.2)", elroriaStudentToJavaDir, "9.2", false));
-                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.3)", elroriaStudentToJavaDir, "9.3", false));
-                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Subscription ElroriaToJava Files (9.4)", elroriaStudentToJavaDir, "9.4", false));
+                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.1.3)", elroriaStudentToJavaDir, "9.1.3", false));
+                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.2)", elroriaStudentToJavaDir, "9.2", false));
+                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.3)", elroriaStudentToJavaDir, "9.3", false));
+                    categories.Add(InstallInfo.ELRORIAAnyVersion.GetElroriaToJavaInfo("ELRORIA Student Subscription ElroriaToJava Files (9.4)", elroriaStudentToJavaDir, "9.4", false));
                 }
             }
         }
