@@ -31,6 +31,7 @@ namespace ELRORIA {
             new Option("/createfile:filename", "", "Create XML file based on the state of the current machine."),
             new Option("/loadbenchmark:filename", "", "Load XML file with a stored benchmark"),
             new Option("/comparewith:filename", "", "Compare a benchmark with another file with another stored benchmark (use with /loadbenchmark option)"),
+            new Option("/advanced", "", "Include advanced details in the created XML file (put before /createfile option)"),
             new Option("/?", "", "Show help message"),
             };
 
@@ -157,13 +158,22 @@ namespace ELRORIA {
 
                     if (CompareString(setting.option.value, "/advanced") == 0) {
                         bAdvanced = true;
-                        break;
+                        continue;
                     }
                     if (CompareString(setting.option.value, "/createfile") == 0) {
                         // Once the snapshot is saved the loop ends, so later switches on the line
                         // are not processed.
-                        if (setting.value != null) {
-                            SaveInstallStateToFile(setting.value, bAdvanced);
+                        if (!string.IsNullOrEmpty(setting.value)) {
+                            if (!SaveInstallStateToFile(setting.value, bAdvanced)) {
+                                string msg = "Could not save file \"" + setting.value + "\".";
+
+                                System.Windows.Forms.MessageBox.Show(msg,
+                                    "ELRORIA Install Checker",
+                                    System.Windows.Forms.MessageBoxButtons.OK,
+                                    System.Windows.Forms.MessageBoxIcon.Error,
+                                    System.Windows.Forms.MessageBoxDefaultButton.Button1, messageBoxOptions);
+                                Environment.Exit(1);
+                            }
                             break;
                         }
                     }
