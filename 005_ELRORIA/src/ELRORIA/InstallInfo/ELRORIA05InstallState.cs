@@ -155,14 +155,14 @@ namespace ELRORIA.InstallInfo
 				using (RegistryKey key = Registry.LocalMachine.OpenSubKey(keyName, false))
 				{
 					// An existing key without InstallDir returns only a warning. That category is
-					// titled "ELRORIA <version>" even for the demo and other products, and it bypasses
+					// titled "<product> <version>", and it bypasses
 					// the item count check.
 					if (key != null)
 						if (key.GetValue("InstallDir") != null)
 							installDir = key.GetValue("InstallDir") as string;
 						else
 						{ 
-							Category category = new Category("ELRORIA " + version);
+							Category category = new Category(product + " " + version);
 							category.Items.Add(new Item("Registry Problem Detected", @"HKLM\" + keyName + " exists but the InstallDir value does not.", ItemState.Warning, HasPii.Yes));
 							return category;
 						}
