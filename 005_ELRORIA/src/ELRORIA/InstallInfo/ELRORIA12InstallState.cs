@@ -108,7 +108,7 @@ namespace ELRORIA.InstallInfo
 				if (Directory.Exists(elroriaDir)) {
 					path = Path.Combine(elroriaDir, @"ELRORIA.PER");
 					if (File.Exists(path)) {
-						category.Items.Add(new Item("PER File Location", path + " exists", HasPii.Yes));
+						category.Items.Add(new Item("Result", path + " exists", HasPii.Yes));
 						ELRORIAAnyVersion.AddPerFileDetails(category, path, false);
 					} else {
 						category.Items.Add(new Item("Result", path + " not found", HasPii.Yes));
