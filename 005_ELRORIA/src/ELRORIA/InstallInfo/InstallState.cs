@@ -629,7 +629,7 @@ namespace ELRORIA.InstallInfo
             FileStream st = null;
             try
             {
-                st = new FileStream(fileName, FileMode.Open);
+                st = new FileStream(fileName, FileMode.Open, FileAccess.Read);
                 using (XmlTextReader reader = new XmlTextReader(st))
                 {
                     // The reader now owns the stream and disposes it. Setting st to null stops
@@ -688,8 +688,8 @@ namespace ELRORIA.InstallInfo
             try
             {
                 // An exception partway through leaves the categories gathered so far, plus an
-                // Error category. RemovePersonalInfo is skipped in that case, because it is the
-                // last step of InitStateFromThisMachine. The error item is marked HasPii.No.
+                // Error category. RemovePersonalInfo is then run from the catch below, because it
+                // is the last step of InitStateFromThisMachine. The error item is marked HasPii.No.
                 InstallState.InitStateFromThisMachine();
             }
             catch (Exception ex)
@@ -697,6 +697,7 @@ namespace ELRORIA.InstallInfo
                 Category errorCategory = new Category("Error");
                 InstallState.Categories.Add(errorCategory);
                 errorCategory.Items.Add(new Item("Error Creating Report", ex.ToString(), ItemState.Error, HasPii.No));
+                InstallState.RemovePersonalInfo();
             }
             return InstallState;
         }
@@ -784,7 +785,7 @@ namespace ELRORIA.InstallInfo
         {
             StringBuilder builder = new StringBuilder();
             // HtmlEncode escapes quotes and angle brackets, so the value stays a valid XML
-            // attribute. HtmlDecode on load reverses this.
+            // attribute. The XML reader reverses this on load.
             builder.Append("<item name=\"" + System.Web.HttpUtility.HtmlEncode(Name) + "\" value=\"" + System.Web.HttpUtility.HtmlEncode(Value) + "\"");
             // Normal state is left out, so an item with no state attribute loads back as Normal.
             if (!IsNormal)
@@ -826,9 +827,8 @@ namespace ELRORIA.InstallInfo
             }
 
             // Every loaded item is marked HasPii.Yes, because the saved file does not record Pii.
-            // Only the value is HtmlDecoded here; the name, nameextra and valueextra are kept as
-            // the reader returns them.
-            Item item = new Item(reader.GetAttribute("name"), System.Web.HttpUtility.HtmlDecode(reader.GetAttribute("value")), state, HasPii.Yes);
+            // The name, value, nameextra and valueextra are kept as the reader returns them.
+            Item item = new Item(reader.GetAttribute("name"), reader.GetAttribute("value"), state, HasPii.Yes);
             string nameExtra = reader.GetAttribute("nameextra");
             if (nameExtra != null) item.NameExtra = nameExtra;
             string valueExtra = reader.GetAttribute("valueextra");
