@@ -252,7 +252,7 @@ namespace ELRORIA.InstallInfo
                             {
                                 // The group takes word and space runs, so the title stops at the
                                 // first punctuation character.
-                                Regex regexTitle = new Regex(@"(Specification-Title:)\s?(?<desc>((\w*\s*)*))", RegexOptions.Multiline | RegexOptions.Compiled);
+                                Regex regexTitle = new Regex(@"(Specification-Title:)\s?(?<desc>((\w*[ \t]*)*))", RegexOptions.Multiline | RegexOptions.Compiled);
                                 Match match = regexTitle.Match(dataIn);
                                 // Match is never null. A failed match gives "", which the checks
                                 // below turn into the default text.
