@@ -93,7 +93,8 @@ namespace ELRORIA.InstallInfo
                 return;
             // Only a 64-bit process rewrites system32 paths, pointing them at SysWOW64 for the
             // 32-bit view.
-            bool expandSystem32 = (OSInfo.Is64BitOS && InstallState.Is64BitExe);
+            bool expandSystem32 = (OSInfo.Is64BitOS && InstallState.Is64BitExe
+                && driversKey.Name.IndexOf("Wow6432Node", StringComparison.OrdinalIgnoreCase) >= 0);
             string syswow64path = "";
 
             if (expandSystem32)
