@@ -2,7 +2,7 @@
  * Lists installed ODBC drivers with their file versions from HKLM\SOFTWARE\ODBC\ODBCINST.INI.
  * LoadInfo builds one category through LoadODBCInfo, which opens the root key and hands it to
  * GetOdbcDriverVersions. That method takes driver names from the ODBC Drivers subkey and reads
- * each driver's file path. It rewrites system32 locations to the syswow64 folder and adds a file
+ * each driver's file path. It rewrites system32 locations to the full system32 folder and adds a file
  * version item for each path that exists on disk.
  */
 using System;
@@ -72,7 +72,7 @@ namespace ELRORIA.InstallInfo
                 return;
 
             string windowsPath = Utilities.GetLongPathName(Environment.GetEnvironmentVariable("windir"));
-            string syswow64Path = Path.Combine(windowsPath, "syswow64");
+            string system32Path = Path.Combine(windowsPath, "system32");
 
             string[] driverNames = GetDriverNames(driversKey);
             if (driverNames == null)
@@ -93,13 +93,13 @@ namespace ELRORIA.InstallInfo
                         driver = driver.ToLowerInvariant();
                         // Example: with windir resolving to C:\Windows, %WINDIR%\System32\odbc.dll
                         // lowers to %windir%\system32\odbc.dll and becomes
-                        // C:\Windows\syswow64\odbc.dll. Only the first matching form is replaced.
+                        // C:\Windows\system32\odbc.dll. Only the first matching form is replaced.
                         if (driver.Contains(@"%windir%\system32"))
-                            driver = driver.Replace(@"%windir%\system32", syswow64Path);
+                            driver = driver.Replace(@"%windir%\system32", system32Path);
                         else if (driver.Contains(@"%systemroot%\system32"))
-                            driver = driver.Replace(@"%systemroot%\system32", syswow64Path);
+                            driver = driver.Replace(@"%systemroot%\system32", system32Path);
                         else if (driver.Contains(@"c:\windows\system32"))
-                            driver = driver.Replace(@"c:\windows\system32", syswow64Path);
+                            driver = driver.Replace(@"c:\windows\system32", system32Path);
 
                         if (driver != null && File.Exists(driver))
                             InstallState.AddFileVersionItem(name, driver, category);
