@@ -177,10 +177,9 @@ namespace ELRORIA.InstallInfo
             }
             catch (Exception)
             {
-                // When an exception occurs, this error item is added and the normal item below is
-                // still added after it. The category then holds two "Pending Reboot" entries, the
-                // second carrying whatever was found before the failure.
+                // When an exception occurs, only this error item is added for "Pending Reboot".
                 cat.Items.Add(new Item("Pending Reboot", "An error occurred processing this item.", ItemState.Error, HasPii.No));
+                return;
             }
             
             cat.Items.Add(new Item("Pending Reboot", value, valueFound ? ItemState.Warning : ItemState.Normal, HasPii.No));
@@ -337,6 +336,9 @@ namespace ELRORIA.InstallInfo
             }
         }
 
+        [DllImport("netapi32.dll")]
+        private static extern int NetApiBufferFree(IntPtr Buffer);
+
         internal static DateTime LastRebootDateTime
         {
             get
@@ -348,9 +350,11 @@ namespace ELRORIA.InstallInfo
 
                 NativeMethods.STAT_WORKSTATION_0 stats = new NativeMethods.STAT_WORKSTATION_0();
                 // If the call fails, stats stays zeroed and FromFileTime(0) yields 1 January 1601
-                // converted to local time. The buffer returned by the call is not freed here.
+                // converted to local time. The buffer returned by the call is freed after reading.
                 if(result == 0)
                     stats = (NativeMethods.STAT_WORKSTATION_0)Marshal.PtrToStructure(bufResult, typeof(NativeMethods.STAT_WORKSTATION_0));
+                if (bufResult != IntPtr.Zero)
+                    NetApiBufferFree(bufResult);
 
                 return DateTime.FromFileTime(stats.StatisticsStartTime);
             }
