@@ -205,6 +205,7 @@ namespace ELRORIA.InstallInfo
             catch (Exception e)
             {
                 cat.Items.Add(new Item("Pending Reboot", "An error occurred processing this item.", ItemState.Error, HasPii.No));
+                return;
             }
 
 
@@ -403,10 +404,15 @@ namespace ELRORIA.InstallInfo
                 if (n == 0)
                     result = (NativeMethods.STAT_WORKSTATION_0)Marshal.PtrToStructure(
                         ptInfo, typeof(NativeMethods.STAT_WORKSTATION_0));
+                if (ptInfo != IntPtr.Zero)
+                    NetApiBufferFree(ptInfo);
 
                 return DateTime.FromFileTime(result.StatisticsStartTime);
             }
         }
+
+        [DllImport("netapi32.dll")]
+        private static extern int NetApiBufferFree(IntPtr buffer);
 
         /// <summary>
         /// The friendly name of the program that opens .html files, found through ShlwApi. A null
