@@ -149,13 +149,15 @@ namespace ELRORIA.InstallInfo
             }
 
             int iPixelFormat = NativeMethods.ChoosePixelFormat(dc, ref pfd);
-            // DescribePixelFormat returns the highest pixel format index. The loop tries indices
-            // from 1 up to, but not including, that value until a context is created.
+            // DescribePixelFormat returns the highest pixel format index. A window's pixel format
+            // can be set only once, so the chosen format is set on the first pass and the loop
+            // ends if no context can be created on it.
             int pfdLen = NativeMethods.DescribePixelFormat(dc, iPixelFormat, pfd.nSize, ref pfd);
             bool bSuccess = false;
             for (int j = 1; j < pfdLen && !bSuccess; ++j)
             {
-                NativeMethods.SetPixelFormat(dc, j, ref pfd);
+                if (j == 1)
+                    NativeMethods.SetPixelFormat(dc, iPixelFormat, ref pfd);
                 IntPtr hglrc = NativeMethods.wglCreateContext(dc);
                 if (hglrc != IntPtr.Zero)
                 {
@@ -175,7 +177,10 @@ namespace ELRORIA.InstallInfo
                     NativeMethods.wglDeleteContext(hglrc);
                 }
                 else
+                {
                     result = String.Format("{0} (Remote Desktop?) GLE={1}", result, System.Runtime.InteropServices.Marshal.GetLastWin32Error());
+                    break;
+                }
             }
             NativeMethods.ReleaseDC(buttonHwnd, dc);
             NativeMethods.DestroyWindow(buttonHwnd);
