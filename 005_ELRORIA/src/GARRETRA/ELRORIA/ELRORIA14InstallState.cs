@@ -97,7 +97,7 @@ namespace GARRETRA.ELRORIA
         }
 
         /// <summary>
-        /// Adds the version 14 category only if something beyond its first item was found. The
+        /// Adds the version 14 category only if at least one of its editions is installed. The
         /// ElroriaToJava categories need advanced output and a non-empty install directory taken
         /// from the last installed edition found.
         /// </summary>
@@ -299,9 +299,9 @@ namespace GARRETRA.ELRORIA
                 }
             }
 
-            // The "ELRORIA 14" heading and any shared items count here, so this check holds only
-            // when the category is otherwise empty.
-            if (cat.Items.Count <= 1)
+            // Every edition adds its own items even when not installed, so the category is dropped
+            // when no edition gave an install directory.
+            if (cat.Items.Count <= 1 || outExeDir.Length == 0)
                 return null;
             return cat;
         }
