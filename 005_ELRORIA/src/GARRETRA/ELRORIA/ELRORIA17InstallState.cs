@@ -22,7 +22,8 @@ namespace GARRETRA.ELRORIA
         /// <summary>
         /// Adds exactly one "WebView2" item. It is Normal with the version taken from the "pv"
         /// value, Warning when the key exists but "pv" cannot be read as a string, and Error when
-        /// the key is absent. The key path is read from the WOW6432Node view and opened read-only,
+        /// the key is absent. The key path is read from the WOW6432Node view on a 64-bit OS, and
+        /// from the native path otherwise, and opened read-only,
         /// and the method does not depend on any install folder.
         /// </summary>
         private static void CheckForWebView2(InstallInfo.Category category)
@@ -32,7 +33,7 @@ namespace GARRETRA.ELRORIA
             */
 
             //Edge stable channel (2022-07-04)
-            using (var key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\WOW6432Node\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}", false))
+            using (var key = Registry.LocalMachine.OpenSubKey(InstallInfo.OSInfo.Is64BitOS ? "SOFTWARE\\WOW6432Node\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}" : "SOFTWARE\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}", false))
             {
                 if (key != null)
                 {
