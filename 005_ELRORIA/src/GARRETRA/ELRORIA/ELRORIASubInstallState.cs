@@ -66,8 +66,9 @@ namespace GARRETRA.ELRORIA
             Category catInfo = new Category( "ELRORIA Subscription" );
 
             // the key that our registry value will be in
-            string keyBase =
-                 "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\";
+            string keyBase = OSInfo.Is64BitOS ?
+                 "SOFTWARE\\Wow6432Node\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\" :
+                 "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\";
 
             // Set before the try so the out parameter is assigned on every path, including when
             // the registry read throws.
