@@ -24,7 +24,7 @@ namespace GARRETRA.ELRORIA
             // Handled separately because a zero-length prefix comparison would report any string
             // as equal to an empty one.
             if (s1len == 0 || s2len == 0)
-                return (s2len - s1len);
+                return (s1len - s2len);
 
             return String.Compare(s1, 0, s2, 0, shortest, StringComparison.OrdinalIgnoreCase);
         }
