@@ -154,9 +154,9 @@ namespace GARRETRA.ELRORIA.InstallInfo
                         }
                         else
                         {
-                            // This warning category is titled "ELRORIA" plus the version,
-                            // whichever product the key was found under.
-                            Category category0 = new Category("ELRORIA " + version);
+                            // This warning category is titled with the product name plus the version,
+                            // matching the product the key was found under.
+                            Category category0 = new Category(product + " " + version);
                             category0.Items.Add(new Item("Registry Problem Detected", @"HKLM\" + str4 + " exists but the InstallDir value does not.", ItemState.Warning));
                             return category0;
                         }
