@@ -119,7 +119,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
                     ELRORIAPerLocation = Path.Combine(elroriaDir, @"ELRORIA.PER");
                     if (File.Exists(ELRORIAPerLocation))
                     {
-                        category.Items.Add(new Item(@"PER File Location", ELRORIAPerLocation + " exists"));
+                        category.Items.Add(new Item(@"Result", ELRORIAPerLocation + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, ELRORIAPerLocation, false);
                     }
                     else
