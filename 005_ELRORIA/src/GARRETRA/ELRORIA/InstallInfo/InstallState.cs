@@ -78,7 +78,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
             Category checkerInfoCategory = new Category("Install Checker");
             // Only Is32BitExe is tested, so any value other than true reports "(64-bit)".
             checkerInfoCategory.Items.Add(new Item("Version", InstallCheckerVersion + " " + (Is32BitExe ? "(32-bit)" : "(64-bit)")));
-            Categories.Add(checkerInfoCategory);
+            Categories.Insert(0, checkerInfoCategory);
 
             // Runs last so every category, including the checker's own version item, is scrubbed
             // before the report is shown or saved.
@@ -230,8 +230,10 @@ namespace GARRETRA.ELRORIA.InstallInfo
                 using (var regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(fileExt, false)) {
                     if (regKey != null) {
                         string handlerID = regKey.GetValue("") as string;
-                        if (handlerID == null)
+                        if (handlerID == null) {
+                            cat.Items.Add(new Item(fileExt, "No default handler defined"));
                             continue;
+                        }
                         string openCmd = handlerID + "\\shell\\open\\command";
                         using (var openKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(openCmd, false)) {
                             if (openKey != null) {
@@ -460,7 +462,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
             try {
                 // fst is set to null once the reader owns it, so the finally block disposes the
                 // stream only if constructing the reader failed.
-                fst = new FileStream(fileName, FileMode.Open);
+                fst = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
                 using (XmlTextReader r = new XmlTextReader(fst)) {
                     fst = null;
                     // DTDs are ignored and there is no resolver, so loading a report never fetches
