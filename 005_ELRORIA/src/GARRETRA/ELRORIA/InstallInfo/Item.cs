@@ -43,9 +43,8 @@ namespace GARRETRA.ELRORIA.InstallInfo
         {
             StringBuilder xml = new StringBuilder();
 
-            // Name is written without encoding, so names containing quotes or ampersands produce
-            // invalid XML. Value, State and the extras are HTML-encoded.
-            xml.Append("<item name=\"" + this.Name + "\" value=\"" + HttpUtility.HtmlEncode(this.Value) + "\"");
+            // Name, Value, State and the extras are HTML-encoded.
+            xml.Append("<item name=\"" + HttpUtility.HtmlEncode(this.Name) + "\" value=\"" + HttpUtility.HtmlEncode(this.Value) + "\"");
 
             if (!IsNormal) {
                 xml.Append(" state=\"");
@@ -84,11 +83,11 @@ namespace GARRETRA.ELRORIA.InstallInfo
                 } catch (Exception) { }
             }
 
-            Item item = new Item(reader.GetAttribute("name"), HttpUtility.HtmlDecode(reader.GetAttribute("value")), state);
+            Item item = new Item(reader.GetAttribute("name"), reader.GetAttribute("value"), state);
 
             string nameExtra = reader.GetAttribute("nameextra");
-            // The extras are not HTML-decoded here, unlike value, so an encoded character survives
-            // a save and reload still encoded.
+            // The extras are not HTML-decoded here, as with value, since the XML reader already
+            // expands entities.
             if (nameExtra != null)
                 item.NameExtra = nameExtra;
 
