@@ -40,7 +40,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
                     ext = "." + ext;
 
                 // create the function declaration and stringbuilder
-                var builder = new StringBuilder(256);
+                var builder = new StringBuilder(260);
                 string filename = null;
 
                 // get a file with extension specified in @extension
