@@ -72,13 +72,14 @@ namespace GARRETRA.ELRORIA
                     else
                         cat.Items.Add(new Item("HKLM\\" + subKey, "Key Not Found"));
                 }
-                // Added only when nothing throws; if anything fails, the category holding the
-                // error item is never added to the collection.
+                // Added here when nothing throws; if anything fails, the catch below adds the
+                // category holding the error item to the collection.
                 categories.Add(cat);
             }
             catch (Exception e)
             {
                 cat.Items.Add(new Item("Error", e.Message, ItemState.Error));
+                categories.Add(cat);
             }
         }
     }
