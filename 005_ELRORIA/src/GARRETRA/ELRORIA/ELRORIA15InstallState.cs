@@ -153,7 +153,7 @@ namespace GARRETRA.ELRORIA
         }
 
         /// <summary>
-        /// Returns null when the section holds one row or none. outExeDir receives the install
+        /// Returns null when no edition is installed. outExeDir receives the install
         /// folder of the last edition in the table that is installed, because each later match
         /// overwrites it.
         /// </summary>
@@ -340,7 +340,7 @@ namespace GARRETRA.ELRORIA
                 }
             }
 
-            if (elroria15Category.Items.Count <= 1)
+            if (elroria15Category.Items.Count <= 1 || outExeDir.Length == 0)
                 return null;
 
             return elroria15Category;

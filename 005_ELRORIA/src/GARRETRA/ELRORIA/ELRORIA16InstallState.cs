@@ -148,7 +148,7 @@ namespace GARRETRA.ELRORIA
         }
 
         /// <summary>
-        /// Returns null when the section holds one row or none. outExeDir receives the install
+        /// Returns null when no edition is installed. outExeDir receives the install
         /// folder of the last installed edition in the table.
         /// </summary>
         private static Category LoadELRORIA16Info(out string outExeDir)
@@ -330,7 +330,7 @@ namespace GARRETRA.ELRORIA
                 }
             }
 
-            if (elroria16Category.Items.Count <= 1)
+            if (elroria16Category.Items.Count <= 1 || outExeDir.Length == 0)
                 return null;
 
             return elroria16Category;

@@ -348,9 +348,9 @@ namespace GARRETRA.ELRORIA.InstallInfo
                 }
             }
 
-            // "Default one" refers to the first item. The category is dropped only when it has no
-            // more than one item.
-            if (category.Items.Count <= 1)// Only add a category if there is at least 1 item inside it besides the default one.
+            // Every product adds its own items even when not installed, so the category is dropped
+            // when no product gave an install directory.
+            if (category.Items.Count <= 1 || outExeDir.Length == 0)
                 return null;
 
             return category;

@@ -321,10 +321,9 @@ namespace GARRETRA.ELRORIA.InstallInfo
                     }
                 }
             }
-            // With one item or fewer nothing is worth showing and null is returned. The shared
-            // items and the header added for each product push the count above one, so in practice
-            // a category is always returned.
-            return ((category.Items.Count <= 1) ? null : category);
+            // The shared items and the header added for each product push the count above one, so
+            // null is returned when no product gave an install directory.
+            return ((category.Items.Count <= 1 || outExeDir.Length == 0) ? null : category);
         }
 
         /// <summary>
