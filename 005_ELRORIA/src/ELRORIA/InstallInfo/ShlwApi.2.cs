@@ -35,7 +35,7 @@ namespace ELRORIA.InstallInfo
                 if (!dotExtension.StartsWith("."))
                     dotExtension = "." + dotExtension;
 
-                var executablePath = new StringBuilder(256);
+                var executablePath = new StringBuilder(260);
                 string tempFile = null;
                 var tempFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString());
                 tempFileName += dotExtension;

@@ -40,7 +40,7 @@ namespace ELRORIA.InstallInfo
                     toUse = "." + toUse;
 
                 // need a valid file
-                StringBuilder sb = new StringBuilder(256);
+                StringBuilder sb = new StringBuilder(260);
 
                 string fName = null;
                 // A GUID name keeps the temporary file from colliding with an existing one. The
