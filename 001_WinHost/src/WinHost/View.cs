@@ -758,17 +758,14 @@ namespace WinHost
       {
         childView.Topmost = false;
         // Preference 137 (0x89, the value that onPrefChange sends to applyShowInTaskbarPref) at 0
-        // gives the tool window a taskbar button.
-        if (0 == Module1.pref(137, 0))
-        {
-          childView.ShowInTaskbar = true;
-        }
+        // gives the tool window a taskbar button; any other value takes it away.
+        childView.ShowInTaskbar = 0 == Module1.pref(137, 0);
         childView.WindowStyle = WindowStyle.SingleBorderWindow;
         // SetWindowPos is applied only when the child already has a native handle; before that,
         // getHWND yields null and the call is skipped.
         IntPtr hwnd = (IntPtr)childView.getHWND();
         if (IntPtr.Zero != hwnd)
-          Module1.SetWindowPos((HWND__*)hwnd, (HWND__*)IntPtr.Zero, 0, 0, 0, 0, 0x3E);
+          Module1.SetWindowPos((HWND__*)hwnd, (HWND__*)IntPtr.Zero, 0, 0, 0, 0, 0x3F);
         childView.InvalidateMeasure();
         m_ToolChildViews.Add(childView);
         GC.KeepAlive(this);
