@@ -21,7 +21,7 @@ namespace ELRORIA
 			//
 			// Reference: https://docs.microsoft.com/en-us/microsoft-edge/webview2/concepts/distribution
 			//
-			using (RegistryKey wv2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\WOW6432Node\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}", false))
+			using (RegistryKey wv2 = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(ELRORIA.InstallInfo.OSInfo.Is64BitOS ? "SOFTWARE\\WOW6432Node\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}" : "SOFTWARE\\Microsoft\\EdgeUpdate\\Clients\\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}", false))
 			{
 				if (wv2 != null)
 				{
