@@ -181,7 +181,7 @@ namespace ELRORIA
                 Application.Run(new InstallInfo.InstallCheckerForm());
             else
                 ProcessCommandLineArgs(args);
-            // Always returns 0; the command-line path reports a missing file with
+            // Always returns 0; the command-line path reports a missing file or a failed save with
             // Environment.Exit(1) instead.
             return 0;
         }
@@ -233,7 +233,12 @@ namespace ELRORIA
                     }
                     else if ((CompareString(s.option.value, "/createfile") == 0) && (s.value != null))
                     {
-                        SaveInstallStateToFile(s.value, advancedLoad);
+                        if (!SaveInstallStateToFile(s.value, advancedLoad))
+                        {
+                            string msg = "Could not save file \"" + s.value + "\".";
+                            MessageBox.Show(msg, "ELRORIA Install Checker", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1, mbOptions);
+                            Environment.Exit(1);
+                        }
                         break;
                     }
                     else if ((CompareString(s.option.value, "/loadbenchmark") ==0) && (s.value != null))
