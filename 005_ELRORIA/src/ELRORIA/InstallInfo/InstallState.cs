@@ -339,9 +339,13 @@ namespace ELRORIA.InstallInfo
                         continue;
                     }
                     // The default value of the extension key is the ProgID. When it is missing,
-                    // the extension is skipped without adding any item.
+                    // the extension is listed as having no default handler.
                     string progid = root.GetValue("") as string;
-                    if (progid == null) continue;
+                    if (progid == null)
+                    {
+                        category.Items.Add(new Item(ext, "No default handler defined", HasPii.No));
+                        continue;
+                    }
                     string openkey = progid + "\\shell\\open\\command";
                     using (RegistryKey keyOpen = Registry.ClassesRoot.OpenSubKey(openkey, false))
                     {
