@@ -135,4 +135,36 @@ public class InstallCheckerTests : IDisposable
         Assert.Equal("v", InstallState.LoadFromBenchmarkFile(cut).FindItemValue("A", "n"));
         Assert.False(InstallState.SaveToFile(new InstallState(false), Path.Combine(fx, "no", "dir.xml")));
     }
+
+    [Fact]
+    public void AdvancedScanOfA32BitOsFindsWebView2AndEveryExtension()
+    {
+        // Under Mono OSInfo.Is64BitOS is false: a 32-bit OS keeps its keys under the native SOFTWARE key.
+        Key(fx, "LocalMachine", @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{6667B9B6-645D-4155-BBFD-60C4DDF926F9}",
+            "InstallLocation", "string", Dir(fx, "e17"));
+        Key(fx, "LocalMachine", @"SOFTWARE\Microsoft\EdgeUpdate\Clients\{F3017226-FE2A-4295-8BDF-00C3A9A7E4C5}", "pv", "string", "103.0.1264.37");
+        Key(fx, "ClassesRoot", ".jrn");
+        string report = Path.Combine(fx, "r.xml");
+        Assert.Equal(0, Run(fx, "/advanced", "/createfile:" + report));
+
+        InstallState st = InstallState.LoadFromBenchmarkFile(report);
+        Assert.Equal("103.0.1264.37", st.FindItemValue("ELRORIA 17", "WebView2"));
+        Assert.NotNull(st.FindCategory("ELRORIA 17 ElroriaToJava Files (9.4)"));
+        Assert.Equal("No default handler defined", st.FindItemValue("ELRORIA File Associations", ".jrn"));
+    }
+
+    [Fact]
+    public void SavedItemsReloadUnchanged()
+    {
+        var st = new InstallState(false);
+        var cat = new Category("C");
+        cat.Items.Add(new Item("a \"b\" & <c>", "x &amp; y &lt; z", ItemState.Warning));
+        st.Categories.Add(cat);
+        string file = Path.Combine(fx, "s.xml");
+        Assert.True(InstallState.SaveToFile(st, file));
+
+        Item back = (Item)InstallState.LoadFromBenchmarkFile(file).FindCategory("C").Items[0];
+        Assert.Equal("a \"b\" & <c>", back.Name);
+        Assert.Equal("x &amp; y &lt; z", back.Value);
+    }
 }
