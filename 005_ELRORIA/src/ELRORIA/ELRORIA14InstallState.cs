@@ -60,7 +60,7 @@ namespace ELRORIA {
                 if (Directory.Exists(elroriaDir)) {
                     perFileName = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(perFileName)) {
-                        category.Items.Add(new Item("PER File Location", perFileName + " exists", HasPii.Yes));
+                        category.Items.Add(new Item("Result", perFileName + " exists", HasPii.Yes));
                         ELRORIAAnyVersion.AddPerFileDetails(category, perFileName, false);
                     } else
                         category.Items.Add(new Item("Result", perFileName + " not found", HasPii.Yes));

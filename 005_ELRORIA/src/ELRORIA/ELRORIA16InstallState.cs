@@ -118,7 +118,7 @@ namespace ELRORIA
                     finalLocation = System.IO.Path.Combine(elroriaDir, @"ELRORIA.PER");
                     if (File.Exists(finalLocation))
                     {
-                        category.Items.Add(new Item("PER File Location", finalLocation + " exists", HasPii.Yes));
+                        category.Items.Add(new Item("Result", finalLocation + " exists", HasPii.Yes));
                         InstallInfo.ELRORIAAnyVersion.AddPerFileDetails(category, finalLocation, true);
                     }
                     else

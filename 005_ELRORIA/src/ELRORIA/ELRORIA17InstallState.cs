@@ -133,9 +133,7 @@ namespace ELRORIA
 					perPath = Path.Combine(elroriaDir, "ELRORIA.PER");
 					if (File.Exists(perPath))
 					{
-						// Unlike locations 1 and 2, a hit here is labelled "PER File Location"
-						// instead of "Result".
-						category.Items.Add(new ELRORIA.InstallInfo.Item("PER File Location", perPath+" exists", ELRORIA.InstallInfo.HasPii.Yes));
+						category.Items.Add(new ELRORIA.InstallInfo.Item("Result", perPath+" exists", ELRORIA.InstallInfo.HasPii.Yes));
 						ELRORIA.InstallInfo.ELRORIAAnyVersion.AddPerFileDetails(category, perPath, true);
 					}
 					else

@@ -117,9 +117,7 @@ namespace ELRORIA.InstallInfo
                     perPath = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(perPath))
                     {
-                        // This label differs from the "PER filename" label used at the other two
-                        // locations.
-                        category.Items.Add(new Item("PER File Location", perPath + " exists", HasPii.Yes));
+                        category.Items.Add(new Item("PER filename", perPath + " exists", HasPii.Yes));
                         ELRORIAAnyVersion.AddPerFileDetails(category, perPath, false);
                     }
                     else

@@ -137,7 +137,7 @@ namespace ELRORIA.InstallInfo
 
 					if (File.Exists(perFilename))
 					{
-						category.Items.Add(new Item("PER File Location", perFilename + " exists", HasPii.Yes));
+						category.Items.Add(new Item("Result", perFilename + " exists", HasPii.Yes));
 						ELRORIAAnyVersion.AddPerFileDetails(category, perFilename, false);
 					}
 					else

@@ -929,7 +929,7 @@ namespace ELRORIA.InstallInfo
                     perFullPath = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(perFullPath))
                     {
-                        category.Items.Add(new Item("PER File Location", perFullPath + " exists", HasPii.Yes));
+                        category.Items.Add(new Item("PER filename", perFullPath + " exists", HasPii.Yes));
                         ELRORIAAnyVersion.AddPerFileDetails(category, perFullPath, false);
                     }
                     else

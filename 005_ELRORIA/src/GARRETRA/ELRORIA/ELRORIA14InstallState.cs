@@ -76,7 +76,7 @@ namespace GARRETRA.ELRORIA
                     perlocation = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(perlocation))
                     {
-                        category.Items.Add(new Item("PER File Location", perlocation + " exists"));
+                        category.Items.Add(new Item("Result", perlocation + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, perlocation, false);
                     }
                     else

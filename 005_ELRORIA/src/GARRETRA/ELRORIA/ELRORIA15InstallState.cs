@@ -104,7 +104,7 @@ namespace GARRETRA.ELRORIA
 
                     if (File.Exists(perPath))
                     {
-                        category.Items.Add(new Item("PER File Location", perPath + " exists"));
+                        category.Items.Add(new Item("Result", perPath + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, perPath, true);
                     }
                     else

@@ -162,7 +162,7 @@ namespace GARRETRA.ELRORIA
                     perFile = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(perFile))
                     {
-                        category.Items.Add(new InstallInfo.Item("PER File Location", perFile + " exists"));
+                        category.Items.Add(new InstallInfo.Item("Result", perFile + " exists"));
                         InstallInfo.ELRORIAAnyVersion.AddPerFileDetails(category, perFile, true);
                     }
                     else

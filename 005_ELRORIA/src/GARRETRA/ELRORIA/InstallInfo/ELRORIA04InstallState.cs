@@ -81,7 +81,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
                     path = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(path))
                     {
-                        category.Items.Add(new Item("PER File Location", path + " exists"));
+                        category.Items.Add(new Item("PER filename", path + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, path, false);
                     }
                     else

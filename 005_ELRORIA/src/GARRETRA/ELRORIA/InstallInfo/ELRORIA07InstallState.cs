@@ -79,7 +79,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
 					perFilename = System.IO.Path.Combine(elroriaDir, "ELRORIA.PER");
 					if (System.IO.File.Exists(perFilename))
 					{
-						category.Items.Add(new Item("PER File Location", perFilename + @" exists"));
+						category.Items.Add(new Item("PER filename", perFilename + @" exists"));
 						ELRORIAAnyVersion.AddPerFileDetails(category, perFilename, false);
 					}
 					else

@@ -87,7 +87,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
 					perFilename = Path.Combine(elroriaDir, "ELRORIA.PER");
 					if (File.Exists(perFilename))
 					{
-						category.Items.Add(new Item("PER File Location", perFilename + @" exists"));
+						category.Items.Add(new Item("PER filename", perFilename + @" exists"));
 						ELRORIAAnyVersion.AddPerFileDetails(category, perFilename, false);
 					}
 					else

@@ -79,7 +79,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
                 if (Directory.Exists(elroriaDir)) {
                     compositePerFileName = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(compositePerFileName)) {
-                        category.Items.Add(new Item("PER File Location", compositePerFileName + " exists"));
+                        category.Items.Add(new Item("PER filename", compositePerFileName + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, compositePerFileName, false);
                     } else {
                         category.Items.Add(new Item("PER filename", compositePerFileName + " not found"));

@@ -115,7 +115,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
                     path = Path.Combine(elroriaDir, "ELRORIA.PER");
                     if (File.Exists(path))
                     {
-                        category.Items.Add(new Item("PER File Location", path + " exists"));
+                        category.Items.Add(new Item("Result", path + " exists"));
                         ELRORIAAnyVersion.AddPerFileDetails(category, path, false);
                     }
                     else
