@@ -54,7 +54,7 @@ public class StartTests
     [Fact]
     public void Every_theme_the_code_names_holds_every_key_the_code_reads()
     {
-        string themeUris = File.ReadAllText(Path.Combine(Repo(), "001_WinHost", "src", "Module1.6.cs"));
+        string themeUris = File.ReadAllText(Path.Combine(Repo(), "001_WinHost", "src", "Module1.DpiAndThemes.cs"));
         var themes = Regex.Matches(themeUris, @"""/calrera;component/(Resources/\w+\.xaml)""").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
         HashSet<string> needed = KeysTheCodeReads();
 

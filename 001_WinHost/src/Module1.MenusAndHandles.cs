@@ -780,7 +780,7 @@ internal unsafe partial class Module1
         return slot;
     }
 
-    // This copy's two progress polls: the main row's and the top row's cancel (Module1.3).
+    // This copy's two progress polls: the main row's and the top row's cancel (Module1.ProgressAndScrolling.cs).
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ProgressWindowFlagA(ProgressWindow* window)
     {
