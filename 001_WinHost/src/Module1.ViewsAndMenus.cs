@@ -742,9 +742,9 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void SetFactoryDefaultAccelerators(HostServices* __this, GMenuCommandList* A_0, GMenuCommandList* A_1)
+    internal static unsafe void SetFactoryDefaultAccelerators(HostServices* __this, GMenuCommandList* menuBarCommands, GMenuCommandList* menuCommands)
     {
-        WinHost.WpfApp.Instance.setFactoryDefaultAccelerators(A_0, A_1);
+        WinHost.WpfApp.Instance.setFactoryDefaultAccelerators(menuBarCommands, menuCommands);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

@@ -121,19 +121,19 @@ internal sealed class HomeWindowPluginHost : UserControl
         return false;
     }
 
-    public void handleDragEnter(DragEventArgs A_0)
+    public void handleDragEnter(DragEventArgs e)
     {
     }
 
-    public void handleDragOver(DragEventArgs A_0)
+    public void handleDragOver(DragEventArgs e)
     {
     }
 
-    public void handleDrop(DragEventArgs A_0)
+    public void handleDrop(DragEventArgs e)
     {
     }
 
-    public void handleDragLeave(DragEventArgs A_0)
+    public void handleDragLeave(DragEventArgs e)
     {
     }
     private FrameworkElement m_HostedPlugin;

@@ -158,9 +158,9 @@ namespace WinHost
 		}
 
 		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected sealed override void Dispose([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected sealed override void Dispose([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{
@@ -182,7 +182,7 @@ namespace WinHost
 				}
 			}
 			else
-				base.Dispose(A_0);
+				base.Dispose(disposing);
 		}
 		protected sealed override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{

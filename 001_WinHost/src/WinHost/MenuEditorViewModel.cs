@@ -884,9 +884,9 @@ namespace WinHost
         /// Destructor for class MenuEditorViewModel.
         ///</summary>
         [HandleProcessCorruptedStateExceptions]
-        protected sealed override void Dispose(bool A_0)
+        protected sealed override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -1042,9 +1042,9 @@ namespace WinHost
         /// here throws.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected sealed override void Dispose(bool A_0)
+        protected sealed override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

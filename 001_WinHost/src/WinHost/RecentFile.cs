@@ -279,9 +279,9 @@ namespace WinHost
         /// <summary>
         /// Only the explicit Dispose path (true) runs doDispose. The false path does nothing.
         /// </summary>
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
                 doDispose();
         }
 

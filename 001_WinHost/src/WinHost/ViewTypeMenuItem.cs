@@ -76,9 +76,9 @@ namespace WinHost
             GC.KeepAlive(this);
         }
 
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 unhookFilter();
             }
