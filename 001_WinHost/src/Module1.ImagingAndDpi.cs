@@ -405,7 +405,7 @@ internal unsafe partial class Module1
     internal static unsafe string GetSpeechStateLabel(msclr.SpeechSlot* a) => (object) Module1.GetSpeechSynthesizer((NativeRidge*) a) != null ? (string) msclr._detail_class._safe_true : (string) msclr._detail_class._safe_false;
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HourglassTimer GetHourglassTimer(NativeCharge* a)
+    internal static unsafe WinHost.HourglassTimer GetHourglassTimer(HourglassTimerSlot* a)
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
@@ -414,7 +414,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeHourglassTimerHandle(NativeCharge* a)
+    internal static unsafe void FreeHourglassTimerHandle(HourglassTimerSlot* a)
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
@@ -643,7 +643,7 @@ internal unsafe partial class Module1
     internal static unsafe void ReleaseStatusHandleB(NativeLayouts.StatusHandleBlockB* a) => Module1.jhs(a);
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.StatusLogClearedEventArgs GetStatusLogClearedArgs(NativeBrush* a)
+    internal static unsafe WinHost.StatusLogClearedEventArgs GetStatusLogClearedArgs(StatusLogClearedArgsSlot* a)
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
@@ -652,7 +652,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeStatusLogClearedArgsHandle(NativeBrush* a)
+    internal static unsafe void FreeStatusLogClearedArgsHandle(StatusLogClearedArgsSlot* a)
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;

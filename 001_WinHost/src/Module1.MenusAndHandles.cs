@@ -104,7 +104,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.Document GetDocument(NativeFilter* slot)
+    internal static WinHost.Document GetDocument(DocumentSlot* slot)
     {
         // Get and To forms are the same read of the handle target; a target of another type makes
         // the cast throw InvalidCastException.
@@ -113,7 +113,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.Document ToDocument(NativeFilter* slot)
+    internal static WinHost.Document ToDocument(DocumentSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.Document)handle.Target;
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static NativeFilter* SetDocument(NativeFilter* slot, WinHost.Document document)
+    internal static DocumentSlot* SetDocument(DocumentSlot* slot, WinHost.Document document)
     {
         // Retargets the existing handle in place; the slot value itself does not change.
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
@@ -131,7 +131,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreeDocumentHandle(NativeFilter* slot)
+    internal static void FreeDocumentHandle(DocumentSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -154,7 +154,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.WpfApp.PushAutomationFlags GetPushAutomationFlags(NativeLedger* slot)
+    internal static WinHost.WpfApp.PushAutomationFlags GetPushAutomationFlags(PushAutomationFlagsSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.WpfApp.PushAutomationFlags)handle.Target;
@@ -162,7 +162,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreePushAutomationFlagsHandle(NativeLedger* slot)
+    internal static void FreePushAutomationFlagsHandle(PushAutomationFlagsSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -202,11 +202,11 @@ internal unsafe partial class Module1
     {
         // Reassigning the same object is a no-op; disposing it first would leave the holder
         // pointing at a disposed instance.
-        if ((object)GetPushAutomationFlags((NativeLedger*)holder) != (object)_new_ptr)
+        if ((object)GetPushAutomationFlags((PushAutomationFlagsSlot*)holder) != (object)_new_ptr)
         {
-            if (GetPushAutomationFlags((NativeLedger*)holder) != null)
+            if (GetPushAutomationFlags((PushAutomationFlagsSlot*)holder) != null)
             {
-                WinHost.WpfApp.PushAutomationFlags old = GetPushAutomationFlags((NativeLedger*)holder);
+                WinHost.WpfApp.PushAutomationFlags old = GetPushAutomationFlags((PushAutomationFlagsSlot*)holder);
                 if (old != null)
                 {
                     ((IDisposable)old).Dispose();
@@ -214,13 +214,13 @@ internal unsafe partial class Module1
             }
             // The old value is disposed before the slot is retargeted, so the holder only ever
             // owns one live instance.
-            SetPushAutomationFlags((NativeLedger*)holder, _new_ptr);
+            SetPushAutomationFlags((PushAutomationFlagsSlot*)holder, _new_ptr);
         }
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static NativeLedger* SetPushAutomationFlags(NativeLedger* slot, WinHost.WpfApp.PushAutomationFlags flags)
+    internal static PushAutomationFlagsSlot* SetPushAutomationFlags(PushAutomationFlagsSlot* slot, WinHost.WpfApp.PushAutomationFlags flags)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = flags;
@@ -482,14 +482,14 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.View GetView(NativeSeal* slot)
+    internal static WinHost.View GetView(ViewSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.View)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.View ToView(NativeSeal* slot)
+    internal static WinHost.View ToView(ViewSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.View)handle.Target;
@@ -497,7 +497,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreeViewHandle(NativeSeal* slot)
+    internal static void FreeViewHandle(ViewSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -634,29 +634,29 @@ internal unsafe partial class Module1
     internal static void ResetSearchTextBox(msclr.SearchTextBoxHandle* holder, WinHost.CSharp.SearchTextBox _new_ptr)
     {
         // Same reset pattern as the context menu holder, for the search text box.
-        if ((object)GetSearchTextBox((NativeSocket*)holder) != (object)_new_ptr)
+        if ((object)GetSearchTextBox((SearchTextBoxSlot*)holder) != (object)_new_ptr)
         {
-            if ((object)GetSearchTextBox((NativeSocket*)holder) != null)
+            if ((object)GetSearchTextBox((SearchTextBoxSlot*)holder) != null)
             {
-                IDisposable old = (object)GetSearchTextBox((NativeSocket*)holder) as IDisposable;
+                IDisposable old = (object)GetSearchTextBox((SearchTextBoxSlot*)holder) as IDisposable;
                 if (old != null)
                 {
                     old.Dispose();
                 }
             }
-            SetSearchTextBox((NativeSocket*)holder, _new_ptr);
+            SetSearchTextBox((SearchTextBoxSlot*)holder, _new_ptr);
         }
     }
 
     [SecuritySafeCritical]
-    internal static WPFPopupMenu.delegate_proxy_type GetPopupMenuDelegate(NativeToken* slot)
+    internal static WPFPopupMenu.delegate_proxy_type GetPopupMenuDelegate(PopupMenuProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WPFPopupMenu.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static WPFPopupMenu.delegate_proxy_type ToPopupMenuDelegate(NativeToken* slot)
+    internal static WPFPopupMenu.delegate_proxy_type ToPopupMenuDelegate(PopupMenuProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WPFPopupMenu.delegate_proxy_type)handle.Target;
@@ -664,7 +664,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static NativeToken* SetPopupMenuDelegate(NativeToken* slot, WPFPopupMenu.delegate_proxy_type proxy)
+    internal static PopupMenuProxySlot* SetPopupMenuDelegate(PopupMenuProxySlot* slot, WPFPopupMenu.delegate_proxy_type proxy)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = proxy;
@@ -673,7 +673,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreePopupMenuDelegateHandle(NativeToken* slot)
+    internal static void FreePopupMenuDelegateHandle(PopupMenuProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -682,7 +682,7 @@ internal unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static NativeToken* AllocPopupMenuDelegateHandle(NativeToken* slot)
+    internal static PopupMenuProxySlot* AllocPopupMenuDelegateHandle(PopupMenuProxySlot* slot)
     {
         *(long*)slot = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return slot;
@@ -714,7 +714,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.CSharp.SearchTextBox GetSearchTextBox(NativeSocket* slot)
+    internal static WinHost.CSharp.SearchTextBox GetSearchTextBox(SearchTextBoxSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.CSharp.SearchTextBox)handle.Target;
@@ -722,7 +722,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static NativeSocket* SetSearchTextBox(NativeSocket* slot, WinHost.CSharp.SearchTextBox textBox)
+    internal static SearchTextBoxSlot* SetSearchTextBox(SearchTextBoxSlot* slot, WinHost.CSharp.SearchTextBox textBox)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = textBox;
@@ -731,7 +731,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreeSearchTextBoxHandle(NativeSocket* slot)
+    internal static void FreeSearchTextBoxHandle(SearchTextBoxSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -739,7 +739,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.ELRORIASubMenu GetSubMenu(NativeMeter* slot)
+    internal static WinHost.ELRORIASubMenu GetSubMenu(SubMenuSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.ELRORIASubMenu)handle.Target;
@@ -747,7 +747,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreeSubMenuHandle(NativeMeter* slot)
+    internal static void FreeSubMenuHandle(SubMenuSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -757,23 +757,23 @@ internal unsafe partial class Module1
     internal static void ResetSubMenu(msclr.ElroriaSubMenuHandle* holder, WinHost.ELRORIASubMenu _new_ptr)
     {
         // Same reset pattern as the context menu holder, for the submenu.
-        if ((object)GetSubMenu((NativeMeter*)holder) != (object)_new_ptr)
+        if ((object)GetSubMenu((SubMenuSlot*)holder) != (object)_new_ptr)
         {
-            if ((object)GetSubMenu((NativeMeter*)holder) != null)
+            if ((object)GetSubMenu((SubMenuSlot*)holder) != null)
             {
-                IDisposable old = (object)GetSubMenu((NativeMeter*)holder) as IDisposable;
+                IDisposable old = (object)GetSubMenu((SubMenuSlot*)holder) as IDisposable;
                 if (old != null)
                 {
                     old.Dispose();
                 }
             }
-            SetSubMenu((NativeMeter*)holder, _new_ptr);
+            SetSubMenu((SubMenuSlot*)holder, _new_ptr);
         }
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static NativeMeter* SetSubMenu(NativeMeter* slot, WinHost.ELRORIASubMenu subMenu)
+    internal static SubMenuSlot* SetSubMenu(SubMenuSlot* slot, WinHost.ELRORIASubMenu subMenu)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = subMenu;
@@ -794,14 +794,14 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.HostProgressBar GetProgressBar(NativeSlot* slot)
+    internal static WinHost.HostProgressBar GetProgressBar(ProgressBarSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.HostProgressBar)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.HostProgressBar ToProgressBar(NativeSlot* slot)
+    internal static WinHost.HostProgressBar ToProgressBar(ProgressBarSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.HostProgressBar)handle.Target;
@@ -809,7 +809,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static NativeSlot* SetProgressBar(NativeSlot* slot, WinHost.HostProgressBar progressBar)
+    internal static ProgressBarSlot* SetProgressBar(ProgressBarSlot* slot, WinHost.HostProgressBar progressBar)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = progressBar;
@@ -818,7 +818,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreeProgressBarHandle(NativeSlot* slot)
+    internal static void FreeProgressBarHandle(ProgressBarSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -827,7 +827,7 @@ internal unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static NativeSlot* AllocProgressBarHandle(NativeSlot* slot)
+    internal static ProgressBarSlot* AllocProgressBarHandle(ProgressBarSlot* slot)
     {
         *(long*)slot = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return slot;
@@ -878,14 +878,14 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.WPFScrollable.delegate_proxy_type GetScrollableDelegate(NativePlate* slot)
+    internal static WinHost.WPFScrollable.delegate_proxy_type GetScrollableDelegate(ScrollableProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.WPFScrollable.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.WPFScrollable.delegate_proxy_type ToScrollableDelegate(NativePlate* slot)
+    internal static WinHost.WPFScrollable.delegate_proxy_type ToScrollableDelegate(ScrollableProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.WPFScrollable.delegate_proxy_type)handle.Target;
@@ -893,7 +893,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static NativePlate* SetScrollableDelegate(NativePlate* slot, WinHost.WPFScrollable.delegate_proxy_type proxy)
+    internal static ScrollableProxySlot* SetScrollableDelegate(ScrollableProxySlot* slot, WinHost.WPFScrollable.delegate_proxy_type proxy)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Target = proxy;
@@ -902,7 +902,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreeScrollableDelegateHandle(NativePlate* slot)
+    internal static void FreeScrollableDelegateHandle(ScrollableProxySlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -911,14 +911,14 @@ internal unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static NativePlate* AllocScrollableDelegateHandle(NativePlate* slot)
+    internal static ScrollableProxySlot* AllocScrollableDelegateHandle(ScrollableProxySlot* slot)
     {
         *(long*)slot = (long)GCHandle.ToIntPtr(GCHandle.Alloc(null));
         return slot;
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.HostControlCanvas GetHostControlCanvas(NativeAnchor2* slot)
+    internal static WinHost.HostControlCanvas GetHostControlCanvas(HostControlCanvasSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.HostControlCanvas)handle.Target;
@@ -926,7 +926,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreeHostControlCanvasHandle(NativeAnchor2* slot)
+    internal static void FreeHostControlCanvasHandle(HostControlCanvasSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -934,7 +934,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.CSharp.ScrollInfoPanel GetScrollInfoPanel(NativeLatch* slot)
+    internal static WinHost.CSharp.ScrollInfoPanel GetScrollInfoPanel(ScrollInfoPanelSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.CSharp.ScrollInfoPanel)handle.Target;
@@ -942,7 +942,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static void FreeScrollInfoPanelHandle(NativeLatch* slot)
+    internal static void FreeScrollInfoPanelHandle(ScrollInfoPanelSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();
@@ -950,7 +950,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static WinHost.ClickThruScrollViewer GetScrollViewer(NativeTimer* slot)
+    internal static WinHost.ClickThruScrollViewer GetScrollViewer(ClickThruScrollViewerSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         return (WinHost.ClickThruScrollViewer)handle.Target;
@@ -958,7 +958,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static void FreeScrollViewerHandle(NativeTimer* slot)
+    internal static void FreeScrollViewerHandle(ClickThruScrollViewerSlot* slot)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(long*)slot));
         handle.Free();

@@ -22,73 +22,73 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type GetHostProxy(NativeCell* cell)
+    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type GetHostProxy(RadioBoxDisplayProxySlot* slot)
     {
-        // The first eight bytes of the cell hold a GCHandle stored as a 64-bit integer; that slot
+        // The first eight bytes of the slot hold a GCHandle stored as a 64-bit integer; it
         // must have been filled by AllocHostProxyHandle and not yet freed.
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostRadioBoxDisplay.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type ReadHostProxy(NativeCell* cell)
+    internal static unsafe WinHost.HostRadioBoxDisplay.delegate_proxy_type ReadHostProxy(RadioBoxDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostRadioBoxDisplay.delegate_proxy_type)handle.Target;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe NativeCell* SetHostProxy(NativeCell* cell, WinHost.HostRadioBoxDisplay.delegate_proxy_type proxy)
+    internal static unsafe RadioBoxDisplayProxySlot* SetHostProxy(RadioBoxDisplayProxySlot* slot, WinHost.HostRadioBoxDisplay.delegate_proxy_type proxy)
     {
         // Retargeting reuses the handle already in the slot, so the slot keeps its value and
-        // native code holding the cell stays valid.
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        // native code holding the slot stays valid.
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = proxy;
-        return cell;
+        return slot;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeHostProxy(NativeCell* cell)
+    internal static unsafe void FreeHostProxy(RadioBoxDisplayProxySlot* slot)
     {
         // Freeing invalidates the handle, so the slot is zeroed afterwards to stop a stale handle
         // from being freed or read a second time.
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)cell);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)cell = 0L;
+        *(long*)slot = 0L;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type GetTreeProxy(NativeBridge* bridge)
+    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type GetTreeProxy(CheckBoxDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostCheckBoxDisplay.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type ReadTreeProxy(NativeBridge* bridge)
+    internal static unsafe WinHost.HostCheckBoxDisplay.delegate_proxy_type ReadTreeProxy(CheckBoxDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostCheckBoxDisplay.delegate_proxy_type)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe NativeBridge* SetTreeProxy(NativeBridge* bridge, WinHost.HostCheckBoxDisplay.delegate_proxy_type proxy)
+    internal static unsafe CheckBoxDisplayProxySlot* SetTreeProxy(CheckBoxDisplayProxySlot* slot, WinHost.HostCheckBoxDisplay.delegate_proxy_type proxy)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = proxy;
-        return bridge;
+        return slot;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeTreeProxy(NativeBridge* bridge)
+    internal static unsafe void FreeTreeProxy(CheckBoxDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)bridge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)bridge = 0L;
+        *(long*)slot = 0L;
     }
 
     [SecuritySafeCritical]
@@ -279,18 +279,18 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe NativeCell* AllocHostProxyHandle(NativeCell* cell)
+    internal static unsafe RadioBoxDisplayProxySlot* AllocHostProxyHandle(RadioBoxDisplayProxySlot* slot)
     {
-        *(long*)cell = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
-        return cell;
+        *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return slot;
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe NativeBridge* AllocTreeProxyHandle(NativeBridge* bridge)
+    internal static unsafe CheckBoxDisplayProxySlot* AllocTreeProxyHandle(CheckBoxDisplayProxySlot* slot)
     {
-        *(long*)bridge = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
-        return bridge;
+        *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return slot;
     }
 
     /// <summary>
@@ -371,43 +371,43 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe ToolTipTimer.delegate_proxy_type GetTooltipProxy(NativeSurface* surface)
+    internal static unsafe ToolTipTimer.delegate_proxy_type GetTooltipProxy(ToolTipTimerProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (ToolTipTimer.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe ToolTipTimer.delegate_proxy_type ReadTooltipProxy(NativeSurface* surface)
+    internal static unsafe ToolTipTimer.delegate_proxy_type ReadTooltipProxy(ToolTipTimerProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (ToolTipTimer.delegate_proxy_type)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe NativeSurface* SetTooltipProxy(NativeSurface* surface, ToolTipTimer.delegate_proxy_type proxy)
+    internal static unsafe ToolTipTimerProxySlot* SetTooltipProxy(ToolTipTimerProxySlot* slot, ToolTipTimer.delegate_proxy_type proxy)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = proxy;
-        return surface;
+        return slot;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeTooltipProxy(NativeSurface* surface)
+    internal static unsafe void FreeTooltipProxy(ToolTipTimerProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)surface);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)surface = 0L;
+        *(long*)slot = 0L;
     }
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe NativeSurface* AllocTooltipProxy(NativeSurface* surface)
+    internal static unsafe ToolTipTimerProxySlot* AllocTooltipProxy(ToolTipTimerProxySlot* slot)
     {
-        *(long*)surface = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
-        return surface;
+        *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return slot;
     }
 
     internal static unsafe void DisposeTimerState(HandleBlock8D* state)
@@ -541,43 +541,43 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe Telerik.Windows.DragDrop.DragVisual GetDragVisual(NativeRegion* region)
+    internal static unsafe Telerik.Windows.DragDrop.DragVisual GetDragVisual(DragVisualSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (Telerik.Windows.DragDrop.DragVisual)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe Telerik.Windows.DragDrop.DragVisual ReadDragVisual(NativeRegion* region)
+    internal static unsafe Telerik.Windows.DragDrop.DragVisual ReadDragVisual(DragVisualSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (Telerik.Windows.DragDrop.DragVisual)handle.Target;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe NativeRegion* SetDragVisual(NativeRegion* region, Telerik.Windows.DragDrop.DragVisual visual)
+    internal static unsafe DragVisualSlot* SetDragVisual(DragVisualSlot* slot, Telerik.Windows.DragDrop.DragVisual visual)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = visual;
-        return region;
+        return slot;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeDragVisual(NativeRegion* region)
+    internal static unsafe void FreeDragVisual(DragVisualSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)region);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)region = 0L;
+        *(long*)slot = 0L;
     }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe NativeRegion* AllocDragVisual(NativeRegion* region)
+    internal static unsafe DragVisualSlot* AllocDragVisual(DragVisualSlot* slot)
     {
-        *(long*)region = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
-        return region;
+        *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return slot;
     }
 
     internal static unsafe void DestroyAbeContainer(NativeLayouts.NativeBlock24_90* block)
@@ -622,91 +622,91 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.CSharp.ELRORIARadTreeView GetTreeViewTarget(NativeBadge* badge)
+    internal static unsafe WinHost.CSharp.ELRORIARadTreeView GetTreeViewTarget(RadTreeViewSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.CSharp.ELRORIARadTreeView)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeTreeViewHandle(NativeBadge* badge)
+    internal static unsafe void FreeTreeViewHandle(RadTreeViewSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)badge = 0L;
+        *(long*)slot = 0L;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> GetRootViewModel(NativeCanvas* canvas)
+    internal static unsafe WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> GetRootViewModel(RootViewModelSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel>)handle.Target;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeRootViewModelHandle(NativeCanvas* canvas)
+    internal static unsafe void FreeRootViewModelHandle(RootViewModelSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)canvas = 0L;
+        *(long*)slot = 0L;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type GetHostTreeProxy(NativeFrame* frame)
+    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type GetHostTreeProxy(TreeDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostTreeDisplay.delegate_proxy_type)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type ReadHostTreeProxy(NativeFrame* frame)
+    internal static unsafe WinHost.HostTreeDisplay.delegate_proxy_type ReadHostTreeProxy(TreeDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostTreeDisplay.delegate_proxy_type)handle.Target;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe NativeFrame* SetHostTreeProxy(NativeFrame* frame, WinHost.HostTreeDisplay.delegate_proxy_type proxy)
+    internal static unsafe TreeDisplayProxySlot* SetHostTreeProxy(TreeDisplayProxySlot* slot, WinHost.HostTreeDisplay.delegate_proxy_type proxy)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = proxy;
-        return frame;
+        return slot;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void FreeHostTreeProxy(NativeFrame* frame)
+    internal static unsafe void FreeHostTreeProxy(TreeDisplayProxySlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)frame);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)frame = 0L;
+        *(long*)slot = 0L;
     }
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe NativeFrame* AllocHostTreeProxy(NativeFrame* frame)
+    internal static unsafe TreeDisplayProxySlot* AllocHostTreeProxy(TreeDisplayProxySlot* slot)
     {
-        *(long*)frame = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
-        return frame;
+        *(long*)slot = GCHandle.ToIntPtr(GCHandle.Alloc(null)).ToInt64();
+        return slot;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe WinHost.HostTreeDisplayViewModel GetTreeViewModelTarget(NativeTrace* trace)
+    internal static unsafe WinHost.HostTreeDisplayViewModel GetTreeViewModelTarget(TreeDisplayViewModelSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         return (WinHost.HostTreeDisplayViewModel)handle.Target;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeTreeViewModelHandle(NativeTrace* trace)
+    internal static unsafe void FreeTreeViewModelHandle(TreeDisplayViewModelSlot* slot)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Free();
-        *(long*)trace = 0L;
+        *(long*)slot = 0L;
     }
 
     /// <summary>
@@ -714,7 +714,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetTreeViewHandle(msclr.AutoTreeViewHandle* holder, WinHost.CSharp.ELRORIARadTreeView newTreeView)
     {
-        WinHost.CSharp.ELRORIARadTreeView current = GetTreeViewTarget((NativeBadge*)holder);
+        WinHost.CSharp.ELRORIARadTreeView current = GetTreeViewTarget((RadTreeViewSlot*)holder);
         if (current != newTreeView)
         {
             if (current != null)
@@ -725,7 +725,7 @@ internal partial class Module1
                     disposable.Dispose();
                 }
             }
-            AssignTreeViewTarget((NativeBadge*)holder, newTreeView);
+            AssignTreeViewTarget((RadTreeViewSlot*)holder, newTreeView);
         }
     }
 
@@ -735,14 +735,14 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetRootViewModelHandle(msclr.AutoRootViewModelHandle* holder, WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> newModel)
     {
-        WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> current = GetRootViewModel((NativeCanvas*)holder);
+        WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> current = GetRootViewModel((RootViewModelSlot*)holder);
         if (current != newModel)
         {
             if (current != null)
             {
                 ((IDisposable)current).Dispose();
             }
-            AssignRootViewModel((NativeCanvas*)holder, newModel);
+            AssignRootViewModel((RootViewModelSlot*)holder, newModel);
         }
     }
 
@@ -757,42 +757,42 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetTreeViewModelHandle(msclr.AutoTreeViewModelHandle* holder, WinHost.HostTreeDisplayViewModel newModel)
     {
-        WinHost.HostTreeDisplayViewModel current = GetTreeViewModelTarget((NativeTrace*)holder);
+        WinHost.HostTreeDisplayViewModel current = GetTreeViewModelTarget((TreeDisplayViewModelSlot*)holder);
         if (current != newModel)
         {
             if (current != null)
             {
                 ((IDisposable)current).Dispose();
             }
-            AssignTreeViewModelTarget((NativeTrace*)holder, newModel);
+            AssignTreeViewModelTarget((TreeDisplayViewModelSlot*)holder, newModel);
         }
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe NativeBadge* AssignTreeViewTarget(NativeBadge* badge, WinHost.CSharp.ELRORIARadTreeView treeView)
+    internal static unsafe RadTreeViewSlot* AssignTreeViewTarget(RadTreeViewSlot* slot, WinHost.CSharp.ELRORIARadTreeView treeView)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)badge);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = treeView;
-        return badge;
+        return slot;
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe NativeCanvas* AssignRootViewModel(NativeCanvas* canvas, WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> model)
+    internal static unsafe RootViewModelSlot* AssignRootViewModel(RootViewModelSlot* slot, WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> model)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)canvas);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = model;
-        return canvas;
+        return slot;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe NativeTrace* AssignTreeViewModelTarget(NativeTrace* trace, WinHost.HostTreeDisplayViewModel model)
+    internal static unsafe TreeDisplayViewModelSlot* AssignTreeViewModelTarget(TreeDisplayViewModelSlot* slot, WinHost.HostTreeDisplayViewModel model)
     {
-        GCHandle handle = (GCHandle)new IntPtr(*(long*)trace);
+        GCHandle handle = (GCHandle)new IntPtr(*(long*)slot);
         handle.Target = model;
-        return trace;
+        return slot;
     }
 
     internal static unsafe void NoOpDestroyRange(TreeModelInterface** first, TreeModelInterface** last, NativeLayouts.TreeModelPointerAllocator* allocator)

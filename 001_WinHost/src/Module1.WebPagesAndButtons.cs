@@ -17,7 +17,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.WPFScrollableUpdater GetScrollableUpdater(NativeRibbon* a)
+	internal static unsafe WinHost.WPFScrollableUpdater GetScrollableUpdater(ScrollableUpdaterSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -26,7 +26,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void FreeScrollableUpdater(NativeRibbon* a)
+	internal static unsafe void FreeScrollableUpdater(ScrollableUpdaterSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -38,37 +38,37 @@ internal partial class Module1
 	{
 		// Replacing an object with the same reference does nothing, which keeps the current target
 		// in place.
-		if ((object)GetHostControlCanvas((NativeAnchor2*)a) != (object)_new_ptr)
+		if ((object)GetHostControlCanvas((HostControlCanvasSlot*)a) != (object)_new_ptr)
 		{
 			// The old target is fetched but not disposed, unlike ReplaceScrollInfoPanel and
 			// ReplaceCanvas.
-			GetHostControlCanvas((NativeAnchor2*)a);
-			SetHostControlCanvas((NativeAnchor2*)a, _new_ptr);
+			GetHostControlCanvas((HostControlCanvasSlot*)a);
+			SetHostControlCanvas((HostControlCanvasSlot*)a, _new_ptr);
 		}
 	}
 
 	internal static unsafe void ReplaceScrollInfoPanel(msclr.oh* a, WinHost.CSharp.ScrollInfoPanel _new_ptr)
 	{
-		if ((object)GetScrollInfoPanel((NativeLatch*)a) != (object)_new_ptr)
+		if ((object)GetScrollInfoPanel((ScrollInfoPanelSlot*)a) != (object)_new_ptr)
 		{
 			// The old panel is disposed only when it implements IDisposable, and always before the
 			// handle points at the new panel.
-			if (GetScrollInfoPanel((NativeLatch*)a) != null && (object)GetScrollInfoPanel((NativeLatch*)a) is System.IDisposable disposable)
+			if (GetScrollInfoPanel((ScrollInfoPanelSlot*)a) != null && (object)GetScrollInfoPanel((ScrollInfoPanelSlot*)a) is System.IDisposable disposable)
 			{
 				disposable.Dispose();
 			}
 			// The handle is retargeted rather than reallocated, so the value in the native slot
 			// stays the same.
-			SetScrollInfoPanel((NativeLatch*)a, _new_ptr);
+			SetScrollInfoPanel((ScrollInfoPanelSlot*)a, _new_ptr);
 		}
 	}
 
 	internal static unsafe void ReplaceClickThruScrollViewer(msclr.oi* a, WinHost.ClickThruScrollViewer _new_ptr)
 	{
-		if ((object)GetScrollViewer((NativeTimer*)a) != (object)_new_ptr)
+		if ((object)GetScrollViewer((ClickThruScrollViewerSlot*)a) != (object)_new_ptr)
 		{
-			GetScrollViewer((NativeTimer*)a);
-			SetClickThruScrollViewer((NativeTimer*)a, _new_ptr);
+			GetScrollViewer((ClickThruScrollViewerSlot*)a);
+			SetClickThruScrollViewer((ClickThruScrollViewerSlot*)a, _new_ptr);
 		}
 	}
 
@@ -87,16 +87,16 @@ internal partial class Module1
 	internal static unsafe void ReplaceScrollableUpdater(msclr.sn* a, WinHost.WPFScrollableUpdater _new_ptr)
 	{
 		// Reference comparison; passing the current updater leaves the handle as it is.
-		if ((object)GetScrollableUpdater((NativeRibbon*)a) != (object)_new_ptr)
+		if ((object)GetScrollableUpdater((ScrollableUpdaterSlot*)a) != (object)_new_ptr)
 		{
-			GetScrollableUpdater((NativeRibbon*)a);
-			SetScrollableUpdater((NativeRibbon*)a, _new_ptr);
+			GetScrollableUpdater((ScrollableUpdaterSlot*)a);
+			SetScrollableUpdater((ScrollableUpdaterSlot*)a, _new_ptr);
 		}
 	}
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe NativeAnchor2* SetHostControlCanvas(NativeAnchor2* a, WinHost.HostControlCanvas t)
+	internal static unsafe HostControlCanvasSlot* SetHostControlCanvas(HostControlCanvasSlot* a, WinHost.HostControlCanvas t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -108,7 +108,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe NativeLatch* SetScrollInfoPanel(NativeLatch* a, WinHost.CSharp.ScrollInfoPanel t)
+	internal static unsafe ScrollInfoPanelSlot* SetScrollInfoPanel(ScrollInfoPanelSlot* a, WinHost.CSharp.ScrollInfoPanel t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -118,7 +118,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe NativeTimer* SetClickThruScrollViewer(NativeTimer* a, WinHost.ClickThruScrollViewer t)
+	internal static unsafe ClickThruScrollViewerSlot* SetClickThruScrollViewer(ClickThruScrollViewerSlot* a, WinHost.ClickThruScrollViewer t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -138,7 +138,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe NativeRibbon* SetScrollableUpdater(NativeRibbon* a, WinHost.WPFScrollableUpdater t)
+	internal static unsafe ScrollableUpdaterSlot* SetScrollableUpdater(ScrollableUpdaterSlot* a, WinHost.WPFScrollableUpdater t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -434,7 +434,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.HostWebPageDisplay.delegate_proxy_type GetWebPageDisplayProxy(NativeVector* a)
+	internal static unsafe WinHost.HostWebPageDisplay.delegate_proxy_type GetWebPageDisplayProxy(WebPageDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -442,7 +442,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.HostWebPageDisplay.delegate_proxy_type GetWebPageDisplayProxyTarget(NativeVector* a)
+	internal static unsafe WinHost.HostWebPageDisplay.delegate_proxy_type GetWebPageDisplayProxyTarget(WebPageDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -451,7 +451,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal static unsafe NativeVector* SetWebPageDisplayProxy(NativeVector* a, WinHost.HostWebPageDisplay.delegate_proxy_type t)
+	internal static unsafe WebPageDisplayProxySlot* SetWebPageDisplayProxy(WebPageDisplayProxySlot* a, WinHost.HostWebPageDisplay.delegate_proxy_type t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -461,7 +461,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal static unsafe void FreeWebPageDisplayProxy(NativeVector* a)
+	internal static unsafe void FreeWebPageDisplayProxy(WebPageDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -471,7 +471,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe NativeVector* AllocateWebPageDisplayProxy(NativeVector* a)
+	internal static unsafe WebPageDisplayProxySlot* AllocateWebPageDisplayProxy(WebPageDisplayProxySlot* a)
 	{
 		nint v = (nint)System.Runtime.InteropServices.GCHandle.Alloc(null);
 		*(long*)a = (long)v.ToPointer();
@@ -924,7 +924,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.CSharp.FontRendering GetFontRendering(NativeTicket* a)
+	internal static unsafe WinHost.CSharp.FontRendering GetFontRendering(FontRenderingSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -933,7 +933,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void FreeFontRendering(NativeTicket* a)
+	internal static unsafe void FreeFontRendering(FontRenderingSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -942,7 +942,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.CSharp.CustomTextSource GetCustomTextSource(NativeStamp* a)
+	internal static unsafe WinHost.CSharp.CustomTextSource GetCustomTextSource(CustomTextSourceSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -951,7 +951,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecurityCritical]
-	internal static unsafe void FreeCustomTextSource(NativeStamp* a)
+	internal static unsafe void FreeCustomTextSource(CustomTextSourceSlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -960,7 +960,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.HostButtonDisplay.delegate_proxy_type GetHostButtonDisplayProxy(NativeMarker* a)
+	internal static unsafe WinHost.HostButtonDisplay.delegate_proxy_type GetHostButtonDisplayProxy(ButtonDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -968,7 +968,7 @@ internal partial class Module1
 	}
 
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe WinHost.HostButtonDisplay.delegate_proxy_type GetHostButtonDisplayProxyTarget(NativeMarker* a)
+	internal static unsafe WinHost.HostButtonDisplay.delegate_proxy_type GetHostButtonDisplayProxyTarget(ButtonDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -977,7 +977,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe NativeMarker* SetHostButtonDisplayProxy(NativeMarker* a, WinHost.HostButtonDisplay.delegate_proxy_type t)
+	internal static unsafe ButtonDisplayProxySlot* SetHostButtonDisplayProxy(ButtonDisplayProxySlot* a, WinHost.HostButtonDisplay.delegate_proxy_type t)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -987,7 +987,7 @@ internal partial class Module1
 
 	[System.Security.SecurityCritical]
 	[System.Diagnostics.DebuggerStepThrough]
-	internal static unsafe void FreeHostButtonDisplayProxy(NativeMarker* a)
+	internal static unsafe void FreeHostButtonDisplayProxy(ButtonDisplayProxySlot* a)
 	{
 		nint p = new nint(*(long*)a);
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)p;
@@ -997,7 +997,7 @@ internal partial class Module1
 
 	[System.Diagnostics.DebuggerStepThrough]
 	[System.Security.SecuritySafeCritical]
-	internal static unsafe NativeMarker* AllocateHostButtonDisplayProxy(NativeMarker* a)
+	internal static unsafe ButtonDisplayProxySlot* AllocateHostButtonDisplayProxy(ButtonDisplayProxySlot* a)
 	{
 		nint v = (nint)System.Runtime.InteropServices.GCHandle.Alloc(null);
 		*(long*)a = (long)v.ToPointer();

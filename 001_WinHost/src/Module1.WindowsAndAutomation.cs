@@ -12,7 +12,7 @@ using System.Security;
 internal partial class Module1
 {
     [SecuritySafeCritical]
-    internal unsafe static WinHost.StatusLogNoteEventArgs GetStatusLogNoteEventArgs(NativeQuill* self)
+    internal unsafe static WinHost.StatusLogNoteEventArgs GetStatusLogNoteEventArgs(StatusLogNoteArgsSlot* self)
     {
       // The first 8 bytes of self hold a GCHandle stored as an integer. The cast assumes the slot
       // holds a live handle of this exact type.
@@ -23,7 +23,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeStatusLogNoteHandle(NativeQuill* self)
+    internal unsafe static void FreeStatusLogNoteHandle(StatusLogNoteArgsSlot* self)
     {
       // After Free the slot is zeroed, so no stale handle value stays in native memory.
       nint integer = new IntPtr(*(long*) self);
@@ -33,7 +33,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static WinHost.DataTableChainEventArgs GetDataTableChainEventArgs(NativeRouter* self)
+    internal unsafe static WinHost.DataTableChainEventArgs GetDataTableChainEventArgs(DataTableChainArgsSlot* self)
     {
       nint integer = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) integer;
@@ -42,7 +42,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeDataTableChainHandle(NativeRouter* self)
+    internal unsafe static void FreeDataTableChainHandle(DataTableChainArgsSlot* self)
     {
       nint integer = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) integer;
@@ -51,7 +51,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static WinHost.StatusTextChangedEventArgs GetStatusTextChangedEventArgs(NativeRuler* self)
+    internal unsafe static WinHost.StatusTextChangedEventArgs GetStatusTextChangedEventArgs(StatusTextChangedArgsSlot* self)
     {
       nint integer = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) integer;
@@ -60,7 +60,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeStatusTextChangedHandle(NativeRuler* self)
+    internal unsafe static void FreeStatusTextChangedHandle(StatusTextChangedArgsSlot* self)
     {
       nint integer = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) integer;
@@ -160,7 +160,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static WinHost.DataTableHolder GetDataTableHolder(NativeBinder* self)
+    internal unsafe static WinHost.DataTableHolder GetDataTableHolder(DataTableHolderSlot* self)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;
@@ -168,7 +168,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static WinHost.DataTableHolder GetDataTableHolderTarget(NativeBinder* self)
+    internal unsafe static WinHost.DataTableHolder GetDataTableHolderTarget(DataTableHolderSlot* self)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;
@@ -177,7 +177,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static NativeBinder* SetDataTableHolder(NativeBinder* self, WinHost.DataTableHolder t)
+    internal unsafe static DataTableHolderSlot* SetDataTableHolder(DataTableHolderSlot* self, WinHost.DataTableHolder t)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;
@@ -189,7 +189,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeDataTableHolderHandle(NativeBinder* self)
+    internal unsafe static void FreeDataTableHolderHandle(DataTableHolderSlot* self)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;
@@ -199,7 +199,7 @@ internal partial class Module1
 
     [SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static NativeBinder* AllocateEmptyHandle(NativeBinder* self)
+    internal unsafe static DataTableHolderSlot* AllocateEmptyHandle(DataTableHolderSlot* self)
     {
       // The handle is allocated with a null target, so GetDataTableHolder returns null until
       // SetDataTableHolder fills it. The slot then owns the handle until
@@ -949,7 +949,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal unsafe static WinHost.RecentFilesFilter GetRecentFilesFilter(NativeWindow* self)
+    internal unsafe static WinHost.RecentFilesFilter GetRecentFilesFilter(RecentFilesFilterSlot* self)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;
@@ -958,7 +958,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal unsafe static void FreeRecentFilesFilterHandle(NativeWindow* self)
+    internal unsafe static void FreeRecentFilesFilterHandle(RecentFilesFilterSlot* self)
     {
       IntPtr value = new IntPtr(*(long*) self);
       GCHandle gcHandle = (GCHandle) value;

@@ -119,19 +119,19 @@ internal struct NativeCursor
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeRegion
+internal struct DragVisualSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeSurface
+internal struct ToolTipTimerProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeToken
+internal struct PopupMenuProxySlot
 {
 	private long mData;
 }
@@ -143,61 +143,61 @@ internal struct NativeCookie
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeStamp
+internal struct CustomTextSourceSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeTicket
+internal struct FontRenderingSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeBadge
+internal struct RadTreeViewSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeLatch
+internal struct ScrollInfoPanelSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeSocket
+internal struct SearchTextBoxSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeTimer
+internal struct ClickThruScrollViewerSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeRouter
+internal struct DataTableChainArgsSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeBinder
+internal struct DataTableHolderSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeFilter
+internal struct DocumentSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeMarker
+internal struct ButtonDisplayProxySlot
 {
 	private long mData;
 }
@@ -209,7 +209,7 @@ internal struct NativeSpan
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeAnchor2
+internal struct HostControlCanvasSlot
 {
 	private long mData;
 }
@@ -221,7 +221,7 @@ internal struct NativeOffset
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeSlot
+internal struct ProgressBarSlot
 {
 	private long mData;
 }
@@ -233,43 +233,43 @@ internal struct NativeGroup
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeBridge
+internal struct CheckBoxDisplayProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeCell
+internal struct RadioBoxDisplayProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeFrame
+internal struct TreeDisplayProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeTrace
+internal struct TreeDisplayViewModelSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeVector
+internal struct WebPageDisplayProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeCharge
+internal struct HourglassTimerSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeMeter
+internal struct SubMenuSlot
 {
 	private long mData;
 }
@@ -281,49 +281,49 @@ internal struct NativeSignal
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeWindow
+internal struct RecentFilesFilterSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeCanvas
+internal struct RootViewModelSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeBrush
+internal struct StatusLogClearedArgsSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeQuill
+internal struct StatusLogNoteArgsSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeRuler
+internal struct StatusTextChangedArgsSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeSeal
+internal struct ViewSlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativePlate
+internal struct ScrollableProxySlot
 {
 	private long mData;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeRibbon
+internal struct ScrollableUpdaterSlot
 {
 	private long mData;
 }
@@ -335,7 +335,7 @@ internal struct NativeKnot
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 8), NativeCppClass]
-internal struct NativeLedger
+internal struct PushAutomationFlagsSlot
 {
 	private long mData;
 }
