@@ -670,8 +670,7 @@ namespace WinHost
         {
             get
             {
-                Visibility retVal = (ItemCount <= 0 ? Visibility.Visible : Visibility.Collapsed);
-                return retVal;
+                return (ItemCount <= 0 ? Visibility.Visible : Visibility.Collapsed);
             }
         }
 
@@ -1138,8 +1137,7 @@ namespace WinHost
                 // When nothing is selected, every group is visible (but dimmed via
                 // DetailsOpacity). With a selection, it is shown only for a single non-separator
                 // item.
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || IsSep) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || IsSep) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 
@@ -1147,8 +1145,7 @@ namespace WinHost
         {
             get
             {
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || IsSep) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || IsSep) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 
@@ -1157,8 +1154,7 @@ namespace WinHost
             get
             {
                 // The action, icon and shortcut groups need exactly one command item.
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 
@@ -1166,8 +1162,7 @@ namespace WinHost
         {
             get
             {
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 
@@ -1175,8 +1170,7 @@ namespace WinHost
         {
             get
             {
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 
@@ -1185,8 +1179,7 @@ namespace WinHost
             get
             {
                 // Tooltips are hidden for toolbar items in addition to the command rule.
-                Visibility retVal = ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand || IsToolbarItem) ? Visibility.Collapsed : Visibility.Visible);
-                return retVal;
+                return ((ItemCount != 0) && ((ItemCount != 1) || !IsCommand || IsToolbarItem) ? Visibility.Collapsed : Visibility.Visible);
             }
         }
 

@@ -35,8 +35,7 @@ namespace WinHost.Util
                 // The category is upper-cased with the current culture before lookup, and a null
                 // category throws.
                 string cat = category.ToUpper();
-                bool result = s_Hashtable.ContainsKey(cat);
-                return result;
+                return s_Hashtable.ContainsKey(cat);
             }
             else
             {

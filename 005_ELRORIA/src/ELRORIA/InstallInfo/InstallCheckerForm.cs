@@ -126,8 +126,7 @@ namespace ELRORIA.InstallInfo {
           bld.Append("</table>\r\n");
         }
       }
-      string htmlOut=bld.ToString();
-      return htmlOut;
+      return bld.ToString();
     }
     internal static string BuildReportBody(System.Collections.ObjectModel.Collection<Category> cats) {
       if (cats== null) {
@@ -221,8 +220,7 @@ namespace ELRORIA.InstallInfo {
           builder.Append("</table>\r\n");
         }
       }
-      string text = builder.ToString();
-      return text;
+      return builder.ToString();
     }
     private void CreateAndShowReport(InstallState state) {
       CreateAndShowReport(state, null);
@@ -313,8 +311,7 @@ namespace ELRORIA.InstallInfo {
       return inhtml;
     }
     private static string CreatePleaseWaitHtml() {
-      string retval = ReadFileFromAssembly("ELRORIA.PleaseWait.htm");
-      return retval;
+      return ReadFileFromAssembly("ELRORIA.PleaseWait.htm");
     }
     /// <summary>
     /// A delete that fails is ignored; the call only tries its best.
