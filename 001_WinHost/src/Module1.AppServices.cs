@@ -218,7 +218,7 @@ internal static void DeleteFileWatcherMessage(NativeStd.aje* self, FileWatcherCh
 /// </summary>
 internal static void ResetHandleValue(NativeStd.aja* self)
 {
-    *(long*)self = (long)pey((NativeStd.ajg*)self);
+    *(long*)self = pey((NativeStd.ajg*)self);
 }
 
 /// <summary>
@@ -250,7 +250,7 @@ internal static void AssignWindowHandle(ql* self, JWindow* obj)
     if (obj != null)
     {
         oo* owner = qdd(obj);
-        *(long*)self = (long)lgr(owner, obj);
+        *(long*)self = lgr(owner, obj);
     }
 }
 
@@ -1158,12 +1158,12 @@ internal static void NoOpPrintCallback(PrintDlgCallback* self)
 
 internal static void AssignFromAobPointer(NativeStd.ang* self)
 {
-    *(long*)self = (long)puz((NativeStd.aob*)self);
+    *(long*)self = puz((NativeStd.aob*)self);
 }
 
 internal static void AssignFromAoePointer(NativeStd.ans* self)
 {
-    *(long*)self = (long)pva((NativeStd.aoe*)self);
+    *(long*)self = pva((NativeStd.aoe*)self);
 }
 
 /// <summary>

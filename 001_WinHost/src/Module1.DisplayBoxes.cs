@@ -633,7 +633,7 @@ internal static unsafe partial class Module1
         qtp((RadioBoxDisplay*)radioBox, index, enable);
         // nvj is asked for the item at index minus the count from qro.
         int count = qro((RadioBoxDisplay*)radioBox);
-        WinHost.CancellableRadioButton button = (object)nvj(radioBox, index - count) as WinHost.CancellableRadioButton;
+        WinHost.CancellableRadioButton button = nvj(radioBox, index - count) as WinHost.CancellableRadioButton;
         // When nvj returns null or something other than a CancellableRadioButton, only the native
         // state changes.
         if (button != null)

@@ -211,7 +211,7 @@ internal unsafe partial class Module1 {
         {
             if (!constructed)
             {
-                delete((void*)mem, 16ul);
+                delete(mem, 16ul);
             }
         }
 
@@ -248,7 +248,7 @@ internal unsafe partial class Module1 {
         {
             if (!constructed)
             {
-                delete((void*)mem, 16ul);
+                delete(mem, 16ul);
             }
         }
 
@@ -742,7 +742,7 @@ internal unsafe partial class Module1 {
                 System.Speech.Synthesis.SpeechSynthesizer _old_ptr = GetSpeechSynthesizer((SynthesizerSlot*)_this);
                 if (_old_ptr != null)
                 {
-                    ((IDisposable)_old_ptr).Dispose();
+                    _old_ptr.Dispose();
                 }
             }
             // The target is replaced only after disposal, so during Dispose the slot still refers
@@ -815,7 +815,7 @@ internal unsafe partial class Module1 {
     /// </summary>
     internal static int CreateRectangleRegion(CRgn* thisptr, int x1, int y1, int x2, int y2)
     {
-        return ram((CGdiObject*)thisptr, (void*)CreateRectRgn(x1, y1, x2, y2));
+        return ram((CGdiObject*)thisptr, CreateRectRgn(x1, y1, x2, y2));
     }
 
     /// <summary>
@@ -1016,7 +1016,7 @@ internal unsafe partial class Module1 {
     /// </summary>
     internal static void DeallocateAhr(NativeStd.AhrHandle* _Al, NativeStd.AhsPointer* _Ptr)
     {
-        iin((void*)_Ptr, 40ul);
+        iin(_Ptr, 40ul);
     }
 
     internal static void SetHmlFindOption()
@@ -1124,7 +1124,7 @@ internal unsafe partial class Module1 {
     {
         if (_Dealloc)
         {
-            delete((void*)_This, 16ul);
+            delete(_This, 16ul);
         }
     }
 
@@ -1213,7 +1213,7 @@ internal unsafe partial class Module1 {
         {
             pmcl = (GMenuCommandList*)p;
             rbo(pmcl);
-            delete((void*)pmcl, 32ul);
+            delete(pmcl, 32ul);
         }
     }
 
@@ -1226,7 +1226,7 @@ internal unsafe partial class Module1 {
     {
         if (_Dealloc)
         {
-            delete((void*)_This, 24ul);
+            delete(_This, 24ul);
         }
     }
 

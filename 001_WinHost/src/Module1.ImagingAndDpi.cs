@@ -148,7 +148,7 @@ internal unsafe partial class Module1
       // already hold a live handle.
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
-      gcHandle.Target = (object) t;
+      gcHandle.Target = t;
       return a;
     }
 
@@ -168,7 +168,7 @@ internal unsafe partial class Module1
     {
       // The handle is allocated with no target and filled in later through SetDelegateProxy. The
       // slot must go through this call before any Get or Set, or the cast reads garbage.
-      IntPtr raw = (IntPtr) GCHandle.Alloc((object) null);
+      IntPtr raw = (IntPtr) GCHandle.Alloc(null);
       *(long*) a = (long) raw.ToPointer();
       return a;
     }
@@ -177,15 +177,15 @@ internal unsafe partial class Module1
     {
       // If the same document is assigned again, return early. Otherwise it would be disposed and
       // then stored again while dead.
-      if ((object) Module1.GetPdfDocument((NativeKettle*) a) == (object) _new_ptr)
+      if (Module1.GetPdfDocument((NativeKettle*) a) == _new_ptr)
         return;
       // The previous document is disposed before the new one is stored, so the slot owns whatever
       // it holds.
-      if ((object) Module1.GetPdfDocument((NativeKettle*) a) != null)
+      if (Module1.GetPdfDocument((NativeKettle*) a) != null)
       {
         GARRETRA.Pdf.Generator.PdfDocument doc = Module1.GetPdfDocument((NativeKettle*) a);
-        if ((object) doc != null)
-          ((IDisposable) doc).Dispose();
+        if (doc != null)
+          doc.Dispose();
       }
       Module1.StorePdfDocument((NativeKettle*) a, _new_ptr);
     }
@@ -196,7 +196,7 @@ internal unsafe partial class Module1
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
-      gcHandle.Target = (object) t;
+      gcHandle.Target = t;
       return a;
     }
 
@@ -241,7 +241,7 @@ internal unsafe partial class Module1
         return;
       Module1.kpr(ptr);
       // The size passed to delete has to match the 80-byte allocation of the picture object.
-      Module1.delete((void*) ptr, 80UL);
+      Module1.delete(ptr, 80UL);
     }
 
     internal static unsafe NativeLayouts.NativeBlock24_66** AllocateAcxPointerArray(NativeLayouts.AcxPointerArray* a, ulong _Count)
@@ -310,17 +310,17 @@ internal unsafe partial class Module1
     /// At exactly 96 DPI the value comes back unchanged. Otherwise rounding is away from zero, so
     /// with a 1.5 scale, x = 3 gives 4.5, which rounds to 5, and x = -3 gives -5.
     /// </summary>
-    internal static unsafe int ScaleXToDpi(WinHost.HostServices* a, int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Scale * (double) x, MidpointRounding.AwayFromZero) : x;
+    internal static unsafe int ScaleXToDpi(WinHost.HostServices* a, int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Scale * x, MidpointRounding.AwayFromZero) : x;
 
-    internal static unsafe int ScaleYToDpi(WinHost.HostServices* a, int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Scale * (double) y, MidpointRounding.AwayFromZero) : y;
+    internal static unsafe int ScaleYToDpi(WinHost.HostServices* a, int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Scale * y, MidpointRounding.AwayFromZero) : y;
 
     /// <summary>
     /// Unscaling uses the stored inverse factor, so a scale followed by an unscale can be off by
     /// one pixel after rounding on each step.
     /// </summary>
-    internal static unsafe int UnscaleXFromDpi(WinHost.HostServices* a, int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Unscale * (double) x, MidpointRounding.AwayFromZero) : x;
+    internal static unsafe int UnscaleXFromDpi(WinHost.HostServices* a, int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Unscale * x, MidpointRounding.AwayFromZero) : x;
 
-    internal static unsafe int UnscaleYFromDpi(WinHost.HostServices* a, int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * (double) y, MidpointRounding.AwayFromZero) : y;
+    internal static unsafe int UnscaleYFromDpi(WinHost.HostServices* a, int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * y, MidpointRounding.AwayFromZero) : y;
 
     /// <summary>
     /// Both axes must be exactly 96, because a scaled axis on either side makes the display
@@ -340,13 +340,13 @@ internal unsafe partial class Module1
     /// These static versions follow the same rules as the HostServices versions above, and that
     /// pointer is never used.
     /// </summary>
-    internal static int ScaleXForDpi(int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Scale * (double) x, MidpointRounding.AwayFromZero) : x;
+    internal static int ScaleXForDpi(int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Scale * x, MidpointRounding.AwayFromZero) : x;
 
-    internal static int ScaleYForDpi(int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Scale * (double) y, MidpointRounding.AwayFromZero) : y;
+    internal static int ScaleYForDpi(int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Scale * y, MidpointRounding.AwayFromZero) : y;
 
-    internal static int UnscaleXForDpi(int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Unscale * (double) x, MidpointRounding.AwayFromZero) : x;
+    internal static int UnscaleXForDpi(int x) => !WinHost.WindowMgr.DPI_X.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_X_Unscale * x, MidpointRounding.AwayFromZero) : x;
 
-    internal static int UnscaleYForDpi(int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * (double) y, MidpointRounding.AwayFromZero) : y;
+    internal static int UnscaleYForDpi(int y) => !WinHost.WindowMgr.DPI_Y.Equals(96.0) ? (int) Math.Round(WinHost.WindowMgr.DPI_Y_Unscale * y, MidpointRounding.AwayFromZero) : y;
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ProcessPendingMessages(WinHost.HostServices* a)
@@ -372,7 +372,7 @@ internal unsafe partial class Module1
       WinHost.PushStopProcessMessage* a,
       [MarshalAs(UnmanagedType.U1)] bool stopProcessMessage)
     {
-      *(sbyte*) a = (sbyte) 0;
+      *(sbyte*) a = 0;
       *(bool*) a = WinHost.WpfApp.Instance.StopProcessMessage;
       WinHost.WpfApp.Instance.StopProcessMessage = stopProcessMessage;
       return a;
@@ -381,7 +381,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Any nonzero saved byte restores true.
     /// </summary>
-    internal static unsafe void PopStopProcessMessageFlag(WinHost.PushStopProcessMessage* a) => WinHost.WpfApp.Instance.StopProcessMessage = *(byte*) a > (byte) 0;
+    internal static unsafe void PopStopProcessMessageFlag(WinHost.PushStopProcessMessage* a) => WinHost.WpfApp.Instance.StopProcessMessage = *(byte*) a > 0;
 
     internal static unsafe HBITMAP__* GetStickyHBitmapForCookie(WinHost.HostServices* a, long cookie)
     {
@@ -390,7 +390,7 @@ internal unsafe partial class Module1
       if (cookie == 0L)
         return (HBITMAP__*) null;
       WinHost.AnalysisView viewFromHwnd = WinHost.WindowMgr.Instance.viewFromHwnd((IntPtr) cookie) as WinHost.AnalysisView;
-      if ((object) viewFromHwnd != null)
+      if (viewFromHwnd != null)
         return viewFromHwnd.getClientCanvas().getStickyHBITMAP();
       return (HBITMAP__*) null;
     }
@@ -402,7 +402,7 @@ internal unsafe partial class Module1
     /// <summary>
     /// Reports only whether a synthesizer is stored, not what state it is in.
     /// </summary>
-    internal static unsafe string GetSpeechStateLabel(msclr.SpeechSlot* a) => (object) Module1.GetSpeechSynthesizer((NativeRidge*) a) != null ? (string) msclr._detail_class._safe_true : (string) msclr._detail_class._safe_false;
+    internal static unsafe string GetSpeechStateLabel(msclr.SpeechSlot* a) => Module1.GetSpeechSynthesizer((NativeRidge*) a) != null ? msclr._detail_class._safe_true : msclr._detail_class._safe_false;
 
     [SecuritySafeCritical]
     internal static unsafe WinHost.HourglassTimer GetHourglassTimer(HourglassTimerSlot* a)
@@ -436,7 +436,7 @@ internal unsafe partial class Module1
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
-      gcHandle.Target = (object) t;
+      gcHandle.Target = t;
       return a;
     }
 
@@ -456,7 +456,7 @@ internal unsafe partial class Module1
     {
       // The handle starts with no target, so GetCursor returns null until SetCursor stores a
       // Cursor.
-      IntPtr raw = (IntPtr) GCHandle.Alloc((object) null);
+      IntPtr raw = (IntPtr) GCHandle.Alloc(null);
       *(long*) a = (long) raw.ToPointer();
       return a;
     }
@@ -501,13 +501,13 @@ internal unsafe partial class Module1
     {
       // Same ownership rule as AssignPdfDocument. Reassigning the same synthesizer is a no-op, and
       // any other one disposes the old synthesizer first.
-      if ((object) Module1.GetSpeechSynthesizer((NativeRidge*) a) == (object) _new_ptr)
+      if (Module1.GetSpeechSynthesizer((NativeRidge*) a) == _new_ptr)
         return;
-      if ((object) Module1.GetSpeechSynthesizer((NativeRidge*) a) != null)
+      if (Module1.GetSpeechSynthesizer((NativeRidge*) a) != null)
       {
         SpeechSynthesizer speechSynthesizer = Module1.GetSpeechSynthesizer((NativeRidge*) a);
-        if ((object) speechSynthesizer != null)
-          ((IDisposable) speechSynthesizer).Dispose();
+        if (speechSynthesizer != null)
+          speechSynthesizer.Dispose();
       }
       Module1.StoreSpeechSynthesizer((NativeRidge*) a, _new_ptr);
     }
@@ -520,7 +520,7 @@ internal unsafe partial class Module1
     {
       IntPtr target1 = (IntPtr) (*(long*) a);
       GCHandle gcHandle = (GCHandle) target1;
-      gcHandle.Target = (object) t;
+      gcHandle.Target = t;
       return a;
     }
 
@@ -587,7 +587,7 @@ internal unsafe partial class Module1
       Module1.eoe = Module1.eog | DtFindOptions.dtFindNoDot;
     }
 
-    internal static unsafe int CreateRectRegion(CRgn* a, int x1, int y1, int x2, int y2) => Module1.lez((CGdiObject*) a, (void*) Module1.CreateRectRgn(x1, y1, x2, y2));
+    internal static unsafe int CreateRectRegion(CRgn* a, int x1, int y1, int x2, int y2) => Module1.lez((CGdiObject*) a, Module1.CreateRectRgn(x1, y1, x2, y2));
 
     internal static unsafe void DisposeObject(CObject* a)
     {
@@ -633,7 +633,7 @@ internal unsafe partial class Module1
     {
       // Nothing is animated when no analysis view is active.
       WinHost.AnalysisView analysisView = WinHost.AnalysisView.getActiveAnalysisView();
-      if ((object) analysisView == null)
+      if (analysisView == null)
         return;
       analysisView.animateLogStatusIndicator();
     }

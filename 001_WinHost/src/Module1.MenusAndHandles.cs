@@ -202,7 +202,7 @@ internal unsafe partial class Module1
     {
         // Reassigning the same object is a no-op; disposing it first would leave the holder
         // pointing at a disposed instance.
-        if ((object)GetPushAutomationFlags((PushAutomationFlagsSlot*)holder) != (object)_new_ptr)
+        if (GetPushAutomationFlags((PushAutomationFlagsSlot*)holder) != _new_ptr)
         {
             if (GetPushAutomationFlags((PushAutomationFlagsSlot*)holder) != null)
             {
@@ -255,7 +255,7 @@ internal unsafe partial class Module1
         {
             // gfu receives both the converted pointer and the original window.
             HandleBlock8C* windowPtr = jWindowToGhostWindowPtr(obj);
-            *(long*)block = (long)gfu(windowPtr, obj);
+            *(long*)block = gfu(windowPtr, obj);
         }
     }
 
@@ -378,7 +378,7 @@ internal unsafe partial class Module1
         // memory.
         if (_Dealloc)
         {
-            delete((void*)buffer, 32ul);
+            delete(buffer, 32ul);
         }
     }
 
@@ -596,7 +596,7 @@ internal unsafe partial class Module1
             WindowClassIterator* iterator = (WindowClassIterator*)pointer;
             // The iterator is reset through init_ before its 32-byte block is freed.
             jGetBinaryWindows_init(iterator);
-            delete((void*)iterator, 32ul);
+            delete(iterator, 32ul);
         }
     }
 
@@ -609,7 +609,7 @@ internal unsafe partial class Module1
             // matching size.
             WPFPopupMenu* menu = (WPFPopupMenu*)pointer;
             gmr(menu);
-            delete((void*)menu, 176ul);
+            delete(menu, 176ul);
         }
     }
 
@@ -617,9 +617,9 @@ internal unsafe partial class Module1
     {
         // Same reset pattern: skip when unchanged, dispose the previous menu only if it implements
         // IDisposable, then store the new one (which may be null).
-        if ((object)GetContextMenu((NativeYonder*)holder) != (object)_new_ptr)
+        if (GetContextMenu((NativeYonder*)holder) != _new_ptr)
         {
-            if ((object)GetContextMenu((NativeYonder*)holder) != null)
+            if (GetContextMenu((NativeYonder*)holder) != null)
             {
                 IDisposable old = (object)GetContextMenu((NativeYonder*)holder) as IDisposable;
                 if (old != null)
@@ -634,9 +634,9 @@ internal unsafe partial class Module1
     internal static void ResetSearchTextBox(msclr.SearchTextBoxHandle* holder, WinHost.CSharp.SearchTextBox _new_ptr)
     {
         // Same reset pattern as the context menu holder, for the search text box.
-        if ((object)GetSearchTextBox((SearchTextBoxSlot*)holder) != (object)_new_ptr)
+        if (GetSearchTextBox((SearchTextBoxSlot*)holder) != _new_ptr)
         {
-            if ((object)GetSearchTextBox((SearchTextBoxSlot*)holder) != null)
+            if (GetSearchTextBox((SearchTextBoxSlot*)holder) != null)
             {
                 IDisposable old = (object)GetSearchTextBox((SearchTextBoxSlot*)holder) as IDisposable;
                 if (old != null)
@@ -757,9 +757,9 @@ internal unsafe partial class Module1
     internal static void ResetSubMenu(msclr.ElroriaSubMenuHandle* holder, WinHost.ELRORIASubMenu _new_ptr)
     {
         // Same reset pattern as the context menu holder, for the submenu.
-        if ((object)GetSubMenu((SubMenuSlot*)holder) != (object)_new_ptr)
+        if (GetSubMenu((SubMenuSlot*)holder) != _new_ptr)
         {
-            if ((object)GetSubMenu((SubMenuSlot*)holder) != null)
+            if (GetSubMenu((SubMenuSlot*)holder) != null)
             {
                 IDisposable old = (object)GetSubMenu((SubMenuSlot*)holder) as IDisposable;
                 if (old != null)
@@ -867,7 +867,7 @@ internal unsafe partial class Module1
             // propagates after the memory is released.
             if (!constructed)
             {
-                delete((void*)memory, 96ul);
+                delete(memory, 96ul);
             }
         }
         return (WinHost.HostScrollableBase*)result;

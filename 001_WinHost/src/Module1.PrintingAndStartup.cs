@@ -230,7 +230,7 @@ internal partial class Module1
             PushCachingGuiCloseSaveActions* ptr = (PushCachingGuiCloseSaveActions*)num;
             lnk(ptr);
             delete(
-                (void*)ptr, 1uL);
+                ptr, 1uL);
         }
     }
 
@@ -256,7 +256,7 @@ internal partial class Module1
         if (_Ptr != null)
         {
             GdipDeleteGraphics(*(long*)_Ptr);
-            GdipFree((void*)_Ptr);
+            GdipFree(_Ptr);
         }
     }
 
@@ -302,7 +302,7 @@ internal partial class Module1
         {
             lnk(ptr);
             delete(
-                (void*)ptr, 1uL);
+                ptr, 1uL);
         }
     }
 
@@ -611,7 +611,7 @@ internal partial class Module1
         int num;
         // True when kek holds and fhx is clear, or when kel holds, fid is clear and the native
         // startup state is 0.
-        if ((kek() && !fhx) || (kel() && !fid && (int)__scrt_current_native_startup_state == 0))
+        if ((kek() && !fhx) || (kel() && !fid && __scrt_current_native_startup_state == 0))
         {
             num = 1;
         }

@@ -285,7 +285,7 @@ internal partial class Module1
 			// the memory stays with the returned object.
 			if (!constructed)
 			{
-				delete((void*)ptr, 96uL);
+				delete(ptr, 96uL);
 			}
 		}
 		return (HostScrollableBase*)ptr2;
@@ -1050,7 +1050,7 @@ internal partial class Module1
 		if (ptr != null)
 		{
 			mfr(ptr);
-			delete((void*)ptr, 960uL);
+			delete(ptr, 960uL);
 		}
 	}
 
@@ -1063,7 +1063,7 @@ internal partial class Module1
 		if (ptr != null)
 		{
 			mgl(ptr);
-			delete((void*)ptr, 960uL);
+			delete(ptr, 960uL);
 		}
 	}
 

@@ -61,7 +61,7 @@ internal partial class Module1
         // WPF reports both cursor coordinates as -1 when the menu is requested from the keyboard
         // rather than by a mouse click. So service becomes 1 only in that case; a click at (-1, 5)
         // keeps it 0, because both values must match.
-        if (args.CursorLeft == ((double)(-1)) && args.CursorTop == ((double)(-1)))
+        if (args.CursorLeft == -1 && args.CursorTop == -1)
         {
             service = 1;
         }
@@ -91,12 +91,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe Telerik.Windows.Controls.RadTreeViewItem FindItemAtPoint(WinHost.HostTreeDisplay* self, System.Windows.Controls.ItemsControl parent, System.Windows.Point point)
     {
-        int i = (int)(0);
+        int i = 0;
         Telerik.Windows.Controls.RadTreeViewItem radTreeViewItem;
 
         while (i < parent.Items.Count)
         {
-            radTreeViewItem = (Telerik.Windows.Controls.RadTreeViewItem)(parent.ItemContainerGenerator.ContainerFromIndex(i) as Telerik.Windows.Controls.RadTreeViewItem);
+            radTreeViewItem = parent.ItemContainerGenerator.ContainerFromIndex(i) as Telerik.Windows.Controls.RadTreeViewItem;
 
             if (radTreeViewItem != null && odz(self, radTreeViewItem).Contains(point))
             {
@@ -104,7 +104,7 @@ internal partial class Module1
                 // the item but in none of its children, the recursion returns null and the item
                 // itself is returned. Example: for an expanded item A with child B, a point inside
                 // B returns B, and a point on A outside B returns A.
-                if (radTreeViewItem.IsExpanded && ((System.Windows.Controls.ItemsControl)radTreeViewItem).Items.Count > 0)
+                if (radTreeViewItem.IsExpanded && radTreeViewItem.Items.Count > 0)
                 {
                     Telerik.Windows.Controls.RadTreeViewItem value = FindItemAtPoint(self, radTreeViewItem, point);
                     if (value != null)
@@ -165,13 +165,13 @@ internal partial class Module1
         System.Windows.DependencyObject dependencyObject = element;
         while (dependencyObject != null && !typeof(Telerik.Windows.Controls.RadTreeViewItem).IsInstanceOfType(dependencyObject))
         {
-            dependencyObject = (System.Windows.DependencyObject)(System.Windows.Media.VisualTreeHelper.GetParent(dependencyObject));
+            dependencyObject = System.Windows.Media.VisualTreeHelper.GetParent(dependencyObject);
         }
 
-        Telerik.Windows.Controls.RadTreeViewItem radTreeViewItem = (Telerik.Windows.Controls.RadTreeViewItem)(dependencyObject as Telerik.Windows.Controls.RadTreeViewItem);
+        Telerik.Windows.Controls.RadTreeViewItem radTreeViewItem = dependencyObject as Telerik.Windows.Controls.RadTreeViewItem;
         if (radTreeViewItem != null)
         {
-            hostTreeDisplayViewModel = (((System.Windows.FrameworkElement)(radTreeViewItem)).DataContext as WinHost.HostTreeDisplayViewModel);
+            hostTreeDisplayViewModel = (radTreeViewItem.DataContext as WinHost.HostTreeDisplayViewModel);
         }
         return hostTreeDisplayViewModel;
     }
@@ -196,7 +196,7 @@ internal partial class Module1
         if (helper != null)
         {
             qne(*(ushort*)(helper));
-            delete((void*)(helper), 2ul);
+            delete(helper, 2ul);
         }
     }
 
@@ -370,7 +370,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (aem*)self;
+        return self;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -387,7 +387,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe aem* AllocateEmptyHandle(aem* self)
     {
-        System.IntPtr value = (System.IntPtr)GCHandle.Alloc((object)default(WinHost.HostTreeDisplay.delegate_proxy_type));
+        System.IntPtr value = (System.IntPtr)GCHandle.Alloc(default(WinHost.HostTreeDisplay.delegate_proxy_type));
         *(long*)(self) = (long)(value);
         return self;
     }
@@ -469,7 +469,7 @@ internal partial class Module1
                 WinHost.RootViewModel<WinHost.HostTreeDisplayViewModel> disposable = GetRootViewModelHandle((aei*)(self));
                 if (disposable != null)
                 {
-                    System.IDisposable toDispose = (System.IDisposable)(disposable);
+                    System.IDisposable toDispose = disposable;
                     toDispose.Dispose();
                 }
             }
@@ -492,7 +492,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FreeAdqArray(NativeStd.aek* self, NativeStd.adq* _Ptr, ulong _Count)
     {
-        iin((void*)(_Ptr), _Count * 16ul);
+        iin(_Ptr, _Count * 16ul);
     }
 
     /// <summary>
@@ -500,7 +500,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FreeTreeModelArray(NativeStd.ael* self, TreeModelInterface** _Ptr, ulong _Count)
     {
-        iin((void*)(_Ptr), _Count * 8ul);
+        iin(_Ptr, _Count * 8ul);
     }
 
     /// <summary>
@@ -535,7 +535,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (aeg*)self;
+        return self;
     }
 
     /// <summary>
@@ -548,7 +548,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (aeh*)self;
+        return self;
     }
 
     /// <summary>
@@ -561,7 +561,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (aei*)self;
+        return self;
     }
 
     /// <summary>
@@ -574,7 +574,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (aen*)self;
+        return self;
     }
 
     /// <summary>
@@ -590,7 +590,7 @@ internal partial class Module1
     internal static unsafe ulong MaxAdxSize(NativeStd.adx* that)
     {
         // The argument is ignored; every call returns the same fixed constant.
-        return (ulong)(384307168202282325);
+        return 384307168202282325;
     }
 
     /// <summary>
@@ -602,8 +602,8 @@ internal partial class Module1
     {
         long value = *(long*)(_Val);
         TreeModelInterface** ret;
-        ret = (TreeModelInterface**)(__std_find_trivial_8((void*)(_First), (void*)(_Last), (ulong)(value)));
-        return (TreeModelInterface**)(ret);
+        ret = (TreeModelInterface**)(__std_find_trivial_8(_First, _Last, (ulong)(value)));
+        return ret;
     }
 
     /// <summary>
@@ -613,8 +613,8 @@ internal partial class Module1
     {
         long value = *(long*)(_Val);
         TreeModelInterface** ret;
-        ret = (TreeModelInterface**)(__std_find_trivial_8((void*)(_First), (void*)(_Last), (ulong)(value)));
-        return (TreeModelInterface**)(ret);
+        ret = (TreeModelInterface**)(__std_find_trivial_8(_First, _Last, (ulong)(value)));
+        return ret;
     }
 
     /// <summary>
@@ -631,7 +631,7 @@ internal partial class Module1
     internal static unsafe void FreeAedNodes(NativeStd.aej* _Al, NativeStd.aed* _Ptr)
     {
         // Each node is released as a 48-byte block; _Al is not used.
-        iin((void*)(_Ptr), 48ul);
+        iin(_Ptr, 48ul);
     }
 
     /// <summary>
@@ -642,14 +642,14 @@ internal partial class Module1
     {
         if (_Dealloc)
         {
-            delete((void*)(that), 16ul);
+            delete(that, 16ul);
         }
     }
 
     internal static unsafe ulong MaxAdpSize(NativeStd.NativeBlock24Y* that)
     {
         // Ignores the argument and returns a fixed constant.
-        return (ulong)(1152921504606846975);
+        return 1152921504606846975;
     }
 
     /// <summary>
@@ -658,7 +658,7 @@ internal partial class Module1
     internal static unsafe ulong MaxAdoSize(NativeStd.NativeBlock24L* that)
     {
         // Ignores the argument and returns a fixed constant.
-        return (ulong)(2305843009213693951);
+        return 2305843009213693951;
     }
 
     internal static unsafe void SetHostBoolOption(WinHost.HostTreeDisplay* _Obj, HostOnly* __args, bool* priorityArg)
@@ -953,7 +953,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (afp*)self;
+        return self;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1008,7 +1008,7 @@ internal partial class Module1
     {
         // The cast is to the type that already has, so opf-style forwarding happens with no
         // change.
-        oph((NativeStd.NativeBlock24AA*)(that));
+        oph(that);
     }
 
     /// <summary>
@@ -1083,7 +1083,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (afw*)self;
+        return self;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1100,7 +1100,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCritical]
     internal static unsafe afw* AllocatePdfCanvasHandle(afw* self)
     {
-        System.IntPtr value = (System.IntPtr)GCHandle.Alloc((object)default(PdfGCanvas.delegate_proxy_type));
+        System.IntPtr value = (System.IntPtr)GCHandle.Alloc(default(PdfGCanvas.delegate_proxy_type));
         *(long*)(self) = (long)(value);
         return self;
     }
@@ -1118,7 +1118,7 @@ internal partial class Module1
                 GARRETRA.Pdf.Generator.PdfPageSetup disposable = GetPdfPageSetupHandle((afu*)(self));
                 if (disposable != null)
                 {
-                    System.IDisposable toDispose = (System.IDisposable)(disposable);
+                    System.IDisposable toDispose = disposable;
                     toDispose.Dispose();
                 }
             }
@@ -1139,7 +1139,7 @@ internal partial class Module1
                 GARRETRA.Pdf.Generator.PdfDocument disposable = GetPdfDocumentHandle((afv*)(self));
                 if (disposable != null)
                 {
-                    System.IDisposable toDispose = (System.IDisposable)(disposable);
+                    System.IDisposable toDispose = disposable;
                     toDispose.Dispose();
                 }
             }
@@ -1150,13 +1150,13 @@ internal partial class Module1
     internal static unsafe void FreeGPathArray(NativeStd.afy* self, GPath* _Ptr, ulong _Count)
     {
         // The byte size is _Count × 200, so 2 paths give 400 bytes.
-        iin((void*)(_Ptr), _Count * 200ul);
+        iin(_Ptr, _Count * 200ul);
     }
 
     internal static unsafe void FreeByteArray(NativeStd.jg* self, byte* _Ptr, ulong _Count)
     {
         // For bytes, the size passed is the element count itself.
-        iin((void*)(_Ptr), _Count);
+        iin(_Ptr, _Count);
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1166,7 +1166,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (afu*)self;
+        return self;
     }
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -1176,7 +1176,7 @@ internal partial class Module1
         System.IntPtr handlePtr = new System.IntPtr(*(long*)(self));
         GCHandle gcHandle = (GCHandle)handlePtr;
         gcHandle.Target = t;
-        return (afv*)self;
+        return self;
     }
 
     /// <summary>
@@ -1201,32 +1201,32 @@ internal partial class Module1
     internal static unsafe ulong MaxAfsSize(NativeStd.afs* that)
     {
         // Ignores the argument and returns a fixed constant.
-        return (ulong)(2305843009213693951);
+        return 2305843009213693951;
     }
 
     internal static unsafe ulong MaxAfgSize(NativeStd.NativeBlock24B* that)
     {
         // Ignores the argument and returns a fixed constant.
-        return (ulong)(92233720368547758);
+        return 92233720368547758;
     }
 
     internal static unsafe ulong MaxIbSize(NativeStd.NativeBlock24AA* that)
     {
         // Ignores the argument and returns a fixed constant.
-        return (ulong)(9223372036854775807);
+        return 9223372036854775807;
     }
 
     internal static unsafe void FreeContainerProxy(NativeStd.qn* _Al, NativeStd._Container_proxy* _Ptr)
     {
         // Releases a 16-byte block at _Ptr; _Al is not used.
-        iin((void*)(_Ptr), 16ul);
+        iin(_Ptr, 16ul);
     }
 
     internal static unsafe NativeStd.NativeBlock24B*** MoveAfgRange(NativeStd.NativeBlock24B*** _First, NativeStd.NativeBlock24B*** _Last, NativeStd.NativeBlock24B*** _Dest)
     {
         // Forwards to MoveAfgRangeAlt, which in turn forwards to orm, so the result is whatever
         // orm returns.
-        return (NativeStd.NativeBlock24B***)(MoveAfgRangeAlt(_First, _Last, _Dest));
+        return MoveAfgRangeAlt(_First, _Last, _Dest);
     }
 
     /// <summary>
@@ -1305,6 +1305,6 @@ internal partial class Module1
         {
             FN_result = (int)(System.Math.Round(WinHost.WindowMgr.DPI_X_Scale * x, System.MidpointRounding.AwayFromZero));
         }
-        return (int)(FN_result);
+        return FN_result;
     }
 }

@@ -159,7 +159,7 @@ internal partial class Module1
             activeCanvas.AddHostControl(elem);
             // The null placed at the front guarantees that later calls see a head that differs
             // from any real element, so every remaining control is re-added to the active canvas.
-            leftovers.Insert(0, (FrameworkElement)null); // Prime the pump
+            leftovers.Insert(0, null); // Prime the pump
         }
         // Removes the first occurrence only; if `elem` was never in the list, this does nothing.
         leftovers.Remove(elem);
@@ -524,7 +524,7 @@ internal partial class Module1
     {
         // Compares references, not values, so installing the object already held is a no-op and
         // does not dispose the object being kept.
-        if ((object)GetPushAutomationFlags((PushAutomationFlagsHandle*)__this) != (object)newPtr)
+        if (GetPushAutomationFlags((PushAutomationFlagsHandle*)__this) != newPtr)
         {
             WinHost.WpfApp.PushAutomationFlags current = GetPushAutomationFlags((PushAutomationFlagsHandle*)__this);
             if (current != null)
@@ -553,12 +553,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ResetOxPointer(NativeStd.NodeListA* __this)
     {
-        *(long*)__this = (long)AllocateHeadNodeA((NativeStd.NodeAllocatorA*)__this);
+        *(long*)__this = AllocateHeadNodeA((NativeStd.NodeAllocatorA*)__this);
     }
 
     internal static unsafe void ResetPkPointer(NativeStd.NodeListB* __this)
     {
-        *(long*)__this = (long)AllocateHeadNodeB((NativeStd.NodeAllocatorB*)__this);
+        *(long*)__this = AllocateHeadNodeB((NativeStd.NodeAllocatorB*)__this);
     }
 
     [DebuggerStepThrough]
@@ -597,7 +597,7 @@ internal partial class Module1
         if (obj != null)
         {
             JWindowOwner* owner = GetWindowOwner(obj);
-            *(long*)__this = (long)AcquireWindowRef(owner, obj);
+            *(long*)__this = AcquireWindowRef(owner, obj);
         }
     }
 
@@ -1049,7 +1049,7 @@ internal partial class Module1
     {
         // The old menu is disposed only when a different object is installed, and only if it
         // implements `IDisposable`, since `as` yields null otherwise.
-        if ((object)GetContextMenuFromHandle((ContextMenuHandle*)__this) != (object)newPtr)
+        if (GetContextMenuFromHandle((ContextMenuHandle*)__this) != newPtr)
         {
             IDisposable current = (object)GetContextMenuFromHandle((ContextMenuHandle*)__this) as IDisposable;
             if (current != null)
@@ -1064,7 +1064,7 @@ internal partial class Module1
     {
         // Uses the same replace rule as the context menu: the old search box is disposed only when
         // a different object takes its place.
-        if ((object)GetSearchTextBoxFromHandle((SearchTextBoxHandle*)__this) != (object)newPtr)
+        if (GetSearchTextBoxFromHandle((SearchTextBoxHandle*)__this) != newPtr)
         {
             IDisposable current = (object)GetSearchTextBoxFromHandle((SearchTextBoxHandle*)__this) as IDisposable;
             if (current != null)
@@ -1200,7 +1200,7 @@ internal partial class Module1
 
     internal static unsafe void SetElroriaSubMenuHandle(msclr.ProxyHg* __this, WinHost.ELRORIASubMenu newPtr)
     {
-        if ((object)GetElroriaSubMenuFromHandle((ElroriaSubMenuHandle*)__this) != (object)newPtr)
+        if (GetElroriaSubMenuFromHandle((ElroriaSubMenuHandle*)__this) != newPtr)
         {
             // The submenu handle follows the same replace rule: a different object causes the old
             // one to be disposed if it is `IDisposable`, then the handle is retargeted.

@@ -38,7 +38,7 @@ internal partial class Module1
 	{
 		// Replacing an object with the same reference does nothing, which keeps the current target
 		// in place.
-		if ((object)GetHostControlCanvas((HostControlCanvasSlot*)a) != (object)_new_ptr)
+		if (GetHostControlCanvas((HostControlCanvasSlot*)a) != _new_ptr)
 		{
 			// The old target is fetched but not disposed, unlike ReplaceScrollInfoPanel and
 			// ReplaceCanvas.
@@ -49,7 +49,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceScrollInfoPanel(msclr.oh* a, WinHost.CSharp.ScrollInfoPanel _new_ptr)
 	{
-		if ((object)GetScrollInfoPanel((ScrollInfoPanelSlot*)a) != (object)_new_ptr)
+		if (GetScrollInfoPanel((ScrollInfoPanelSlot*)a) != _new_ptr)
 		{
 			// The old panel is disposed only when it implements IDisposable, and always before the
 			// handle points at the new panel.
@@ -65,7 +65,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceClickThruScrollViewer(msclr.oi* a, WinHost.ClickThruScrollViewer _new_ptr)
 	{
-		if ((object)GetScrollViewer((ClickThruScrollViewerSlot*)a) != (object)_new_ptr)
+		if (GetScrollViewer((ClickThruScrollViewerSlot*)a) != _new_ptr)
 		{
 			GetScrollViewer((ClickThruScrollViewerSlot*)a);
 			SetClickThruScrollViewer((ClickThruScrollViewerSlot*)a, _new_ptr);
@@ -74,7 +74,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceCanvas(msclr.oj* a, System.Windows.Controls.Canvas _new_ptr)
 	{
-		if ((object)GetCanvas((NativeValley*)a) != (object)_new_ptr)
+		if (GetCanvas((NativeValley*)a) != _new_ptr)
 		{
 			if (GetCanvas((NativeValley*)a) != null && (object)GetCanvas((NativeValley*)a) is System.IDisposable disposable)
 			{
@@ -87,7 +87,7 @@ internal partial class Module1
 	internal static unsafe void ReplaceScrollableUpdater(msclr.sn* a, WinHost.WPFScrollableUpdater _new_ptr)
 	{
 		// Reference comparison; passing the current updater leaves the handle as it is.
-		if ((object)GetScrollableUpdater((ScrollableUpdaterSlot*)a) != (object)_new_ptr)
+		if (GetScrollableUpdater((ScrollableUpdaterSlot*)a) != _new_ptr)
 		{
 			GetScrollableUpdater((ScrollableUpdaterSlot*)a);
 			SetScrollableUpdater((ScrollableUpdaterSlot*)a, _new_ptr);
@@ -503,7 +503,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceWebView2(msclr.uh* a, Microsoft.Web.WebView2.Wpf.WebView2 _new_ptr)
 	{
-		if ((object)GetWebView2((NativeHarbor*)a) != (object)_new_ptr)
+		if (GetWebView2((NativeHarbor*)a) != _new_ptr)
 		{
 			// The old view is disposed before the handle is retargeted, so the native side never
 			// holds a disposed view.
@@ -521,7 +521,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceEnvironmentOptions(msclr.uj* a, Microsoft.Web.WebView2.Core.CoreWebView2EnvironmentOptions _new_ptr)
 	{
-		if ((object)GetEnvironmentOptions((NativeGlacier*)a) != (object)_new_ptr)
+		if (GetEnvironmentOptions((NativeGlacier*)a) != _new_ptr)
 		{
 			// Options are disposed only when they implement IDisposable.
 			if (GetEnvironmentOptions((NativeGlacier*)a) != null && (object)GetEnvironmentOptions((NativeGlacier*)a) is System.IDisposable disposable)
@@ -1006,7 +1006,7 @@ internal partial class Module1
 
 	internal static unsafe void ReplaceTextBlock(msclr.wl* a, System.Windows.Controls.TextBlock _new_ptr)
 	{
-		if ((object)GetTextBlock((NativeDelta*)a) != (object)_new_ptr)
+		if (GetTextBlock((NativeDelta*)a) != _new_ptr)
 		{
 			// An old text block is disposed only when it implements IDisposable, before hkf stores
 			// the new one.

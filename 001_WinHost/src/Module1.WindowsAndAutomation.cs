@@ -204,7 +204,7 @@ internal partial class Module1
       // The handle is allocated with a null target, so GetDataTableHolder returns null until
       // SetDataTableHolder fills it. The slot then owns the handle until
       // FreeDataTableHolderHandle.
-      IntPtr integer = (IntPtr) GCHandle.Alloc((object) null);
+      IntPtr integer = (IntPtr) GCHandle.Alloc(null);
       *(long*) self = (long) integer.ToPointer();
       return self;
     }
@@ -257,7 +257,7 @@ internal partial class Module1
         return null;
       }
 
-      return (DisplayWindow*) analysisView.getDisplayWindow();
+      return analysisView.getDisplayWindow();
     }
 
     internal unsafe static void CloseAllWindowsOfType(WinHost.HostServices* self, JWindowClass* winTypeToClose)
@@ -1142,7 +1142,7 @@ internal partial class Module1
     internal unsafe static void InvalidateViewFromHwnd(WinHost.HostServices* self, WindowHandle* hWnd)
     {
       // A handle with no matching view is ignored.
-      WinHost.View view = WinHost.WindowMgr.Instance.viewFromHwnd(new IntPtr((void*) hWnd));
+      WinHost.View view = WinHost.WindowMgr.Instance.viewFromHwnd(new IntPtr(hWnd));
       if (view != null)
       {
         view.invalidate();

@@ -37,14 +37,14 @@ internal partial class Module1
     {
         // The typed pointer is passed on as an untyped address, so the exception_ptr layout is of
         // no concern here.
-        __ExceptionPtrDestroy((void*)a);
+        __ExceptionPtrDestroy(a);
     }
 
     internal static unsafe void RegisterExitHandler()
     {
         // The address of iie goes to _atexit_m as a parameterless void function pointer, so iie
         // must keep that exact static signature or this line will not compile.
-        _atexit_m((delegate*<void>)((delegate*<void>)(&iie)));
+        _atexit_m((delegate*<void>)(&iie));
     }
 
     internal static unsafe void ReleaseCx(NativeStd.StdBlockCx* a)
@@ -157,7 +157,7 @@ internal partial class Module1
         string arg = new string(szArg);
         Uri uri;
         WinHost.IdleRequest request = Uri.TryCreate(arg, UriKind.Absolute, out uri) && !uri.IsFile
-            ? (WinHost.IdleRequest)new WinHost.ShellUrlRequest(arg)
+            ? new WinHost.ShellUrlRequest(arg)
             : new WinHost.ShellOpenFileRequest(arg, bRunJSL);
         return WinHost.IdleRequest.SendToFirstMember(request);
     }
@@ -204,7 +204,7 @@ internal partial class Module1
         {
             if (!flag)
             {
-                delete((void*)ptr, 16uL);
+                delete(ptr, 16uL);
             }
         }
         return (IShellLock*)result;
@@ -326,7 +326,7 @@ internal partial class Module1
                 Mutex mutex = GetMutexFromHandle((io*)a);
                 if (mutex != null)
                 {
-                    ((IDisposable)mutex).Dispose();
+                    mutex.Dispose();
                 }
             }
             // The new object goes into the handle that already exists, so the slot must have been
@@ -344,14 +344,14 @@ internal partial class Module1
     {
         // Frees _Count eight-byte elements through iin; for example, 5 elements release 40 bytes.
         // The allocator argument is not used.
-        iin((void*)_Ptr, _Count * 8);
+        iin(_Ptr, _Count * 8);
     }
 
     internal static unsafe void DeallocateDoubleArray(NativeStd.jd* a, double* _Ptr, ulong _Count)
     {
         // Same sizing as for the fv array, since a double is eight bytes: 3 doubles release 24
         // bytes.
-        iin((void*)_Ptr, _Count * 8);
+        iin(_Ptr, _Count * 8);
     }
 
     [SecurityCritical]
@@ -420,7 +420,7 @@ internal partial class Module1
     internal static unsafe void DeallocateNode(NativeStd.it* _Al, NativeStd.jn* _Ptr)
     {
         // Always frees a fixed 40 bytes per node, whatever the allocator argument holds.
-        iin((void*)_Ptr, 40uL);
+        iin(_Ptr, 40uL);
     }
 
     internal static unsafe void AssignIvPointer(NativeStd.iv* _Obj, NativeStd.ge* a, void** b)
@@ -584,7 +584,7 @@ internal partial class Module1
 
     internal static unsafe void DeallocateJfArray(NativeStd.jf* a, JString* _Ptr, ulong _Count)
     {
-        iin((void*)_Ptr, _Count * 32);
+        iin(_Ptr, _Count * 32);
     }
 
     internal static unsafe NativeStd.lh* MoveAssignLh(NativeStd.lh* a, NativeStd.lh* _Right)
@@ -608,7 +608,7 @@ internal partial class Module1
     {
         // krw returns an int timer id that travels to native code as a pointer-sized value.
         // KillTimer narrows it back to int, so only the low 32 bits matter.
-        return (void*)krw(milliseconds, callback);
+        return krw(milliseconds, callback);
     }
 
     internal static unsafe void DestroyLr(NativeStd.lr* a)
@@ -666,7 +666,7 @@ internal partial class Module1
         // Allocates a normal handle with a null target and writes its IntPtr into the slot. The
         // expected order is Allocate, then SetTimerProxy, then GetTimerProxy, and finally
         // FreeTimerProxy, which releases the handle and zeroes the slot.
-        IntPtr intPtr = (IntPtr)GCHandle.Alloc((object)null);
+        IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
         *(long*)a = (long)intPtr.ToPointer();
         return a;
     }
@@ -735,7 +735,7 @@ internal partial class Module1
     internal static unsafe void DeallocateLz(NativeStd.mc* _Al, NativeStd.lz* _Ptr)
     {
         // Always frees a fixed 48 bytes per element.
-        iin((void*)_Ptr, 48uL);
+        iin(_Ptr, 48uL);
     }
 
     internal static unsafe void AssignLzPointer(NativeStd.lz** _Obj, NativeStd.lz** a)
@@ -1044,7 +1044,7 @@ internal partial class Module1
         {
             WinHost.JDataObject* ptrLocal = (WinHost.JDataObject*)num;
             qcy(ptrLocal);
-            delete((void*)ptrLocal, 64uL);
+            delete(ptrLocal, 64uL);
         }
     }
 
@@ -1057,12 +1057,12 @@ internal partial class Module1
     {
         // Looked up by key in the app's resource dictionary on every call, so changing the
         // resource changes what later calls return.
-        return (System.Windows.Media.Brush)WinHost.WpfApp.Instance.Resources[(object)"SecondarySelectionForegroundBrush"];
+        return (System.Windows.Media.Brush)WinHost.WpfApp.Instance.Resources["SecondarySelectionForegroundBrush"];
     }
 
     internal static System.Windows.Media.Brush SelectionBackgroundBrush()
     {
-        return (System.Windows.Media.Brush)WinHost.WpfApp.Instance.Resources[(object)"SecondarySelectionBackgroundBrush"];
+        return (System.Windows.Media.Brush)WinHost.WpfApp.Instance.Resources["SecondarySelectionBackgroundBrush"];
     }
 
     /// <summary>
@@ -1193,11 +1193,11 @@ internal partial class Module1
         {
             // Set in the element's own Resources, so lookups of this key from the element or its
             // descendants find this value before any app-level one.
-            element.Resources[(object)"HostControlsAreHitTestVisible"] = (object)false;
+            element.Resources["HostControlsAreHitTestVisible"] = false;
         }
         else
         {
-            element.Resources[(object)"HostControlsAreHitTestVisible"] = (object)true;
+            element.Resources["HostControlsAreHitTestVisible"] = true;
         }
     }
 
@@ -1298,7 +1298,7 @@ internal partial class Module1
         {
             return false;
         }
-        return ((UIElement)analysisView).IsVisible;
+        return analysisView.IsVisible;
     }
 
     internal static unsafe void SetWindowStateByCode(WPFDisplayWindowImpl* a, int nCode)
@@ -1321,7 +1321,7 @@ internal partial class Module1
                             // Normal is assigned straight to WindowState, while minimize and
                             // maximize go through requestChangeWindowState.
                             case 0:
-                                ((System.Windows.Window)analysisView).WindowState = WindowState.Normal;
+                                analysisView.WindowState = WindowState.Normal;
                                 return;
                             case 1:
                                 analysisView.requestChangeWindowState(WindowState.Minimized);
@@ -1344,9 +1344,9 @@ internal partial class Module1
                     }
                     // A minimized view is restored to Normal, and any other state is asked to
                     // minimize.
-                    if (((System.Windows.Window)analysisView).WindowState == WindowState.Minimized)
+                    if (analysisView.WindowState == WindowState.Minimized)
                     {
-                        ((System.Windows.Window)analysisView).WindowState = WindowState.Normal;
+                        analysisView.WindowState = WindowState.Normal;
                     }
                     else
                     {
@@ -1356,9 +1356,9 @@ internal partial class Module1
                 }
                 // A maximized view goes back to Normal. Any other state takes the same maximize
                 // steps as code 2 below.
-                if (((System.Windows.Window)analysisView).WindowState == WindowState.Maximized)
+                if (analysisView.WindowState == WindowState.Maximized)
                 {
-                    ((System.Windows.Window)analysisView).WindowState = WindowState.Normal;
+                    analysisView.WindowState = WindowState.Normal;
                     return;
                 }
                 global::WinHost.AnalysisView.setManualWPFSizing(analysisView);

@@ -268,7 +268,7 @@ namespace PrileNo
         /// <returns>String representation of the models</returns>
         public Object GetModels()
         {
-            return (Object)mModelXML;
+            return mModelXML;
         }
 
         /// <summary>

@@ -282,7 +282,7 @@ namespace WinHost
             if (bNow)
                 Show();
             else
-                Dispatcher.BeginInvoke((Action)Show);
+                Dispatcher.BeginInvoke(Show);
         }
 
         /// <summary>Whether the engine wants the status bar shown in this view.</summary>

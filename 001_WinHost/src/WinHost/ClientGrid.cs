@@ -234,7 +234,7 @@ namespace WinHost
             // Lovely bit of normalisation: Mouse & Touch scroll events get sent a little differently by the OS. Therefore I need to reset the wheel delta value when
             // you first move your mouse over the window, to make sure mouse scrolling works properly.
             m_accumulatedWheelDelta = 0;
-            Point clampedMousePointInControl = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInControl = e.GetPosition(this);
             base.OnMouseEnter(e);
         }
 
@@ -242,7 +242,7 @@ namespace WinHost
         {
             // The position is relative to the grid, and it is sent together with the pressed
             // buttons as a flag set built by getPressedButtons.
-            Point clampedMousePointInClient = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInClient = e.GetPosition(this);
             m_View.OnMouseMove(getPressedButtons(e), clampedMousePointInClient);
             base.OnMouseMove(e);
         }
@@ -263,7 +263,7 @@ namespace WinHost
                 return;
             }
 
-            Point clampedMousePointInClient = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInClient = e.GetPosition(this);
 
             // Only the second click of a left double-click arrives here. The first click came with
             // ClickCount 1 and already went through the switch as a left press, so the view sees a
@@ -317,7 +317,7 @@ namespace WinHost
                 return;
             }
 
-            Point clampedMousePointInClient = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInClient = e.GetPosition(this);
 
             // Releases are forwarded without checking the view's result, and the base handler
             // always runs afterwards.
@@ -346,7 +346,7 @@ namespace WinHost
 
         protected sealed override void OnMouseLeave(MouseEventArgs e)
         {
-            Point clampedMousePointInClient = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInClient = e.GetPosition(this);
             // The view is told about every leave, with no position and no button state.
             m_View.ELRORIAMouseLeave();
             base.OnMouseLeave(e);
@@ -354,7 +354,7 @@ namespace WinHost
 
         protected sealed override void OnLostMouseCapture(MouseEventArgs e)
         {
-            Point clampedMousePointInClient = e.GetPosition(this as IInputElement);
+            Point clampedMousePointInClient = e.GetPosition(this);
             // Capture loss is not reported to the view; only the base handler runs.
             base.OnLostMouseCapture(e);
         }
@@ -397,7 +397,7 @@ namespace WinHost
                 int wheelDelta = ScrollWheelDeltaToPixels(m_accumulatedWheelDelta);
                 m_accumulatedWheelDelta = 0;
 
-                Point mousePointInClient = e.GetPosition(this as IInputElement);
+                Point mousePointInClient = e.GetPosition(this);
                 // Only vertical scrolling is sent; the horizontal amount is always 0. The base
                 // handler below runs whether or not the view claimed the wheel.
                 if (m_View.OnMouseWheel(mousePointInClient, 0, wheelDelta) == MouseResult.Handled) {

@@ -374,7 +374,7 @@ namespace WinHost
         /// </summary>
         public void queueAssignViewToParent(View view)
         {
-            Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() =>
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, () =>
             {
                 if (view.IsClosed || view.ParentView != null)
                     return;
@@ -385,7 +385,7 @@ namespace WinHost
                     parent.addToolChildView(view);
                 else
                     parent.addChildView(view);
-            }));
+            });
         }
 
         public void activateSafely(Window window)
@@ -593,7 +593,7 @@ namespace WinHost
         /// </summary>
         public void queuePostMessage(uint msg, ulong wParam, long lParam)
         {
-            Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)(() => Module1.handlePostedMessage(msg, wParam, lParam)));
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, () => Module1.handlePostedMessage(msg, wParam, lParam));
         }
 
         public void setCaptionWindow(Window window)

@@ -170,7 +170,7 @@ namespace WinHost
 					m_webBrowser.Navigated -= OnNavigated;
 					var v1 = m_webBrowser;
 					if (v1 != null)
-						((System.IDisposable)(v1)).Dispose();
+						v1.Dispose();
 					v = m_webBrowserWrapper;
 					if (v != null)
 						((System.IDisposable)(v)).Dispose();

@@ -708,7 +708,7 @@ namespace WinHost
             set {
                 for (int i=0; i<ItemCount; i++)
                 {
-                    m_Source.SelectedItems[i].Caption = (string)value;
+                    m_Source.SelectedItems[i].Caption = value;
                 }
                 OnPropertyChanged("Caption");
                 onItemSetCustomized();
@@ -720,7 +720,7 @@ namespace WinHost
             get { return actionText(IsActionBuiltin); }
             set {
                 // Raised again on top of setAction's own notification; this is harmless.
-                setAction((string)value, GMenuItemActionType.MIAT_BuiltIn);
+                setAction(value, GMenuItemActionType.MIAT_BuiltIn);
                 OnPropertyChanged("BuiltInCommandID");
         }
         }
@@ -729,7 +729,7 @@ namespace WinHost
         {
             get { return actionText(IsActionJSLFile); }
             set {
-                setAction((string)value, GMenuItemActionType.MIAT_JSLFile);
+                setAction(value, GMenuItemActionType.MIAT_JSLFile);
                 OnPropertyChanged("JSLFile");
             }
         }
@@ -738,7 +738,7 @@ namespace WinHost
         {
             get { return actionText(IsActionEmbeddedJSL); }
             set {
-                setAction((string)value, GMenuItemActionType.MIAT_JSLText);
+                setAction(value, GMenuItemActionType.MIAT_JSLText);
                 OnPropertyChanged("EmbeddedJSL");
         }
         }
@@ -747,7 +747,7 @@ namespace WinHost
         {
             get { return bitmapText(IsIconBuiltin); }
             set {
-                setBitmap((string)value, BitmapStrType.BST_BuiltIn);
+                setBitmap(value, BitmapStrType.BST_BuiltIn);
                 OnPropertyChanged("BuiltInIconID");
         }
         }
@@ -756,7 +756,7 @@ namespace WinHost
         {
             get { return bitmapText(IsIconFile); }
             set {
-                setBitmap((string)value, BitmapStrType.BST_File);
+                setBitmap(value, BitmapStrType.BST_File);
                 OnPropertyChanged("IconFile");
             }
         }
@@ -782,9 +782,9 @@ namespace WinHost
             set {
                 // Only setting true writes an action; setting false just re-raises, since another
                 // radio's true setter makes the actual change.
-                if (IsActionBuiltin != (bool)value)
+                if (IsActionBuiltin != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         // The action value is emptied when the type changes, so the old command ID
                         // or script is not carried over to the new type.
@@ -812,9 +812,9 @@ namespace WinHost
             }
 
             set {
-                if (IsActionJSLFile != (bool)value)
+                if (IsActionJSLFile != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         setAction(string.Empty, GMenuItemActionType.MIAT_JSLFile);
                     }
@@ -842,9 +842,9 @@ namespace WinHost
             }
 
             set {
-                if (IsActionEmbeddedJSL != (bool)value)
+                if (IsActionEmbeddedJSL != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         setAction(string.Empty, GMenuItemActionType.MIAT_JSLText);
                     }
@@ -880,7 +880,7 @@ namespace WinHost
                 return m_bActionUsesAddinHome;
             }
             set {
-                m_bActionUsesAddinHome = (bool)value;
+                m_bActionUsesAddinHome = value;
                 OnPropertyChanged("ActionUsesAddinHome");
                 OnPropertyChanged("IsActionSelectedAddinEnabled");
             }
@@ -913,7 +913,7 @@ namespace WinHost
             }
 
             set {
-                if (ActionUsesLocalNames != (bool)value)
+                if (ActionUsesLocalNames != value)
                 {
                     // Items owned by the menu editor are changed directly; other items record the
                     // change as a customization so it can later be reverted.
@@ -921,14 +921,14 @@ namespace WinHost
                     {
                         unsafe
                         {
-                            MyItem->UsesLocalNames = (bool)value;
+                            MyItem->UsesLocalNames = value;
                         }
                     }
                     else
                     {
                         unsafe
                         {
-                            MyItem->GetCustomization().SetUsesLocalNames((bool)value);
+                            MyItem->GetCustomization().SetUsesLocalNames(value);
                         }
                         m_Source.SelectedItems[0].onCustomized();
                     }
@@ -946,9 +946,9 @@ namespace WinHost
 
             set 
             {
-                if (IsIconBuiltin != (bool)value)
+                if (IsIconBuiltin != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         setBitmap(string.Empty, BitmapStrType.BST_BuiltIn);
                     }
@@ -962,9 +962,9 @@ namespace WinHost
             get { return isBitmapType(BitmapStrType.BST_File); }
             set 
             {
-                if (IsIconFile != (bool)value)
+                if (IsIconFile != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         setBitmap(string.Empty, BitmapStrType.BST_File);
                     }
@@ -981,9 +981,9 @@ namespace WinHost
             get { return isBitmapType(BitmapStrType.BST_None); }
             set 
             {
-                if (IsIconNone != (bool)value)
+                if (IsIconNone != value)
                 {
-                    if ((bool)value)
+                    if (value)
                     {
                         setBitmap(string.Empty, BitmapStrType.BST_None);
                     }
@@ -1019,7 +1019,7 @@ namespace WinHost
                 return m_bIconUsesAddinHome;
             }
             set {
-                m_bIconUsesAddinHome = (bool)value;
+                m_bIconUsesAddinHome = value;
                 OnPropertyChanged("IconUsesAddinHome");
                 OnPropertyChanged("IsIconSelectedAddinEnabled");
             }
@@ -1104,7 +1104,7 @@ namespace WinHost
                 return m_ActionSelectedAddin;
                 }
             set {
-                m_ActionSelectedAddin = (string)value;
+                m_ActionSelectedAddin = value;
                 OnPropertyChanged("ActionSelectedAddin");
         }
         }
@@ -1125,7 +1125,7 @@ namespace WinHost
             }
             set
             {
-                m_IconSelectedAddin = (string)value;
+                m_IconSelectedAddin = value;
                 OnPropertyChanged("IconSelectedAddin");
             }
         }
@@ -1255,7 +1255,7 @@ namespace WinHost
                 return m_SelectedCurrentShortcut;
                 }
             set {
-                m_SelectedCurrentShortcut = (ELRORIAKeyGestureBase)value;
+                m_SelectedCurrentShortcut = value;
             }
         }
 
@@ -1266,7 +1266,7 @@ namespace WinHost
                 return m_NewShortcut;
                 }
             set {
-                m_NewShortcut = (ELRORIAKeyGestureBase)value;
+                m_NewShortcut = value;
                 OnPropertyChanged("IsReservedShortcut");
                 OnPropertyChanged("CurrentlyAssignedTo");
                 }

@@ -279,7 +279,7 @@ namespace WinHost
             {
                 GMenuItem* pNext = tmpValue;
                 pNext->Dispose();
-                NativeMethods.operator_delete((void*)pNext, (uint)sizeof(GMenuItem));
+                NativeMethods.operator_delete(pNext, (uint)sizeof(GMenuItem));
                 m_ItemBackupCopy = null;
             }
             // Only a dummy child owns its native item, which was allocated for the placeholder.
@@ -291,7 +291,7 @@ namespace WinHost
                 {
                     GMenuItem* pNext2 = m_PortableItem;
                     pNext2->Dispose();
-                    NativeMethods.operator_delete((void*)pNext2, (uint)sizeof(GMenuItem));
+                    NativeMethods.operator_delete(pNext2, (uint)sizeof(GMenuItem));
                     this.m_PortableItem = null;
                 }
             }
@@ -304,7 +304,7 @@ namespace WinHost
             {
                 GMenuItem* pNext = tmpValue;
                 pNext->Dispose();
-                NativeMethods.operator_delete((void*)pNext, (uint)sizeof(GMenuItem));
+                NativeMethods.operator_delete(pNext, (uint)sizeof(GMenuItem));
             }
             if (this.IsDummyChild)
             {
@@ -313,7 +313,7 @@ namespace WinHost
                 {
                     GMenuItem* pNext2 = item;
                     pNext2->Dispose();
-                    NativeMethods.operator_delete((void*)pNext2, (uint)sizeof(GMenuItem));
+                    NativeMethods.operator_delete(pNext2, (uint)sizeof(GMenuItem));
                 }
             }
         }
@@ -440,7 +440,7 @@ namespace WinHost
             {
                 GMenuItem* pNext = m_ItemBackupCopy;
                 pNext->Dispose();
-                NativeMethods.operator_delete((void*)pNext, (uint)sizeof(GMenuItem));
+                NativeMethods.operator_delete(pNext, (uint)sizeof(GMenuItem));
                 this.m_ItemBackupCopy = null;
             }
             // A selected item gets a fresh backup right away, so a later Reset returns it to the

@@ -182,7 +182,7 @@ namespace WinHost
             {
                 // Preference 129 set to 1 inverts the Ctrl key. The flag passed on is true when
                 // Ctrl is up. Otherwise it is true only while Ctrl is held.
-                bool useCtrlModifier = Module1.pref(129, 0L) == 1 ? (((ModifierKeys)Module1.modifierKeyNow() & ModifierKeys.Control) == 0) : (((ModifierKeys)Module1.modifierKeyNow() & ModifierKeys.Control) != 0);
+                bool useCtrlModifier = Module1.pref(129, 0L) == 1 ? ((Module1.modifierKeyNow() & ModifierKeys.Control) == 0) : ((Module1.modifierKeyNow() & ModifierKeys.Control) != 0);
 
                 WpfApp.Instance.openDocumentFile(FullPath, true, useCtrlModifier, false, false, TextImportType.Default, false);
 

@@ -416,7 +416,7 @@ namespace WinHost
             ToolBar tb;
             foreach (ELRORIAToolBarTray tmp in getActiveTrays())
             {
-                tray = tmp as ELRORIAToolBarTray;
+                tray = tmp;
                 idx = tray.ToolBars.Count - 1;
                 // Iterates backwards, so removing an item does not shift the items still to be
                 // visited.

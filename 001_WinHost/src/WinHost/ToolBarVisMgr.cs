@@ -33,9 +33,9 @@ namespace WinHost
                 {
                     try
                     {
-                        object defaultBool = (Boolean)true;
-                        object defaultInt = (Int32)0;
-                        object defaultNeg1 = (Int32)(-1);
+                        object defaultBool = true;
+                        object defaultInt = 0;
+                        object defaultNeg1 = -1;
 
                         m_bShowLabels = Convert.ToBoolean(toolBarsKey.GetValue("ShowLabels", defaultBool));
 

@@ -88,7 +88,7 @@ namespace WinHost
         /// </summary>
         private static ButtonBase createButton(string toolBarName, GMenuItem* item)
         {
-            ButtonBase button = Module1.GMenuItem_isCheckable(item) ? (ButtonBase)new MenuStyleCheckBox() : new MenuStyleButton();
+            ButtonBase button = Module1.GMenuItem_isCheckable(item) ? new MenuStyleCheckBox() : new MenuStyleButton();
             StackPanel content = new StackPanel();
             content.Orientation = Orientation.Horizontal;
             BitmapSource icon = ELRORIAMenuItem.createMenuItemBitmapSource(item, true, false);

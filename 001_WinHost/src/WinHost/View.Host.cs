@@ -163,8 +163,8 @@ namespace WinHost
       m_MenuAutoHideStrip.Visibility = bAutoHide ? Visibility.Visible : Visibility.Collapsed;
       if (!bAutoHide)
         m_MenuAnimator.IsExpanded = false;
-      Panel from = bAutoHide ? (Panel)m_DockTopStackPanel : m_MenuAnimator;
-      Panel to = bAutoHide ? (Panel)m_MenuAnimator : m_DockTopStackPanel;
+      Panel from = bAutoHide ? m_DockTopStackPanel : m_MenuAnimator;
+      Panel to = bAutoHide ? m_MenuAnimator : m_DockTopStackPanel;
       int index = 0;
       foreach (UIElement element in new UIElement[] { m_MainMenu, m_TBTrayHolderTop })
       {

@@ -166,7 +166,7 @@ namespace WinHost
       m_MainDock = new DockPanel();
       m_MainDock.LastChildFill = true;
       m_MainDock.Name = "m_MainDock";
-      m_RootGrid.Children.Add((UIElement)m_MainDock);
+      m_RootGrid.Children.Add(m_MainDock);
       // Bordered layout: DockPanel docks children in the order they are added, so the top and
       // bottom stack panels span the full width and the left and right grids fit between them.
       // m_ContentGrid is added last and fills the remaining area because LastChildFill is true.
@@ -178,23 +178,23 @@ namespace WinHost
         m_DockTopStackPanel.Orientation = Orientation.Vertical;
         m_DockTopStackPanel.VerticalAlignment = System.Windows.VerticalAlignment.Top;
         DockPanel.SetDock(m_DockTopStackPanel, Dock.Top);
-        m_MainDock.Children.Add((UIElement)m_DockTopStackPanel);
+        m_MainDock.Children.Add(m_DockTopStackPanel);
         m_DockTopStackPanel.Name = "m_DockTopStackPanel";
 
         m_DockBottomStackPanel = new StackPanel();
         m_DockBottomStackPanel.Orientation = Orientation.Vertical;
         DockPanel.SetDock(m_DockBottomStackPanel, Dock.Bottom);
-        m_MainDock.Children.Add((UIElement)m_DockBottomStackPanel);
+        m_MainDock.Children.Add(m_DockBottomStackPanel);
         m_DockBottomStackPanel.Name = "m_DockBottomStackPanel";
 
         m_DockLeftGrid = new Grid();
         DockPanel.SetDock(m_DockLeftGrid, Dock.Left);
-        m_MainDock.Children.Add((UIElement)m_DockLeftGrid);
+        m_MainDock.Children.Add(m_DockLeftGrid);
         m_DockLeftGrid.Name = "m_DockLeftGrid";
 
         m_DockRightGrid = new Grid();
         DockPanel.SetDock(m_DockRightGrid, Dock.Right);
-        m_MainDock.Children.Add((UIElement)m_DockRightGrid);
+        m_MainDock.Children.Add(m_DockRightGrid);
         m_DockRightGrid.Name = "m_DockRightGrid";
       }
       else
@@ -1011,7 +1011,7 @@ namespace WinHost
       }
       if (null != m_MainMenuRoot)
       {
-        IDisposable rootDisposable = m_MainMenuRoot as IDisposable;
+        IDisposable rootDisposable = m_MainMenuRoot;
         if (null != rootDisposable)
           rootDisposable.Dispose();
         m_MainMenuRoot = null;
@@ -1589,7 +1589,7 @@ namespace WinHost
       ++PendingBringToTop;
       this.Dispatcher.BeginInvoke(
           DispatcherPriority.ContextIdle,
-          (Action)this.bringViewToTop
+          this.bringViewToTop
       );
       GC.KeepAlive(this);
     }
@@ -1600,7 +1600,7 @@ namespace WinHost
       // SetWindowPos inserts the handle of view directly after this window's handle in z-order,
       // which places view just beneath this window.
       HWND__* hWnd = getHWND();
-      Module1.SetWindowPos((HWND__*)view.getHWND(), hWnd, 0, 0, 0, 0, 0x53);
+      Module1.SetWindowPos(view.getHWND(), hWnd, 0, 0, 0, 0, 0x53);
       GC.KeepAlive(this);
     }
 
@@ -1616,7 +1616,7 @@ namespace WinHost
       View viewPrev = null;
       while (true)
       {// Because it's possible that zombie windows still exist, filter them.
-        hWndPrev = Module1.GetWindow(hWndPrev, (uint)2);
+        hWndPrev = Module1.GetWindow(hWndPrev, 2);
         viewPrev = WindowMgr.Instance.viewFromHwnd((IntPtr)hWndPrev);
         // Keep searching until we find an open non-zombie window.
         if (null == hWndPrev)
@@ -1647,16 +1647,16 @@ namespace WinHost
         View viewFirstVisible = null;
         do
         {
-          hWndFirstVisible = Module1.GetWindow(hWndFirstVisible, (uint)2);
+          hWndFirstVisible = Module1.GetWindow(hWndFirstVisible, 2);
           View viewTmp = WindowMgr.Instance.viewFromHwnd((IntPtr)hWndFirstVisible);
           if (null != viewTmp && Visibility.Visible == viewTmp.Visibility)
             viewFirstVisible = viewTmp;
         } while (null != hWndFirstVisible);
         HWND__* hWndInsertAfter;
         if (null != viewFirstVisible)
-          hWndInsertAfter = (HWND__*)viewFirstVisible.getHWND();
+          hWndInsertAfter = viewFirstVisible.getHWND();
         else
-          hWndInsertAfter = Module1.GetWindow(hWndImmediateBottom, (uint)1);
+          hWndInsertAfter = Module1.GetWindow(hWndImmediateBottom, 1);
         Module1.SetWindowPos(hWndImmediateBottom, hWndInsertAfter, 0, 0, 0, 0, 0x13);
         // NoSize and NoMove flags mean we only change Z-order.
       }
@@ -1731,7 +1731,7 @@ namespace WinHost
     {
       // The state travels as the delegate argument, so each queued call applies the state it was
       // given.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action<WindowState>)this.changeWindowState, state);
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Background, this.changeWindowState, state);
       GC.KeepAlive(this);
     }
 
@@ -2094,7 +2094,7 @@ namespace WinHost
       if (false == PendingInitEvent)
       {
         PendingInitEvent = true;
-        m_InitDispatcherOperation = this.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)processQueuedInitEvents);
+        m_InitDispatcherOperation = this.Dispatcher.BeginInvoke(DispatcherPriority.Background, processQueuedInitEvents);
       }
       GC.KeepAlive(this);
     }
@@ -2518,7 +2518,7 @@ namespace WinHost
         m_LoseFocusTimer.Stop();
         m_LoseFocusTimer.Elapsed -= new ElapsedEventHandler(onLostFocusTimerElapsed);
         m_LoseFocusTimer = null;
-        this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (Action)collapseAutoHideMenu);
+        this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, collapseAutoHideMenu);
       }
       GC.KeepAlive(this);
     }

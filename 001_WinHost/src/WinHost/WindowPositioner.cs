@@ -250,7 +250,7 @@ namespace WinHost
             // One cascade step equals the caption height plus the sizing frame plus the edge
             // height, and the same step is used for both x and y.
             int cxyFrame = Module1.GetSystemMetrics(SM_CYEDGE) + Module1.GetSystemMetrics(SM_CYSIZEFRAME);
-            Double cxFrame = (Double)(Module1.GetSystemMetrics(SM_CYCAPTION) + cxyFrame);
+            Double cxFrame = Module1.GetSystemMetrics(SM_CYCAPTION) + cxyFrame;
             Size bm = new Size(cxFrame, cxFrame);
             m_NextPosOffset = bm;
             m_CurrBlockIndex = new int[WINDOWBLOCKS];

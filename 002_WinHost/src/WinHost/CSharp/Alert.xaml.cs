@@ -159,7 +159,7 @@ namespace WinHost.CSharp
 
             var hWnd = new WindowInteropHelper(this).Handle;
 
-            var extendededWindowStyle = (uint)(int)NativeMethods.GetWindowLong(hWnd, NativeConst.GWL_EXSTYLE);
+            var extendededWindowStyle = (uint)NativeMethods.GetWindowLong(hWnd, NativeConst.GWL_EXSTYLE);
             extendededWindowStyle |= NativeConst.WS_EX_DLGMODALFRAME;
             extendededWindowStyle &= ~NativeConst.WS_EX_WINDOWEDGE;
             NativeMethods.SetWindowLongPtr(new HandleRef(this, hWnd), NativeConst.GWL_EXSTYLE, (IntPtr)extendededWindowStyle);

@@ -67,7 +67,7 @@ namespace WinHost.CSharp
 
 			// Adds the modal frame flag and clears the window edge flag in the extended style,
 			// leaving all other bits unchanged.
-			uint windowStyle = (uint)(int)NativeMethods.GetWindowLong(windowHandle, GWL_EXSTYLE);
+			uint windowStyle = (uint)NativeMethods.GetWindowLong(windowHandle, GWL_EXSTYLE);
 			windowStyle |= WS_EX_DLGMODALFRAME;
 			windowStyle &= ~WS_EX_WINDOWEDGE;
 			NativeMethods.SetWindowLongPtr(new HandleRef(this, windowHandle), GWL_EXSTYLE, new IntPtr(windowStyle));

@@ -86,7 +86,7 @@ namespace WinHost.CSharp
 			var hWnd = wih.Handle;
 			// Adds the modal dialog frame and removes the raised edge in the extended window
 			// style.
-			var n = (uint)(int)NativeMethods.GetWindowLong(hWnd, NativeMethods.GWL_EXSTYLE);
+			var n = (uint)NativeMethods.GetWindowLong(hWnd, NativeMethods.GWL_EXSTYLE);
 			n = n | WS_EX_DLGMODALFRAME;
 			n &= ~WS_EX_WINDOWEDGE;
 			NativeMethods.SetWindowLongPtr(new System.Runtime.InteropServices.HandleRef(this, hWnd), NativeMethods.GWL_EXSTYLE, (IntPtr)n);
