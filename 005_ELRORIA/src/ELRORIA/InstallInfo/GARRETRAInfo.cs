@@ -75,7 +75,6 @@ namespace ELRORIA.InstallInfo
         private static void CheckSharedFilesDirectories(Category category)
         {
             Item item;
-            //16590:Adding Registry key to location properly identify where the issue stems from
             if (string.IsNullOrEmpty(GARRETRASharedFilesLocation))
                 item = new Item("GARRETRA shared files location", "(none)", HasPii.No);
             else
@@ -90,7 +89,6 @@ namespace ELRORIA.InstallInfo
             if (!(OSInfo.Is64BitOS && InstallState.Is64BitExe))
                 return;
 
-            //16590:Adding Registry key to location properly identify where the issue stems from
             if (string.IsNullOrEmpty(GARRETRASharedFilesLocation32))
                 item = new Item("GARRETRA shared files location (32-bit)", "(none)", HasPii.No);
             else
