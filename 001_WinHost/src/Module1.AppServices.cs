@@ -1225,11 +1225,11 @@ internal static ulong GetMaxCapacityAns(NativeStd.ans* self)
 }
 
 /// <summary>
-/// Passes the view list by reference to psy together with obj.
+/// Passes the view list by reference to StoreClosingViewList together with obj.
 /// </summary>
 internal static void InitializeViewListSnapshot(WinPushWindowMaybeClosing* obj, ref System.Collections.Generic.List<View> viewList)
 {
-    psy(obj, viewList);
+    StoreClosingViewList(obj, viewList);
 }
 
 /// <summary>

@@ -631,10 +631,10 @@ internal static unsafe partial class Module1
     internal static unsafe void SetRadioButtonEnabled(WinHost.abi* radioBox, int index, [MarshalAs(UnmanagedType.U1)] bool enable)
     {
         qtp((RadioBoxDisplay*)radioBox, index, enable);
-        // nvj is asked for the item at index minus the count from qro.
+        // GetRadioBoxButton is asked for the item at index minus the count from qro.
         int count = qro((RadioBoxDisplay*)radioBox);
-        WinHost.CancellableRadioButton button = nvj(radioBox, index - count) as WinHost.CancellableRadioButton;
-        // When nvj returns null or something other than a CancellableRadioButton, only the native
+        WinHost.CancellableRadioButton button = GetRadioBoxButton(radioBox, index - count) as WinHost.CancellableRadioButton;
+        // When GetRadioBoxButton returns null or something other than a CancellableRadioButton, only the native
         // state changes.
         if (button != null)
         {
@@ -1152,7 +1152,7 @@ internal static unsafe partial class Module1
     /// </summary>
     internal static unsafe void HideToolTip(ToolTipTimer* timer, JString* reason)
     {
-        ToolTip toolTip = oac(timer);
+        ToolTip toolTip = GetToolTipTimerToolTip(timer);
         if (toolTip != null && toolTip.IsOpen && toolTip.IsVisible)
         {
             toolTip.Visibility = Visibility.Hidden;

@@ -59,11 +59,12 @@ internal unsafe partial class Module1
     internal static delegate*<void>* __onexitend_app_domain;
     internal static int __exit_list_size_app_domain;
     // The process exit list (begin, end, capacity), kept encoded like the app-domain one.
-    internal static delegate*<void>* fhl;
-    internal static delegate*<void>* fhp;
-    internal static int fhm;
-    // GCHandle of the module's lock object (kdq stores it, kdr reads it, kds frees it).
-    internal static void* fhn;
+    internal static delegate*<void>* exitListBegin;
+    internal static delegate*<void>* exitListEnd;
+    internal static int exitListCapacity;
+    // GCHandle of the module's lock object (StoreLockObject stores it, GetLockObject reads it,
+    // FreeLockObject frees it).
+    internal static void* lockObjectHandle;
 
     /// <summary>Memory for native objects; the engine's own allocations come from the engine.</summary>
     internal static void* @new(ulong size) => size == 0 ? null : Marshal.AllocHGlobal((IntPtr)(long)size).ToPointer();
@@ -74,9 +75,9 @@ internal unsafe partial class Module1
     internal static void ThrowBadArrayLength() => throw new OverflowException("bad array new length");
 
     /// <summary>Adds an exit function to the process list that _exit_callback runs, growing it when full.</summary>
-    internal static int _atexit_m(delegate*<void> func) => AddExitFunction(ref fhl, ref fhp, ref fhm, func);
+    internal static int _atexit_m(delegate*<void> func) => AddExitFunction(ref exitListBegin, ref exitListEnd, ref exitListCapacity, func);
 
-    internal static void _exit_callback() => RunExitFunctions(fhl, fhp);
+    internal static void _exit_callback() => RunExitFunctions(exitListBegin, exitListEnd);
 
     internal static void _app_exit_callback() => RunExitFunctions(__onexitbegin_app_domain, __onexitend_app_domain);
 
@@ -114,16 +115,16 @@ internal unsafe partial class Module1
         }
     }
 
-    internal static object kdr() => fhn == null ? null : ((GCHandle)new IntPtr(fhn)).Target;
+    internal static object GetLockObject() => lockObjectHandle == null ? null : ((GCHandle)new IntPtr(lockObjectHandle)).Target;
 
-    internal static void kdq(object value) => fhn = ((IntPtr)GCHandle.Alloc(value)).ToPointer();
+    internal static void StoreLockObject(object value) => lockObjectHandle = ((IntPtr)GCHandle.Alloc(value)).ToPointer();
 
-    internal static void kds()
+    internal static void FreeLockObject()
     {
-        if (fhn != null)
+        if (lockObjectHandle != null)
         {
-            ((GCHandle)new IntPtr(fhn)).Free();
-            fhn = null;
+            ((GCHandle)new IntPtr(lockObjectHandle)).Free();
+            lockObjectHandle = null;
         }
     }
 
@@ -154,11 +155,11 @@ internal unsafe partial class Module1
         return view;
     }
     internal static WinHost.AnalysisView WPFWContext_getAnalysisView(WPFWContext* wc) => WPFDisplayWindowImpl_getAnalysisView(WPFWContext_getDisplayWindow(wc));
-    internal static WinHost.AnalysisView lzl(WinHost.WPFScrollable* s) => WPFDisplayWindowImpl_getAnalysisView(WPFScrollable_getDisplayWindow(s));
-    internal static ToolTip oac(ToolTipTimer* timer) => SlotTarget<ToolTip>(ToolTipTimer_toolTipSlot(timer));
-    internal static object nvj(WinHost.abi* radioBox, int index) => SlotTarget<object>(RadioBoxDisplay_buttonSlot(radioBox, index));
+    internal static WinHost.AnalysisView GetScrollableAnalysisView(WinHost.WPFScrollable* s) => WPFDisplayWindowImpl_getAnalysisView(WPFScrollable_getDisplayWindow(s));
+    internal static ToolTip GetToolTipTimerToolTip(ToolTipTimer* timer) => SlotTarget<ToolTip>(ToolTipTimer_toolTipSlot(timer));
+    internal static object GetRadioBoxButton(WinHost.abi* radioBox, int index) => SlotTarget<object>(RadioBoxDisplay_buttonSlot(radioBox, index));
 
-    internal static NativeDelta* hkf(NativeDelta* a, TextBlock t)
+    internal static NativeDelta* SetTextBlockTarget(NativeDelta* a, TextBlock t)
     {
         GCHandle handle = (GCHandle)new IntPtr(*(long*)a);
         handle.Target = t;
@@ -166,11 +167,11 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Keeps the view list in the native guard's slot while windows may be closing.</summary>
-    internal static void psy(WinHost.WinPushWindowMaybeClosing* guard, List<WinHost.View> views) => *(long*)guard = (long)(IntPtr)GCHandle.Alloc(views);
+    internal static void StoreClosingViewList(WinHost.WinPushWindowMaybeClosing* guard, List<WinHost.View> views) => *(long*)guard = (long)(IntPtr)GCHandle.Alloc(views);
 
     internal static void ReleaseHandle(ulong handle) => lin(handle);
 
-    internal static void fpo(WinHost.WPFTimer* timer, object sender, EventArgs e) => WPFTimer_onTimerPopped(timer);
+    internal static void OnTimerPopped(WinHost.WPFTimer* timer, object sender, EventArgs e) => WPFTimer_onTimerPopped(timer);
 
     internal static void OpenTreeContextMenu(WinHost.HostTreeDisplay* display, bool fromKeyboard, object source, Point point)
     {
@@ -181,7 +182,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Bounds of a tree item in the coordinates of its tree view.</summary>
-    internal static Rect odz(WinHost.HostTreeDisplay* display, Telerik.Windows.Controls.RadTreeViewItem item)
+    internal static Rect GetTreeItemBounds(WinHost.HostTreeDisplay* display, Telerik.Windows.Controls.RadTreeViewItem item)
     {
         Visual tree = (Visual)FindParentControl<Telerik.Windows.Controls.RadTreeView>(item) ?? item;
         return item.TransformToAncestor(tree).TransformBounds(new Rect(0, 0, item.ActualWidth, item.ActualHeight));
@@ -344,7 +345,7 @@ internal unsafe partial class Module1
     internal static DtFindOptions fgl;
     internal static DtFindOptions fhi;
     internal static DtFindOptions fhk;
-    internal static int fho;
+    internal static int lockCount;
     internal static int fhq;
     internal static Progress fhs;
     internal static Progress fhu;

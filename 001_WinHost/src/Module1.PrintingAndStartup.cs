@@ -382,10 +382,10 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
     internal static unsafe ValueType GetStoredHandleValue()
     {
-        // Boxes a GCHandle rebuilt from fhn, or returns null when fhn is null.
-        if (fhn != null)
+        // Boxes a GCHandle rebuilt from lockObjectHandle, or returns null when lockObjectHandle is null.
+        if (lockObjectHandle != null)
         {
-            IntPtr gCHandleValue = new IntPtr(fhn);
+            IntPtr gCHandleValue = new IntPtr(lockObjectHandle);
             GCHandle gCHandle = (GCHandle)gCHandleValue;
             return (ValueType)(object)gCHandle;
         }
@@ -398,9 +398,9 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
     internal static unsafe void SetStoredHandleValue(object value)
     {
-        // fhn is cleared before kdq stores the new value.
-        fhn = null;
-        kdq(value);
+        // lockObjectHandle is cleared before StoreLockObject stores the new value.
+        lockObjectHandle = null;
+        StoreLockObject(value);
     }
 
     [SecurityCritical]
@@ -410,7 +410,7 @@ internal partial class Module1
     internal static bool HasStoredHandle()
     {
         int num;
-        if (kdr() == null)
+        if (GetLockObject() == null)
         {
             num = 0;
         }
@@ -428,14 +428,14 @@ internal partial class Module1
     internal static void IncrementLockCount()
     {
         // The first call, made while no stored handle exists, creates a fresh lock object and
-        // resets fho, so the count is 1 afterwards. Match every call with DecrementLockCount.
+        // resets lockCount, so the count is 1 afterwards. Match every call with DecrementLockCount.
         if (!HasStoredHandle())
         {
             SetStoredHandleValue(new object());
-            Module1.fho = 0;
+            Module1.lockCount = 0;
         }
 
-        Module1.fho = Module1.fho + 1;
+        Module1.lockCount = Module1.lockCount + 1;
     }
 
     [SecurityCritical]
@@ -443,11 +443,11 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.NoOptimization | MethodImplOptions.NoInlining)]
     internal static void DecrementLockCount()
     {
-        Module1.fho = Module1.fho + -1;
-        // kds runs only when the count lands exactly on 0.
-        if (Module1.fho == 0)
+        Module1.lockCount = Module1.lockCount + -1;
+        // FreeLockObject runs only when the count lands exactly on 0.
+        if (Module1.lockCount == 0)
         {
-            kds();
+            FreeLockObject();
         }
     }
 
@@ -456,7 +456,7 @@ internal partial class Module1
     [SecurityCritical]
     internal static void EnterMonitorLock()
     {
-        Monitor.Enter(kdr());
+        Monitor.Enter(GetLockObject());
     }
 
     [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
@@ -464,7 +464,7 @@ internal partial class Module1
     [SecurityCritical]
     internal static void ExitMonitorLock()
     {
-        Monitor.Exit(kdr());
+        Monitor.Exit(GetLockObject());
     }
 
     [DebuggerStepThrough]
@@ -529,12 +529,12 @@ internal partial class Module1
         int result = 0;
         if (EnsureLockAndCheck() == flag)
         {
-            // 256 bytes hold 32 eight-byte function pointers, hence fhm = 32. Begin and end start
+            // 256 bytes hold 32 eight-byte function pointers, hence exitListCapacity = 32. Begin and end start
             // equal, which means an empty list, and the begin pointer is kept encoded.
             IntPtr intPtr = Marshal.AllocHGlobal(256);
-            fhl = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-            fhp = fhl;
-            fhm = 32;
+            exitListBegin = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            exitListEnd = exitListBegin;
+            exitListCapacity = 32;
             // This returns 1 only when the lock object exists; the app-domain variant returns 1
             // either way.
             result = 1;

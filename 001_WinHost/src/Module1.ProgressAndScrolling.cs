@@ -299,13 +299,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Gets the AnalysisView through lzl. When a view exists and textFocusCommit returns false, the
+	/// Gets the AnalysisView through GetScrollableAnalysisView. When a view exists and textFocusCommit returns false, the
 	/// event is marked handled so the mouse-down goes no further along the WPF route. With no view,
 	/// or when the commit succeeds, the event continues normally.
 	/// </summary>
 	internal unsafe static void HandleScrollableMouseDown(WPFScrollable* scrollable, object sender, MouseButtonEventArgs e)
 	{
-		AnalysisView analysisView = lzl(scrollable);
+		AnalysisView analysisView = GetScrollableAnalysisView(scrollable);
 		if (analysisView != null && !analysisView.textFocusCommit())
 		{
 			e.Handled = true;

@@ -86,7 +86,7 @@ internal partial class Module1
     /// <summary>
     /// Depth-first hit test over the realized item containers of parent. An item whose container
     /// has not been generated makes ContainerFromIndex return null, and that item is skipped. The
-    /// first item in index order whose odz result contains point wins. Returns null when no
+    /// first item in index order whose GetTreeItemBounds result contains point wins. Returns null when no
     /// container matches, including when Items is empty.
     /// </summary>
     internal static unsafe Telerik.Windows.Controls.RadTreeViewItem FindItemAtPoint(WinHost.HostTreeDisplay* self, System.Windows.Controls.ItemsControl parent, System.Windows.Point point)
@@ -98,7 +98,7 @@ internal partial class Module1
         {
             radTreeViewItem = parent.ItemContainerGenerator.ContainerFromIndex(i) as Telerik.Windows.Controls.RadTreeViewItem;
 
-            if (radTreeViewItem != null && odz(self, radTreeViewItem).Contains(point))
+            if (radTreeViewItem != null && GetTreeItemBounds(self, radTreeViewItem).Contains(point))
             {
                 // Descends only into expanded items that have children. If the point lies within
                 // the item but in none of its children, the recursion returns null and the item

@@ -1008,13 +1008,13 @@ internal partial class Module1
 	{
 		if (GetTextBlock((NativeDelta*)a) != _new_ptr)
 		{
-			// An old text block is disposed only when it implements IDisposable, before hkf stores
+			// An old text block is disposed only when it implements IDisposable, before SetTextBlockTarget stores
 			// the new one.
 			if (GetTextBlock((NativeDelta*)a) != null && (object)GetTextBlock((NativeDelta*)a) is System.IDisposable disposable)
 			{
 				disposable.Dispose();
 			}
-			hkf((NativeDelta*)a, _new_ptr);
+			SetTextBlockTarget((NativeDelta*)a, _new_ptr);
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace WinHost
 					throw new ArgumentNullException("Delegate call failed: Native sink was not attached or has already detached from the managed proxy (m_p_native_target == NULL). Hint: see if native sink was destructed or not constructed properly");
 				}
 
-				Module1.fpo(pThis, arg0, arg1);
+				Module1.OnTimerPopped(pThis, arg0, arg1);
 				// Keeps the proxy reachable until the native call returns.
 				System.GC.KeepAlive(this);
 			}
