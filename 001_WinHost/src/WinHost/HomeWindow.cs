@@ -499,34 +499,34 @@ internal sealed partial class HomeWindow : View
     #region Layout Serialization Methods
     #region Layout configuration methods...
 
-    protected void saveLayout(string A_0)
+    protected void saveLayout(string fileName)
     {
         try
         {
             // Any failure is ignored, so saving the layout never interrupts the user; a failed
             // save keeps the previous file or leaves a partial one.
-            using (System.IO.FileStream fs = System.IO.File.Create(A_0))
+            using (System.IO.FileStream fs = System.IO.File.Create(fileName))
             {
                 m_radDocking.SaveLayout(fs);
             }
         }
-        catch (System.Exception /*A_1*/)
+        catch (System.Exception)
         {
         }
         GC.KeepAlive(this);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    protected bool loadSavedLayout(string A_0)
+    protected bool loadSavedLayout(string fileName)
     {
         bool result = false;
         try
         {
-            if (System.IO.File.Exists(A_0) == true)
+            if (System.IO.File.Exists(fileName) == true)
             {
                 // Open without FileShare; a file that cannot be read or loaded is deleted so later
                 // start-ups go straight to the default layout.
-                using (var fs = System.IO.File.Open(A_0, System.IO.FileMode.Open))
+                using (var fs = System.IO.File.Open(fileName, System.IO.FileMode.Open))
                 {
                     m_radDocking.LoadLayout(fs);
                 }
@@ -537,9 +537,9 @@ internal sealed partial class HomeWindow : View
         {
             try
             {
-                if (System.IO.File.Exists(A_0) == true)
+                if (System.IO.File.Exists(fileName) == true)
                 {
-                    System.IO.File.Delete(A_0);
+                    System.IO.File.Delete(fileName);
                 }
             }
             catch (System.Exception)
@@ -625,30 +625,30 @@ internal sealed partial class HomeWindow : View
 
     #region Layout change handlers
 
-    protected void radDocking_ElementLoaded(object A_0, LayoutSerializationEventArgs A_1)
+    protected void radDocking_ElementLoaded(object sender, LayoutSerializationEventArgs e)
     {
         // Reattaches plugin content to each pane read back from a saved layout file, because the
         // file holds only tags.
-        RadPane pane = A_1.AffectedElement as RadPane;
+        RadPane pane = e.AffectedElement as RadPane;
         if (pane != null)
         {
-            attachPluginToPane(pane, A_1.AffectedElementSerializationTag);
+            attachPluginToPane(pane, e.AffectedElementSerializationTag);
         }
 
         GC.KeepAlive(this);
     }
 
-    protected void radDocking_LayoutChangeEnded(object A_0, EventArgs A_1)
+    protected void radDocking_LayoutChangeEnded(object sender, EventArgs e)
     {
         saveLayout(LayoutFilePath);
     }
 
-    protected void radDocking_PaneStateChange(object A_0, RadRoutedEventArgs A_1)
+    protected void radDocking_PaneStateChange(object sender, RadRoutedEventArgs e)
     {
         saveLayout(LayoutFilePath);
     }
 
-    protected void radDocking_Close(object A_0, StateChangeEventArgs A_1)
+    protected void radDocking_Close(object sender, StateChangeEventArgs e)
     {
         saveLayout(LayoutFilePath);
     }

@@ -363,7 +363,7 @@ namespace WinHost
         {
         }
 
-        protected void onMainMenu_PreviewGotKeyboardFocus(object A_0, KeyboardFocusChangedEventArgs A_1)
+        protected void onMainMenu_PreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
             if (InAutoHideMode)
             {
@@ -411,7 +411,7 @@ namespace WinHost
             }
         }
 
-        protected void onLostFocusTimerElapsed(object A_0, ElapsedEventArgs A_1)
+        protected void onLostFocusTimerElapsed(object sender, ElapsedEventArgs e)
         {
             // The null check turns a late tick into a no-op if the timer has already been
             // cancelled from the menu focus handler.
@@ -740,7 +740,7 @@ namespace WinHost
             // do nothing
         }
 
-        protected virtual void onParentViewChanged(View A_0)
+        protected virtual void onParentViewChanged(View newParent)
         {
             raise_ParentViewChanged(this, EventArgs.Empty);
         }
@@ -755,7 +755,7 @@ namespace WinHost
             WindowMgr.Instance.queueAssignViewToParent(this);
         }
 
-        protected virtual void onIsVisibleChanged(object A_0, DependencyPropertyChangedEventArgs A_1)
+        protected virtual void onIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (Visibility == Visibility.Hidden)
             {
@@ -1579,19 +1579,19 @@ namespace WinHost
             Focus();
         }
 
-        public virtual void doActivate(bool A_0)
+        public virtual void doActivate(bool bCharsEdited)
         {
         }
 
-        public virtual void save(bool A_0)
+        public virtual void save(bool bPathPresent)
         {
         }
 
-        public virtual void saveAs(bool A_0)
+        public virtual void saveAs(bool bPathPresent)
         {
         }
 
-        public virtual bool canExport(FileSpec* A_0)
+        public virtual bool canExport(FileSpec* pFileSpec)
         {
             return false;
         }
@@ -2106,7 +2106,7 @@ namespace WinHost
             get { return false; }
         }
 
-        public virtual void selectForArrange(bool A_0)
+        public virtual void selectForArrange(bool bSelect)
         {
         }
 
@@ -2687,7 +2687,7 @@ namespace WinHost
             m_extendedDragAction = DragDropEffects.None;
         }
 
-        public virtual bool getCloseAllOfSameTypeText(JString* A_0)
+        public virtual bool getCloseAllOfSameTypeText(JString* pCloseAllOfSameTypeText)
         {
             return false;
         }
@@ -2786,20 +2786,20 @@ namespace WinHost
             GC.KeepAlive(this);
         }
 
-        public virtual void setGraphicsCursor(CursorEnum A_0)
+        public virtual void setGraphicsCursor(CursorEnum newCursor)
         {
         }
 
-        public virtual void setWindowCursor(CursorEnum A_0)
+        public virtual void setWindowCursor(CursorEnum newCursor)
         {
         }
 
         //----------------
         // Dispose
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Managed cleanup runs only on an explicit Dispose; the finalizer path does nothing.
-            if (A_0)
+            if (disposing)
             {
                 cleanup();
             }

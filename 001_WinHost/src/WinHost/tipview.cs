@@ -132,9 +132,9 @@ namespace WinHost
         /// Disposes the browser before the view itself; nulling the field makes the later dispose
         /// path skip it.
         /// </summary>
-        protected override sealed void OnClosed( EventArgs A_0 )
+        protected override sealed void OnClosed( EventArgs e )
         {
-            base.OnClosed( A_0 );
+            base.OnClosed( e );
             if ( m_webBrowser != null ) { m_webBrowser.Dispose(); }
             m_webBrowser = null;
             this.Dispose();
@@ -165,8 +165,8 @@ namespace WinHost
         /// Marking the event handled suppresses every context menu, on top of the disabled default
         /// menus.
         /// </summary>
-        protected void OnCoreWebView2ContextMenuRequested( Object A_0 , CoreWebView2ContextMenuRequestedEventArgs A_1 )
-        { A_1.Handled = true; }
+        protected void OnCoreWebView2ContextMenuRequested( Object sender , CoreWebView2ContextMenuRequestedEventArgs e )
+        { e.Handled = true; }
 
         /// <summary>
         /// Links that would open a new window go to the default browser instead, and only for
@@ -212,11 +212,11 @@ namespace WinHost
         { get { return ( AutoHideOverrideModes.NeverAutoHide ); } }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override sealed void Dispose( bool A_0 )
+        protected override sealed void Dispose( bool disposing )
         {
             // Managed resources are released only on an explicit dispose. The finally block makes
             // sure the base dispose still runs if the release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 { releaseResources(); }
