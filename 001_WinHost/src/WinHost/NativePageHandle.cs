@@ -16,7 +16,7 @@ namespace WinHost
 
         private unsafe void __dispose()
         {
-            Module1.delete((void*)mNativePtr, 96uL);
+            Module1.delete(mNativePtr, 96uL);
             // Keeps this object reachable until the delete returns.
             GC.KeepAlive(this);
         }
@@ -28,7 +28,7 @@ namespace WinHost
             // inline or through __dispose.
             if (disposing)
             {
-                Module1.delete((void*)mNativePtr, 96uL);
+                Module1.delete(mNativePtr, 96uL);
                 mNativePtr = null;
                 GC.KeepAlive(this);
                 return;
@@ -75,7 +75,7 @@ namespace WinHost
                 PageInfo* ptr = mNativePtr;
                 if (ptr != t)
                 {
-                    Module1.delete((void*)ptr, 96uL);
+                    Module1.delete(ptr, 96uL);
                     mNativePtr = t;
                 }
             }
@@ -84,7 +84,7 @@ namespace WinHost
         public unsafe void reset()
         {
             // Unlike attach, this always deletes and then leaves the handle empty.
-            Module1.delete((void*)mNativePtr, 96uL);
+            Module1.delete(mNativePtr, 96uL);
             mNativePtr = null;
         }
 

@@ -297,7 +297,7 @@ namespace WinHost.CSharp
         {
             // Every size other than Small maps to "large", so each name has exactly two possible
             // keys. For example, Printer at small size gives "small/printericon".
-            Key = ((int) size == (int) ImageSize.Small ? "small" : "large") + "/" + name.ResourceName;
+            Key = (size == ImageSize.Small ? "small" : "large") + "/" + name.ResourceName;
         }
 
         #endregion Constructors
@@ -692,7 +692,7 @@ namespace WinHost.CSharp
             // Builds the same path that LoadPng uses; for example, Printer at large size under a
             // set named "light" checks "images/light/large/printericon.png". The dynamic table is
             // not consulted here.
-            return IsImageAvailable("images/" + ActiveIconSetName + "/" + ((Int32) size == (Int32) ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png");
+            return IsImageAvailable("images/" + ActiveIconSetName + "/" + (size == ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png");
         }
 
         /// <summary>
@@ -800,7 +800,7 @@ namespace WinHost.CSharp
                 {
                     // Small maps to the frame of width 16; any other size maps to the frame of
                     // width 32.
-                    return LoadIconSize(name, (Int32) size == (Int32) ImageSize.Small ? 16 : 32);
+                    return LoadIconSize(name, size == ImageSize.Small ? 16 : 32);
                 }
 
                 return LoadPng(name, size);
@@ -843,7 +843,7 @@ namespace WinHost.CSharp
                 {
                     // Uses the same 16/32 width rule as LoadByName and goes through LoadIconSize,
                     // including its cache.
-                    using (var stream = GetIconStream(name, (Int32) size == (Int32) ImageSize.Small ? 16 : 32))
+                    using (var stream = GetIconStream(name, size == ImageSize.Small ? 16 : 32))
                     {
 
                         using (var loaded = new Bitmap(stream)) image = new Bitmap(loaded);
@@ -1014,7 +1014,7 @@ namespace WinHost.CSharp
 
             // The path combines the active set name, the size folder and the normalized name, for
             // example "images/<set>/small/printericon.png".
-            string resourceName = "images/" + ActiveIconSetName + "/" + ((Int32) size == (Int32) ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png";
+            string resourceName = "images/" + ActiveIconSetName + "/" + (size == ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png";
             // A path absent from the master list falls back to the small Missing icon, which
             // LoadByName resolves through this same method.
             if (!IsImageAvailable(resourceName))
@@ -1055,7 +1055,7 @@ namespace WinHost.CSharp
 
             // Builds the same path as LoadPng, so both the stream route and the BitmapSource route
             // read the same resource.
-            string resourceName = "images/" + ActiveIconSetName + "/" + ((Int32) size == (Int32) ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png";
+            string resourceName = "images/" + ActiveIconSetName + "/" + (size == ImageSize.Small ? "small" : "large") + "/" + name.ResourceName + ".png";
             {
                 if (!IsImageAvailable(resourceName))
                 {

@@ -60,8 +60,7 @@ namespace GARRETRA.ELRORIA.InstallInfo
 
                 // get the File Description from the executable's File Version info
                 FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(filename);
-                var result = versionInfo.FileDescription;
-                return result;
+                return versionInfo.FileDescription;
             }
             catch (Exception)
             {
