@@ -122,7 +122,6 @@ namespace ELRORIAProfilerGUI
             catch (Exception)
             {
                 Rows = 1;
-                mRows.Text = "1";
             }
             // A count of zero or less is saved as "1".
             if (Rows <= 0)

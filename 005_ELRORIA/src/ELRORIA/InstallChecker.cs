@@ -79,7 +79,7 @@ namespace ELRORIA
         /// </summary>
         protected static Option[] options = new Option[] {
                                                   new Option("/createfile:filename", "",       "Create XML file based on the state of the current machine."),
-                                                  new Option("/advanced", "",                 "Include advanced information in the created file (use with /createfile option)"),
+                                                  new Option("/advanced", "",                 "Include advanced information in the created file (put before /createfile option)"),
                                                   new Option("/loadbenchmark:filename", "",   "Load XML file with a stored benchmark"),
                                                   new Option("/comparewith:filename", "",     "Compare a benchmark with another file with another stored benchmark (use with /loadbenchmark option)"),
                                                   new Option("/?", "",                             "Show help message")
