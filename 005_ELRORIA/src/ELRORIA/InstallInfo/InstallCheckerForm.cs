@@ -34,11 +34,11 @@ namespace ELRORIA.InstallInfo {
       webPreview = new WebBrowser();
       webPreview.Parent = this;
       webPreview.HandleCreated += WebBrowserCreated;
-      // Creating the handle raises HandleCreated, and WebBrowserCreated then puts the browser in
-      // the placeholder's spot and starts the first report.
-      webPreview.CreateControl();
       benchmarkFile = bench;
       compareWithFile = compare;
+      // Creating the handle raises HandleCreated, and WebBrowserCreated then puts the browser in
+      // the placeholder's spot and starts the first report, which reads the two file names.
+      webPreview.CreateControl();
       string platform=InstallState.Is32BitExe? "(32-bit)": "(64-bit)";
       this.Text = "ELRORIA Install Checker - " + InstallState.InstallCheckerVersion+" "+platform;
     }
