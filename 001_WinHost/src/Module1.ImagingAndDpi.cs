@@ -573,6 +573,7 @@ internal unsafe partial class Module1
 
     internal static unsafe void DeallocateCharBuffer(char* _Ptr, ulong _Size)
     {
+      Module1.iin(_Ptr, _Size * 2UL);
     }
 
     internal static void SetSecondaryFindOptions3()
