@@ -77,10 +77,9 @@ namespace WinHost
             {
                 parent = this.Parent;
             }
-            // The new toolbar goes after the last existing toolbar under the head. This needs the
-            // head to have at least one sub item, since Count - 1 is -1 on an empty list and
-            // indexing with it throws.
-            parent.SubItems[parent.SubItems.Count - 1].doInsert(false);
+            // The new toolbar goes after the last existing toolbar under the head, or first when
+            // the head has none.
+            insertNew(parent, parent.SubItems.Count);
         }
 
         protected void executeInsertBefore(object sender)
