@@ -70,7 +70,7 @@ namespace WinHost
         {
             System.Drawing.Rectangle dRect = rect;
             // Negative inflation shrinks each side inward by OuterPadding.
-            dRect.Inflate(opts.OuterPadding*-2, opts.OuterPadding*-2);
+            dRect.Inflate(-opts.OuterPadding, -opts.OuterPadding);
             Boolean bLandscape = dRect.Width >= dRect.Height;
             Double dbRowsColsRoot = Math.Sqrt(windowCount);
             Int32 rowsColsRootBase = (Int32)Math.Floor(dbRowsColsRoot);
