@@ -115,9 +115,9 @@ namespace GARRETRA.Pdf.Generator
 			set
 			{
 				// The assigned text goes through the same check: with MaxValue 5, assigning 7
-				// gives "7.00", which is reverted, and in PositiveIntOnly mode even "3.00" is
-				// reverted because it fails the integer parse.
-				Text = value.ToString("F2", CultureInfo.CurrentCulture);
+				// gives "7.00", which is reverted. In PositiveIntOnly mode the value is written
+				// with no decimals, so 3 gives "3", which passes the integer parse.
+				Text = value.ToString(PositiveIntOnly ? "F0" : "F2", CultureInfo.CurrentCulture);
 			}
 		}
     }
