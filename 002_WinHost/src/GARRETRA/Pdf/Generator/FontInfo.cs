@@ -58,9 +58,8 @@ namespace GARRETRA.Pdf.Generator
             byte[] name = ReadTable(stream, "name");
 
             UnitsPerEm = U16(head, 18);
-            // Built as Rect(xMin, yMin, xMax, yMax): PdfFontDescriptor writes Left, Top, Width and
-            // Height as the four FontBBox numbers, which must be xMin yMin xMax yMax.
-            BBox = new Rect(S16(head, 36), S16(head, 38), Math.Max(0, (int)S16(head, 40)), Math.Max(0, (int)S16(head, 42)));
+            // From (xMin, yMin) to (xMax, yMax), in font units with y upwards.
+            BBox = new Rect(new Point(S16(head, 36), S16(head, 38)), new Point(S16(head, 40), S16(head, 42)));
             int macStyle = U16(head, 44);
             indexToLocFormat = S16(head, 50);
             Ascent = S16(hhea, 4);

@@ -49,12 +49,11 @@ namespace GARRETRA.Pdf.Generator
 
             PdfArray bBoxArray = new PdfArray(Doc, false);
             // The cast to int applies before the scaling, so fractional bounds are truncated
-            // first. The third and fourth values are Width and Height, which FontInfo sets to the
-            // right and top corners.
+            // first. The four values are the lower-left and upper-right corners.
             bBoxArray.AddEntry((int)fontInfo.BBox.Left * 1000 / fontInfo.UnitsPerEm);
             bBoxArray.AddEntry((int)fontInfo.BBox.Top * 1000 / fontInfo.UnitsPerEm);
-            bBoxArray.AddEntry((int)fontInfo.BBox.Width * 1000 / fontInfo.UnitsPerEm);
-            bBoxArray.AddEntry((int)fontInfo.BBox.Height * 1000 / fontInfo.UnitsPerEm);
+            bBoxArray.AddEntry((int)fontInfo.BBox.Right * 1000 / fontInfo.UnitsPerEm);
+            bBoxArray.AddEntry((int)fontInfo.BBox.Bottom * 1000 / fontInfo.UnitsPerEm);
             SetEntry("FontBBox", bBoxArray);
         }
 
