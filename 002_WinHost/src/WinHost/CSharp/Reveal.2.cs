@@ -140,9 +140,10 @@ namespace WinHost.CSharp
         }
 
         var info = new ThumbInfo() { Title = window.Title, Window = window, ImageSource = thumbReference};
-        // Screen is chosen from the window's rectangle truncated to int; the nearest screen is
-        // returned when the window lies off every screen.
-        var screen = System.Windows.Forms.Screen.FromRectangle(new System.Drawing.Rectangle((int)window.Left, (int)window.Top, (int)window.Width, (int)window.Height));
+        // Screen is chosen from the window's rectangle in device pixels, truncated to int; the
+        // nearest screen is returned when the window lies off every screen.
+        var pixels = Utilities.DPI_X / 96;
+        var screen = System.Windows.Forms.Screen.FromRectangle(new System.Drawing.Rectangle((int)(window.Left * pixels), (int)(window.Top * pixels), (int)(window.Width * pixels), (int)(window.Height * pixels)));
 
         // Throws KeyNotFoundException if FromRectangle returns a Screen not added in
         // CreatePickerWindows; Show catches it and closes every picker.

@@ -171,8 +171,9 @@ namespace WinHost.CSharp
                     }
 
                     // Screen.FromRectangle returns the monitor with the largest overlap with the
-                    // window's rectangle.
-                    Screen screen = Screen.FromRectangle(new Rectangle((int)wnd.Left, (int)wnd.Top, (int)wnd.Width, (int)wnd.Height));
+                    // window's rectangle, in device pixels, as CreatePickerWindows converts back.
+                    double pixels = Utilities.DPI_X / 96;
+                    Screen screen = Screen.FromRectangle(new Rectangle((int)(wnd.Left * pixels), (int)(wnd.Top * pixels), (int)(wnd.Width * pixels), (int)(wnd.Height * pixels)));
                     ThumbnailGrid grid = mapScreenToThumbnailGrid[screen];
 
                     ObservableCollection<ThumbInfo> thumbnail_list = grid.ThumbnailList;
