@@ -239,6 +239,9 @@ namespace ELRORIAProfilerGUI
             Microsoft.Office.Interop.Excel.Workbook wb = mApp.ActiveWorkbook;
             Microsoft.Office.Interop.Excel.Range selection = wb.Application.ActiveWindow.RangeSelection;
             Microsoft.Office.Interop.Excel.Worksheet sheet = wb.ActiveSheet as Microsoft.Office.Interop.Excel.Worksheet;
+            // A chart sheet holds no cells, so there is nothing to send.
+            if (sheet == null)
+                return;
 
             // The workbook's date system is passed along so serial date numbers in cells can be
             // converted with the right epoch.
