@@ -136,9 +136,8 @@ namespace PrileNo
                 {
                     if (mActiveWb != null)
                     {
-                        // The workbook is closed without saving. Edits that SetConstraints did not
-                        // save are discarded here.
-                        mActiveWb.Close(false, Type.Missing, Type.Missing);
+                        // With SaveChanges left out, Excel asks the user about unsaved edits.
+                        mActiveWb.Close(Type.Missing, Type.Missing, Type.Missing);
                         System.Runtime.InteropServices.Marshal.ReleaseComObject(mActiveWb);
                     }
                 }
