@@ -368,9 +368,8 @@ namespace PrileNo
 
                 try
                 {
-                    // If the add fails after the delete, the workbook holds no model data until
-                    // the next successful save. The in-memory model still keeps the new
-                    // constraints.
+                    // If the add fails after the delete, the workbook is not saved and the call
+                    // fails. The in-memory model still keeps the new constraints.
                     mWrn.AddString("ELRORIA_ModelData", xmlOutbound);
                 }
 
@@ -379,6 +378,7 @@ namespace PrileNo
                     mErrorMsg = Resources.ConstraintsSaveError_msg;
 
                     MessageBox.Show(mErrorMsg);
+                    return false;
                 }
 
                 try
