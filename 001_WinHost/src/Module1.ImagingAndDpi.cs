@@ -573,7 +573,13 @@ internal unsafe partial class Module1
 
     internal static unsafe void DeallocateCharBuffer(char* _Ptr, ulong _Size)
     {
-      Module1.iin(_Ptr, _Size * 2UL);
+      // Each buffer goes back where AllocateCharBuffer took it from: 4096 bytes or more to the
+      // engine, which allocated it through fkm, smaller ones to delete.
+      ulong num = _Size * 2UL;
+      if (num >= 4096UL)
+        Module1.iin(_Ptr, num);
+      else
+        Module1.delete(_Ptr);
     }
 
     internal static void SetSecondaryFindOptions3()
